@@ -1,0 +1,33 @@
+using System;
+using UnityEngine;
+
+public class AndroidVersionChecker : MonoBehaviour {
+	static int result;
+	static bool once=false;
+
+	public static bool IsItHigherThen4_1()
+	{
+		if(!once)
+		{
+			once=true;
+			result = GetSDKLevel();
+
+			string type =UnityEngine.SystemInfo.operatingSystem;
+
+		}
+
+		if(result >= 17)
+			return true;
+		else
+			return false;
+	}
+	private static int GetSDKLevel()
+	{
+		#pragma warning disable 618
+		IntPtr clsVersion = AndroidJNI.FindClass("android.os.Build$VERSION");
+		IntPtr fidSDK = AndroidJNI.GetStaticFieldID(clsVersion, "SDK_INT", "I");
+		int sdkLevel = AndroidJNI.GetStaticIntField(clsVersion, fidSDK);
+		#pragma warning restore 618
+		return sdkLevel;
+	}
+}

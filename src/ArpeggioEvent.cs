@@ -1,0 +1,63 @@
+using UnityEngine;
+using Drasaren.WelEvaluator;
+using AX = Drasaren.WelEvaluator.AX;
+using O = Drasaren;
+using T = Drasaren.DetailedParserTree;
+
+/// <summary>
+/// A ChordEvent with its own type ID; it is stored and compared exactly like a chord.
+/// </summary>
+public class ArpeggioEvent : ChordEvent 
+{
+    public ArpeggioEvent()
+    {
+
+    }
+
+    public ArpeggioEvent(ChordEvent copy) : base(copy)
+    {}
+
+    /// <summary>
+    /// Type ID 5 is what separates this from ChordEvent's 8; the stored fields are identical.
+    /// </summary>
+    public override int typeID()
+    {
+        return 5;
+    }
+
+    public override string ToString()
+    {
+        string str = "ArpggioEvent" + shortName;
+        for(int i = 0; i < 6; i++)
+        {
+            if(frets[i] < 0)
+            {
+                str += "X";
+            }
+            else
+            {
+                str += O.Utils.formatNumber(frets[i]);
+            }
+        }
+        return str + "@" + O.Utils.formatNumber(agr);
+    }
+
+    /// <summary>
+    /// Parses the fields as a ChordEvent, then copies them into an ArpeggioEvent so the result has
+    /// the arpeggio type.
+    /// </summary>
+    protected override Entity parse (T.Section section)
+    {
+        return new ArpeggioEvent((ChordEvent)(base.parse(section)));
+    }
+
+    public override Entity Copy()
+    {
+        return new ArpeggioEvent ((ChordEvent)this);
+    }
+
+    public override bool DoesHaveSameData(Entity to)
+    {
+        return base.DoesHaveSameData(to);
+    }
+}

@@ -1,0 +1,52 @@
+using UnityEngine;
+using System.Collections.Generic;
+using System.Collections;
+using System.Text;
+
+/// <summary>
+/// Posts latency settings as JSON and, on Start, starts a song scan.
+/// </summary>
+public class LatencyUpdater : SingletonBehaviour<LatencyUpdater> {
+	
+	private string keyCurrent;
+	// Use this for initialization
+	
+	void Awake () {
+		RegisterSingleton ();
+	}
+	
+	void Start () {
+		SongScanner.scanForNewSongs ();
+	}
+	
+	
+	
+	void OnDestroy(){
+		UnregisterSingleton ();
+	}
+	
+	public void Send (string key, Dictionary<string, object> os)
+	{
+		// Records the key of the latest send.
+		keyCurrent = key;
+		Dictionary<string, string> headers = new Dictionary<string, string>();
+		headers.Add("Content-type", "application/json");
+		string request = "{\"key\": \"YOUR_API_KEY\", \"dsp\": \""+os+"\" }";
+		var bodyRaw = Encoding.UTF8.GetBytes(request);
+		
+    	// WWW with a body sends a POST.
+    	StartCoroutine (Send("https://api.tunerapp.example/settings/latency/guitartuna", bodyRaw, headers));
+	}
+	
+	private IEnumerator Send(string url, byte[] dataBytes, Dictionary<string, string> headers)
+	{
+		
+		// The response is never read; the request is disposed once it completes.
+		using (var www = new WWW(url, dataBytes, headers))
+		{
+			yield return www;
+		}
+		
+	}	
+	
+}

@@ -1,0 +1,215 @@
+using UnityEngine;
+using UnityEngine.UI;
+using System.Collections;
+
+/// <summary>
+/// Android bottom-menu button: the selected button widens to 96 and the others shrink to 64,
+/// stepping 2.5 per frame.
+/// </summary>
+public class MainMenuButton_Android : MonoBehaviour 
+{
+	public Animation buttonAnimation;
+	public MainScreens buttonName = MainScreens.None;
+	public Text text;
+	public Image image;
+
+	bool deactivated;
+	bool stopIt;
+
+	public LayoutElement element;
+
+	public delegate void MainMenu_Callback<T>(T parameter1);
+	public static event MainMenu_Callback<MainScreens> OnPressed;
+
+	public delegate void MainMenu_Callback<S, T>(S parameter1, T parameter2);
+	public static event MainMenu_Callback<string, AndroidTopBarIcon> OnChangeStatusOfTopBar;
+
+
+	//-------------------------------------------------------------------------------
+
+	void Awake () 
+	{
+		// Songs is shown only when I.B() is true and Shop only when it is false; other buttons
+		// keep their scene state.
+		if(buttonName == MainScreens.Songs)
+		{
+			if(!I.B())
+				gameObject.SetActive(false);
+		}
+		else if(buttonName == MainScreens.Shop)
+		{
+			if(!I.B())
+				gameObject.SetActive(true);
+			else
+				gameObject.SetActive(false);
+		}
+
+		// Every button listens to the shared static OnPressed, so one press updates the whole
+		// menu.
+		OnPressed += ProcessPressed;
+		YSTuned.OnOpenScreen += ProcessPressed;
+	}
+
+	//-------------------------------------------------------------------------------
+
+	void Start()
+	{
+		StartCoroutine(StartTuner());
+	}
+
+	//-------------------------------------------------------------------------------
+
+	void OnDestroy()
+	{
+		OnPressed -= ProcessPressed;
+		YSTuned.OnOpenScreen -= ProcessPressed;
+	}
+
+	//-------------------------------------------------------------------------------
+
+	void Update()
+	{
+		// The widening step never sets stopIt, so an active button keeps running this check each
+		// frame once it is at 96.
+		if(element != null && !stopIt)
+		{
+			if(!deactivated)
+			{
+				// The step is per frame, not per second, so animation speed follows frame rate.
+				if(element.preferredWidth < 96)
+					element.preferredWidth += 2.5f;
+				else if(element.preferredWidth > 96)
+					element.preferredWidth = 96;
+			}
+			else if(deactivated)
+			{
+				if(element.preferredWidth > 64)
+					element.preferredWidth -= 2.5f;
+				else
+				{
+					element.preferredWidth = 64;
+					stopIt = true;
+				}
+			}
+		}
+	}
+
+	//-------------------------------------------------------------------------------
+
+	IEnumerator StartTuner()
+	{
+		// Waiting two frames lets every button's Awake subscribe before Tuner is selected as the
+		// start screen.
+		yield return new WaitForEndOfFrame();
+		yield return new WaitForEndOfFrame();
+
+		if(buttonName == MainScreens.Tuner)
+			Pressed();
+	}
+
+	//-------------------------------------------------------------------------------
+
+	public void Pressed() 
+	{
+		string flurry = string.Empty;
+		switch(buttonName)
+		{
+			case MainScreens.Games:
+				flurry = "Games";
+				break;
+			case MainScreens.Library:
+				flurry = "Library";
+				break;
+			case MainScreens.Metronome:
+				flurry = "Metronome";
+				break;
+			case MainScreens.Shop:
+				flurry = "Shop";
+				break;
+			case MainScreens.Songs:
+				flurry = "Songs";
+				break;
+			case MainScreens.Tools:
+				flurry = "Tools";
+				break;
+			case MainScreens.Tuner:
+				flurry = "Tuner";
+				break;
+			case MainScreens.Privaren:
+				flurry = "Privaren";
+				break;
+		}
+		// An unmapped screen sends just "IsOpen".
+		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry(flurry + "IsOpen");
+
+		// Top-bar icons depend on the screen; AndroidTopBarIcon values are combined as flags.
+		if(OnChangeStatusOfTopBar != null)
+		{
+			switch(buttonName)
+			{
+				case MainScreens.Metronome:
+				case MainScreens.Shop:
+					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.ThreeDots);
+					break;
+				case MainScreens.Library:
+					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.Gear | AndroidTopBarIcon.FlatSharp);
+					break;
+				case MainScreens.Tuner:
+					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.Gear);
+					break;
+				case MainScreens.Games:
+				case MainScreens.Tools:
+				case MainScreens.Privaren:
+				case MainScreens.Songs:
+					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.None);
+					break;
+			}
+		}
+
+		if(OnPressed != null)
+			OnPressed(buttonName);
+	}
+
+	//-------------------------------------------------------------------------------
+
+	void ProcessPressed(MainScreens screen)
+	{
+		if(screen == buttonName)
+			Activate();
+		else
+			Deactivate();
+	}
+
+	//-------------------------------------------------------------------------------
+
+	void Deactivate()
+	{
+		// The guards make repeated presses of the same state do nothing.
+		if(deactivated)
+			return;
+
+		image.color = new Color32(255, 255, 255, 255);
+		buttonAnimation.Play("AndroidMainMenuDeactivate");
+
+		deactivated = true;
+	}
+
+	//-------------------------------------------------------------------------------
+
+	void Activate()
+	{
+		if(!deactivated)
+			return;
+
+		// Width restarts at 64 so the Update loop grows it back to 96.
+		element.preferredWidth = 64;
+		stopIt = false;
+
+		text.color = new Color32(128, 201, 0, 255);
+		image.color = new Color32(128, 201, 0, 255);
+
+		buttonAnimation.Play("AndroidMainMenuActivate");
+
+		deactivated = false;
+	}
+}

@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Hides this menu when all screens close, or when its own screen is closed.
+/// </summary>
+public class MenuDisabler : MonoBehaviour {
+
+	public K.SecondaryScreens secondaryScreen;
+
+	void Awake () {
+		// The events are static, so they must be unsubscribed in OnDestroy. Otherwise they keep
+		// calling destroyed objects.
+		GUIStarterAndLoader.OnCloseAllScreens += DisableIt;
+		GUIStarterAndLoader.OnCloseOneScreen += ProcessIt;
+	}
+
+	void OnDestroy () {
+		GUIStarterAndLoader.OnCloseAllScreens -= DisableIt;
+		GUIStarterAndLoader.OnCloseOneScreen -= ProcessIt;
+	}
+	
+	private void ProcessIt(K.SecondaryScreens screenName){
+		// A None request closes nothing, even on menus set to None.
+		if(screenName == K.SecondaryScreens.None )
+			return;
+		
+		if(secondaryScreen == screenName)
+			DisableIt();
+	}
+
+	private void DisableIt(){
+		gameObject.SetActive(false);
+	}
+
+}

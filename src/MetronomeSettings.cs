@@ -1,0 +1,96 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// Settings panel for the metronome key; a negative Pressed argument closes it without picking a
+/// key.
+/// </summary>
+public class MetronomeSettings : MonoBehaviour 
+{
+	public Animation iOSAnimation;
+	public Animation androidAnimation;
+
+	public delegate void MetronomeSettings_Callback();
+	public static event MetronomeSettings_Callback OnCloseSettings;
+
+	public delegate void MetronomeSettings_Callback<T>(T parameter);
+	public static event MetronomeSettings_Callback<int> OnMetronomeSettingsPressed;
+	
+	public delegate void MetronomeSettings_Callback<S, T>(S parameter1, T parameter2);
+	public static event MetronomeSettings_Callback<string, K.AndroidTopBarIcon> OnChangeStatusOfTopBar;
+
+	private CanvasGroup rootCanvasGroup;
+	
+	void Awake()
+	{
+		rootCanvasGroup = transform.FindChild("Root").GetComponent<CanvasGroup>();
+		// The panel's left anchor is set to 65% of the parent width.
+		rootCanvasGroup.transform.GetComponent<RectTransform>().anchorMin = new Vector2(0.65f,0);
+		BackButton.OnPressed += iOSBackButtonPressed;
+		SettingsButton.OnReady += StartAnimation;
+	}
+
+	void OnDestroy()
+	{
+		BackButton.OnPressed -= iOSBackButtonPressed;
+		SettingsButton.OnReady -= StartAnimation;
+	}
+
+	void Start()
+	{
+		// Marks the current key on every MetronomeKeyItem subscribed by now; items awake after
+		// this stay unmarked until the next press.
+		if (OnMetronomeSettingsPressed != null)
+			OnMetronomeSettingsPressed(SingletonBehaviour<MainMetronome>.Instance.currentKey);
+	}
+
+	void OnDisable()
+	{
+		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.None;
+	}
+	
+	void iOSBackButtonPressed()
+	{
+	}
+	
+	void StartAnimation()
+	{
+		if (GUIStarterAndLoader.currentMenu != K.MainScreens.Metronome)
+			return;
+		
+		if (!gameObject.activeSelf)
+			gameObject.SetActive(true);
+		
+		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.Metronome_Settings;
+		rootCanvasGroup.alpha = 1.0f;
+
+		androidAnimation.Play("AnimateSettings_Android");
+	}
+	
+	public void Pressed(int A)
+	{
+		StartCoroutine(PressedCoroutine(A));
+	}
+	
+	IEnumerator PressedCoroutine(int A) 
+	{
+		// The close path does not wait, unlike the selection path.
+		if (A < 0)
+		{
+			if (OnCloseSettings != null)
+				OnCloseSettings();
+		}
+		else
+		{
+			// Delay lets the panel close before the top bar and key are updated; the selection
+			// event fires before OnCloseSettings.
+			yield return new WaitForSeconds(K.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
+			if (OnChangeStatusOfTopBar != null)
+				OnChangeStatusOfTopBar("metronomeTitle", K.AndroidTopBarIcon.ThreeDots);
+			if (OnMetronomeSettingsPressed != null)
+				OnMetronomeSettingsPressed(A);
+			if (OnCloseSettings != null)
+				OnCloseSettings();
+		}
+	}	
+}
