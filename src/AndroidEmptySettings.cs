@@ -30,7 +30,7 @@ public class AndroidEmptySettings : UnityEngine.MonoBehaviour
     private void StartScaleUpSettings()
     {
         // The Metronome screen uses the _Small variants of the show and hide clips.
-        if (GUIStarterAndLoader.currentMenu != K.MainScreens.Metronome)
+        if (GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Metronome)
             mainAnimation.Play("EmptyAndroidMenu_Show");
         else
             mainAnimation.Play("EmptyAndroidMenu_Show_Small");
@@ -59,7 +59,7 @@ public class AndroidEmptySettings : UnityEngine.MonoBehaviour
     
     public void StartScaleDownSettings()
     {
-        if (GUIStarterAndLoader.currentMenu != K.MainScreens.Metronome)
+        if (GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Metronome)
             mainAnimation.Play("EmptyAndroidMenu_Hide");
         else
             mainAnimation.Play("EmptyAndroidMenu_Hide_Small");

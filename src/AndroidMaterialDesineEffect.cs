@@ -18,8 +18,8 @@ public class AndroidMaterialDesineEffect : MonoBehaviour
 
 	public void Pressed() {
 
-		// No ripple is created when K.A is below 0.05.
-		if (K.A < 0.05f) {
+		// No ripple is created when Constants.BUTTON_WAIT_TIME is below 0.05.
+		if (Constants.BUTTON_WAIT_TIME < 0.05f) {
 			return;
 		}
 
@@ -67,7 +67,7 @@ public class AndroidMaterialDesineEffect : MonoBehaviour
 
 	IEnumerator DestroyIt() {
 
-		yield return new WaitForSeconds (K.A);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 
 		// A new press or OnDisable may already have destroyed it.
 		if (newGO != null) {

@@ -20,7 +20,7 @@ public class AndroidTopBarManager : MonoBehaviour
 
 	string prevTitleText;
 	string newTitleText;
-	K.AndroidTopBarIcon newTopbarIcon;
+	GlobalState.AndroidTopBarIcon newTopbarIcon;
 
 	/// <summary>
 	/// Every source raises a static event, so each subscription needs its matching removal in
@@ -60,7 +60,7 @@ public class AndroidTopBarManager : MonoBehaviour
 	/// <summary>
 	/// The new title and icon are held in fields so that UpdateTopBar can apply them later.
 	/// </summary>
-	private void ChangeStatusOfBar (string titleText, K.AndroidTopBarIcon topBarIcon) {
+	private void ChangeStatusOfBar (string titleText, GlobalState.AndroidTopBarIcon topBarIcon) {
 
 		bool newIsEmpty = string.IsNullOrEmpty (titleText);
 		bool prevIsEmpty = string.IsNullOrEmpty (prevTitleText);
@@ -108,11 +108,11 @@ public class AndroidTopBarManager : MonoBehaviour
 		logoGO.SetActive (isEmpty);
 		backButtonAndTitleGO.SetActive (!isEmpty);
 
-		title.text = C.G (newTitleText);
+		title.text = Localization.Get(newTitleText);
 
 		StartCoroutine (BlockTopBar ());
 
-		if (newTopbarIcon == K.AndroidTopBarIcon.None) {
+		if (newTopbarIcon == GlobalState.AndroidTopBarIcon.None) {
 
 			threeDotsGO.SetActive (false);
 			gearGO.SetActive (false);
@@ -120,12 +120,12 @@ public class AndroidTopBarManager : MonoBehaviour
 
 		} else {
 
-			if ((newTopbarIcon & K.AndroidTopBarIcon.ThreeDots) == K.AndroidTopBarIcon.ThreeDots) {
+			if ((newTopbarIcon & GlobalState.AndroidTopBarIcon.ThreeDots) == GlobalState.AndroidTopBarIcon.ThreeDots) {
 
 				threeDotsGO.SetActive (true);
 				gearGO.SetActive (false);
 
-			} else if ((newTopbarIcon & K.AndroidTopBarIcon.Gear) == K.AndroidTopBarIcon.Gear) {
+			} else if ((newTopbarIcon & GlobalState.AndroidTopBarIcon.Gear) == GlobalState.AndroidTopBarIcon.Gear) {
 
 				gearGO.SetActive (true);
 				threeDotsGO.SetActive (false);
@@ -137,7 +137,7 @@ public class AndroidTopBarManager : MonoBehaviour
 
 			}
 
-			if ((newTopbarIcon & K.AndroidTopBarIcon.FlatSharp) == K.AndroidTopBarIcon.FlatSharp) {
+			if ((newTopbarIcon & GlobalState.AndroidTopBarIcon.FlatSharp) == GlobalState.AndroidTopBarIcon.FlatSharp) {
 
 				sharpFlatGO.SetActive (true);
 
@@ -156,10 +156,10 @@ public class AndroidTopBarManager : MonoBehaviour
 
 	IEnumerator BlockTopBar () {
 
-		// This blocks input on the bar for K.A seconds after each update.
+		// This blocks input on the bar for Constants.BUTTON_WAIT_TIME seconds after each update.
 		blocker.SetActive (true);
 
-		yield return new WaitForSeconds (K.A);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 
 		blocker.SetActive (false);
 

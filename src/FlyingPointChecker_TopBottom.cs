@@ -30,8 +30,8 @@ public class FlyingPointChecker_TopBottom : MonoBehaviour
 		// neither Tuner nor None.
 		yield return new WaitForSeconds(2.0f);
 		
-		if ((GUIStarterAndLoader.currentMenu != K.MainScreens.Tuner) &&
-		    (GUIStarterAndLoader.currentMenu != K.MainScreens.None))
+		if ((GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Tuner) &&
+		    (GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.None))
 		{
 			Destroy(this);
 		}

@@ -90,8 +90,8 @@ public class FlyingPoint_DP : MonoBehaviour
 	{
 		yield return new WaitForSeconds(2.0f);
 		
-		if ((GUIStarterAndLoader.currentMenu != K.MainScreens.Tuner) &&
-		    (GUIStarterAndLoader.currentMenu != K.MainScreens.None))
+		if ((GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Tuner) &&
+		    (GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.None))
 		{
 			Destroy(this);
 		}

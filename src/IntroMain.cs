@@ -63,13 +63,13 @@ public class IntroMain : MonoBehaviour
 
 		if(I.C())
 		{
-			allowDescription.text = C.G("slide4_allowText");
-			allowButtonText.text = C.G("slide4_allowButton");
+			allowDescription.text = Localization.Get("slide4_allowText");
+			allowButtonText.text = Localization.Get("slide4_allowButton");
 		}
 		else
 		{
 			allowDescription.text = string.Empty;
-			allowButtonText.text = C.G("slide4_start");
+			allowButtonText.text = Localization.Get("slide4_start");
 		}
 
 		slideAnimation[0].Play("Slide1");

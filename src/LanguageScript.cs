@@ -25,20 +25,20 @@ public class LanguageScript : MonoBehaviour {
 			case "Korean" : 
 			case "Portuguese" : 
 			case "Italian" : 
-				C.LoadLocalization (Resources.Load<TextAsset >("Localization/" + lang));
-				C.language = lang;
+				Localization.LoadLocalization (Resources.Load<TextAsset >("Localization/" + lang));
+				Localization.language = lang;
 				break;	
 			// All Chinese variants share one file.
 			case "Chinese":
 			case "ChineseSimplified":
 			case "ChineseTraditional":
-				C.LoadLocalization (Resources.Load<TextAsset >("Localization/Chinese"));
-				C.language = "Chinese";
+				Localization.LoadLocalization (Resources.Load<TextAsset >("Localization/Chinese"));
+				Localization.language = "Chinese";
 				break;			
 			// Any other system language falls back to English.
 			default:
-				C.LoadLocalization (Resources.Load<TextAsset >("Localization/English"));
-				C.language = "English";
+				Localization.LoadLocalization (Resources.Load<TextAsset >("Localization/English"));
+				Localization.language = "English";
 				break;
 		}
 	}

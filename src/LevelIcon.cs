@@ -28,11 +28,11 @@ public class LevelIcon : MonoBehaviour
 
 			// Bands: 0-5 Beginner, 6-10 Intermediate, 11 and up Advanced.
 			if(realLevel <= 5)
-				difficultyText.text = C.G("Beginner");
+				difficultyText.text = Localization.Get("Beginner");
 			else if(realLevel <= 10)
-				difficultyText.text = C.G("Intermediate");
+				difficultyText.text = Localization.Get("Intermediate");
 			else
-				difficultyText.text = C.G("Advanced");
+				difficultyText.text = Localization.Get("Advanced");
 		}
 	}
 }

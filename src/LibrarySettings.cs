@@ -28,7 +28,7 @@ public class LibrarySettings : MonoBehaviour
 	public static event LibrarySettings_Callback<float> OnChangeFingering;
 	public static event LibrarySettings_Callback<float> OnChangeRotation;
 	public static event LibrarySettings_Callback<TuningsAndInstruments.Instrument> OnChangeInstrument;
-	public static event LibrarySettings_Callback<string, K.AndroidTopBarIcon> OnChangeStatusOfTopBar;
+	public static event LibrarySettings_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 	
 	private CanvasGroup rootCanvasGroup;
 	
@@ -76,7 +76,7 @@ public class LibrarySettings : MonoBehaviour
 	void OnDisable()
 	{
 		// Disabling the panel always clears the secondary menu, whatever opened it.
-		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.None;
+		GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.None;
 	}
 	
 	void iOSBackButtonPressed()
@@ -87,13 +87,13 @@ public class LibrarySettings : MonoBehaviour
 	{
 		// Every settings panel listens to the same SettingsButton.OnReady, so each one checks it
 		// belongs to the current main screen before opening.
-		if (GUIStarterAndLoader.currentMenu != K.MainScreens.Library)
+		if (GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Library)
 			return;
 		
 		if (!gameObject.activeSelf)
 			gameObject.SetActive(true);
 		
-		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.Library_Settings;
+		GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.Library_Settings;
 		rootCanvasGroup.alpha = 1.0f;
 
 		androidAnimation.Play("AnimateSettings_Android");
@@ -154,7 +154,7 @@ public class LibrarySettings : MonoBehaviour
 		
 		// The top bar is restored before the instrument event, and OnCloseSettings fires last.
 		if (OnChangeStatusOfTopBar != null)
-			OnChangeStatusOfTopBar("libraryTitle", K.AndroidTopBarIcon.Gear | K.AndroidTopBarIcon.FlatSharp);
+			OnChangeStatusOfTopBar("libraryTitle", GlobalState.AndroidTopBarIcon.Gear | GlobalState.AndroidTopBarIcon.FlatSharp);
 		
 		iconGuitar.SetActive(true);
 		iconUkulele.SetActive(false);			
@@ -175,7 +175,7 @@ public class LibrarySettings : MonoBehaviour
 		yield return new WaitForSeconds(K.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
 
 		if (OnChangeStatusOfTopBar != null)
-			OnChangeStatusOfTopBar("libraryTitle", K.AndroidTopBarIcon.Gear | K.AndroidTopBarIcon.FlatSharp);
+			OnChangeStatusOfTopBar("libraryTitle", GlobalState.AndroidTopBarIcon.Gear | GlobalState.AndroidTopBarIcon.FlatSharp);
 
 		iconUkulele.SetActive(true);
 		iconGuitar.SetActive(false);

@@ -64,7 +64,7 @@ public class LocalizeUGUI : MonoBehaviour
         if (!string.IsNullOrEmpty(key))
         {
             
-            value = C.G(key);
+            value = Localization.Get(key);
         }
     }
 }

@@ -9,7 +9,7 @@ using System.Collections;
 public class MainMenuButton_Android : MonoBehaviour 
 {
 	public Animation buttonAnimation;
-	public MainScreens buttonName = MainScreens.None;
+	public GlobalState.MainScreens buttonName = GlobalState.MainScreens.None;
 	public Text text;
 	public Image image;
 
@@ -19,10 +19,10 @@ public class MainMenuButton_Android : MonoBehaviour
 	public LayoutElement element;
 
 	public delegate void MainMenu_Callback<T>(T parameter1);
-	public static event MainMenu_Callback<MainScreens> OnPressed;
+	public static event MainMenu_Callback<GlobalState.MainScreens> OnPressed;
 
 	public delegate void MainMenu_Callback<S, T>(S parameter1, T parameter2);
-	public static event MainMenu_Callback<string, AndroidTopBarIcon> OnChangeStatusOfTopBar;
+	public static event MainMenu_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 
 
 	//-------------------------------------------------------------------------------
@@ -31,12 +31,12 @@ public class MainMenuButton_Android : MonoBehaviour
 	{
 		// Songs is shown only when I.B() is true and Shop only when it is false; other buttons
 		// keep their scene state.
-		if(buttonName == MainScreens.Songs)
+		if(buttonName == GlobalState.MainScreens.Songs)
 		{
 			if(!I.B())
 				gameObject.SetActive(false);
 		}
-		else if(buttonName == MainScreens.Shop)
+		else if(buttonName == GlobalState.MainScreens.Shop)
 		{
 			if(!I.B())
 				gameObject.SetActive(true);
@@ -103,7 +103,7 @@ public class MainMenuButton_Android : MonoBehaviour
 		yield return new WaitForEndOfFrame();
 		yield return new WaitForEndOfFrame();
 
-		if(buttonName == MainScreens.Tuner)
+		if(buttonName == GlobalState.MainScreens.Tuner)
 			Pressed();
 	}
 
@@ -114,28 +114,28 @@ public class MainMenuButton_Android : MonoBehaviour
 		string flurry = string.Empty;
 		switch(buttonName)
 		{
-			case MainScreens.Games:
+			case GlobalState.MainScreens.Games:
 				flurry = "Games";
 				break;
-			case MainScreens.Library:
+			case GlobalState.MainScreens.Library:
 				flurry = "Library";
 				break;
-			case MainScreens.Metronome:
+			case GlobalState.MainScreens.Metronome:
 				flurry = "Metronome";
 				break;
-			case MainScreens.Shop:
+			case GlobalState.MainScreens.Shop:
 				flurry = "Shop";
 				break;
-			case MainScreens.Songs:
+			case GlobalState.MainScreens.Songs:
 				flurry = "Songs";
 				break;
-			case MainScreens.Tools:
+			case GlobalState.MainScreens.Tools:
 				flurry = "Tools";
 				break;
-			case MainScreens.Tuner:
+			case GlobalState.MainScreens.Tuner:
 				flurry = "Tuner";
 				break;
-			case MainScreens.Privaren:
+			case GlobalState.MainScreens.Privaren:
 				flurry = "Privaren";
 				break;
 		}
@@ -147,21 +147,21 @@ public class MainMenuButton_Android : MonoBehaviour
 		{
 			switch(buttonName)
 			{
-				case MainScreens.Metronome:
-				case MainScreens.Shop:
-					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.ThreeDots);
+				case GlobalState.MainScreens.Metronome:
+				case GlobalState.MainScreens.Shop:
+					OnChangeStatusOfTopBar(string.Empty, GlobalState.AndroidTopBarIcon.ThreeDots);
 					break;
-				case MainScreens.Library:
-					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.Gear | AndroidTopBarIcon.FlatSharp);
+				case GlobalState.MainScreens.Library:
+					OnChangeStatusOfTopBar(string.Empty, GlobalState.AndroidTopBarIcon.Gear | GlobalState.AndroidTopBarIcon.FlatSharp);
 					break;
-				case MainScreens.Tuner:
-					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.Gear);
+				case GlobalState.MainScreens.Tuner:
+					OnChangeStatusOfTopBar(string.Empty, GlobalState.AndroidTopBarIcon.Gear);
 					break;
-				case MainScreens.Games:
-				case MainScreens.Tools:
-				case MainScreens.Privaren:
-				case MainScreens.Songs:
-					OnChangeStatusOfTopBar(string.Empty, AndroidTopBarIcon.None);
+				case GlobalState.MainScreens.Games:
+				case GlobalState.MainScreens.Tools:
+				case GlobalState.MainScreens.Privaren:
+				case GlobalState.MainScreens.Songs:
+					OnChangeStatusOfTopBar(string.Empty, GlobalState.AndroidTopBarIcon.None);
 					break;
 			}
 		}
@@ -172,7 +172,7 @@ public class MainMenuButton_Android : MonoBehaviour
 
 	//-------------------------------------------------------------------------------
 
-	void ProcessPressed(MainScreens screen)
+	void ProcessPressed(GlobalState.MainScreens screen)
 	{
 		if(screen == buttonName)
 			Activate();

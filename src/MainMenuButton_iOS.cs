@@ -7,13 +7,13 @@ using System.Collections;
 /// </summary>
 public class MainMenuButton_iOS : MonoBehaviour 
 {
-	public MainScreens buttonName = MainScreens.None;
+	public GlobalState.MainScreens buttonName = GlobalState.MainScreens.None;
 
 	public Animation animationTools;
 	bool toolsActive;
 
 	public delegate void MainMenu_Callback<T>(T parameter);
-	public static event MainMenu_Callback<MainScreens> OnPressed;
+	public static event MainMenu_Callback<GlobalState.MainScreens> OnPressed;
 
 
 	//-------------------------------------------------------------------------------
@@ -23,14 +23,14 @@ public class MainMenuButton_iOS : MonoBehaviour
 		// Metronome, Library and Shop buttons are always hidden on this layout.
 		switch(buttonName)
 		{
-			case MainScreens.Metronome:
-			case MainScreens.Library:
+			case GlobalState.MainScreens.Metronome:
+			case GlobalState.MainScreens.Library:
 				gameObject.SetActive(false);
 				break;
-			case MainScreens.Shop:
+			case GlobalState.MainScreens.Shop:
 				gameObject.SetActive(false);
 				break;
-			case MainScreens.Songs:
+			case GlobalState.MainScreens.Songs:
 				break;
 		}
 
@@ -42,7 +42,7 @@ public class MainMenuButton_iOS : MonoBehaviour
 	void Start()
 	{
 		// Tuner is selected at startup.
-		if(buttonName == MainScreens.Tuner)
+		if(buttonName == GlobalState.MainScreens.Tuner)
 			Pressed();
 	}
 
@@ -63,12 +63,12 @@ public class MainMenuButton_iOS : MonoBehaviour
 
 	//-------------------------------------------------------------------------------
 
-	void ProcessPressed(MainScreens screen)
+	void ProcessPressed(GlobalState.MainScreens screen)
 	{
 		switch(screen)
 		{
-			case MainScreens.Tools:
-				if(buttonName == MainScreens.Tools)
+			case GlobalState.MainScreens.Tools:
+				if(buttonName == GlobalState.MainScreens.Tools)
 				{
 					if(toolsActive)
 						CloseTools();
@@ -78,9 +78,9 @@ public class MainMenuButton_iOS : MonoBehaviour
 				break;
 			// Metronome and Library are reached through Tools, so the Tools button stays
 			// highlighted and its panel closes.
-			case MainScreens.Metronome:
-			case MainScreens.Library:
-				if(buttonName == MainScreens.Tools)
+			case GlobalState.MainScreens.Metronome:
+			case GlobalState.MainScreens.Library:
+				if(buttonName == GlobalState.MainScreens.Tools)
 				{
 					Activate();
 					CloseTools();
@@ -97,7 +97,7 @@ public class MainMenuButton_iOS : MonoBehaviour
 					Deactivate();
 
 				// Choosing any other screen also closes an open Tools panel.
-				if(toolsActive && buttonName == MainScreens.Tools)
+				if(toolsActive && buttonName == GlobalState.MainScreens.Tools)
 					CloseTools();
 				break;
 		}

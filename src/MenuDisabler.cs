@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class MenuDisabler : MonoBehaviour {
 
-	public K.SecondaryScreens secondaryScreen;
+	public GlobalState.SecondaryScreens secondaryScreen;
 
 	void Awake () {
 		// The events are static, so they must be unsubscribed in OnDestroy. Otherwise they keep
@@ -19,9 +19,9 @@ public class MenuDisabler : MonoBehaviour {
 		GUIStarterAndLoader.OnCloseOneScreen -= ProcessIt;
 	}
 	
-	private void ProcessIt(K.SecondaryScreens screenName){
+	private void ProcessIt(GlobalState.SecondaryScreens screenName){
 		// A None request closes nothing, even on menus set to None.
-		if(screenName == K.SecondaryScreens.None )
+		if(screenName == GlobalState.SecondaryScreens.None )
 			return;
 		
 		if(secondaryScreen == screenName)

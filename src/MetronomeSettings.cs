@@ -17,7 +17,7 @@ public class MetronomeSettings : MonoBehaviour
 	public static event MetronomeSettings_Callback<int> OnMetronomeSettingsPressed;
 	
 	public delegate void MetronomeSettings_Callback<S, T>(S parameter1, T parameter2);
-	public static event MetronomeSettings_Callback<string, K.AndroidTopBarIcon> OnChangeStatusOfTopBar;
+	public static event MetronomeSettings_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 
 	private CanvasGroup rootCanvasGroup;
 	
@@ -46,7 +46,7 @@ public class MetronomeSettings : MonoBehaviour
 
 	void OnDisable()
 	{
-		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.None;
+		GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.None;
 	}
 	
 	void iOSBackButtonPressed()
@@ -55,13 +55,13 @@ public class MetronomeSettings : MonoBehaviour
 	
 	void StartAnimation()
 	{
-		if (GUIStarterAndLoader.currentMenu != K.MainScreens.Metronome)
+		if (GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Metronome)
 			return;
 		
 		if (!gameObject.activeSelf)
 			gameObject.SetActive(true);
 		
-		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.Metronome_Settings;
+		GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.Metronome_Settings;
 		rootCanvasGroup.alpha = 1.0f;
 
 		androidAnimation.Play("AnimateSettings_Android");
@@ -86,7 +86,7 @@ public class MetronomeSettings : MonoBehaviour
 			// event fires before OnCloseSettings.
 			yield return new WaitForSeconds(K.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
 			if (OnChangeStatusOfTopBar != null)
-				OnChangeStatusOfTopBar("metronomeTitle", K.AndroidTopBarIcon.ThreeDots);
+				OnChangeStatusOfTopBar("metronomeTitle", GlobalState.AndroidTopBarIcon.ThreeDots);
 			if (OnMetronomeSettingsPressed != null)
 				OnMetronomeSettingsPressed(A);
 			if (OnCloseSettings != null)

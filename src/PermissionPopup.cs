@@ -71,7 +71,7 @@ public class PermissionPopup : MonoBehaviour {
 	}
 
 	IEnumerator ClosePopupCoroutine () {
-		yield return new WaitForSeconds (K.A);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 		Close ();
 	}
 
@@ -96,7 +96,7 @@ public class PermissionPopup : MonoBehaviour {
 	}
 	
 	IEnumerator OpenSettingsCoroutine () {
-		yield return new WaitForSeconds (K.A);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 		NoodlePermissionGranter.OpenSettingsAndroid ();
 	}
 }

@@ -50,10 +50,10 @@ public class PopupsWindow : MonoBehaviour
 
 		if(show)
 		{
-			popupTransform.Find("Title").GetComponent<Text>().text = C.G(title);
+			popupTransform.Find("Title").GetComponent<Text>().text = Localization.Get(title);
 			// Empty text keeps the body text from the last time it was shown.
 			if(text != string.Empty)
-				popupTransform.Find("Text").GetComponent<Text>().text = C.G(text);
+				popupTransform.Find("Text").GetComponent<Text>().text = Localization.Get(text);
 		}
 	}
 

@@ -77,7 +77,7 @@ public class ScrollViewAnimator_Receiver : MonoBehaviour
 
 	//-------------------------------------------------------------------------------
 
-	void ShowSS(SecondaryScreens ss)
+	void ShowSS(GlobalState.SecondaryScreens ss)
 	{
 		// The screen argument is unused; closing any screen shows the bar.
 		if(isTopBar)

@@ -70,7 +70,7 @@ public class SettingsButton : MonoBehaviour
 
 		// While the metronome settings are shown, pressing again closes them instead of opening
 		// settings.
-		if (GUIStarterAndLoader.currentSecondaryMenu == K.SecondaryScreens.Metronome_Settings)
+		if (GUIStarterAndLoader.currentSecondaryMenu == GlobalState.SecondaryScreens.Metronome_Settings)
 				{
 				   Close();
 				   return;

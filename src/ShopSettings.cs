@@ -37,7 +37,7 @@ public class ShopSettings : MonoBehaviour
     /// </summary>
     void OnDisable()
     {
-        GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.None;
+        GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.None;
 
     }
 
@@ -47,7 +47,7 @@ public class ShopSettings : MonoBehaviour
 
     void StartAnimation()
     {
-        if (GUIStarterAndLoader.currentMenu != K.MainScreens.Shop)
+        if (GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Shop)
             return;
 
         // The ready event can arrive while this object is inactive, so it is activated before the
@@ -55,7 +55,7 @@ public class ShopSettings : MonoBehaviour
         if (!gameObject.activeSelf)
             gameObject.SetActive(true);
 
-        GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.Shop_Settings;
+        GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.Shop_Settings;
 
         rootCanvasGroup.alpha = 1;
         androidAnimation.Play("AnimateSettings_Android");
@@ -69,8 +69,8 @@ public class ShopSettings : MonoBehaviour
 
     IEnumerator PressedCoroutine()
     {
-        // Waits K.A seconds before raising the events; restore always fires before close.
-        yield return new WaitForSeconds(K.A);
+        // Waits Constants.BUTTON_WAIT_TIME seconds before raising the events; restore always fires before close.
+        yield return new WaitForSeconds(Constants.BUTTON_WAIT_TIME);
         if (OnRestorePressed != null) OnRestorePressed();
         if (OnCloseSettings != null) OnCloseSettings();
     }

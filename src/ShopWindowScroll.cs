@@ -205,7 +205,7 @@ public class ShopWindowScroll : MonoBehaviour
             {
                 if (String.IsNullOrEmpty(ShopWindow.shopText))
                 {
-                    loadingText.text = C.G("loadingText");
+                    loadingText.text = Localization.Get("loadingText");
                 }
                 else
                 {
@@ -214,7 +214,7 @@ public class ShopWindowScroll : MonoBehaviour
             }
             else
             {
-                loadingText.text = C.G("NoInternetTitle");
+                loadingText.text = Localization.Get("NoInternetTitle");
             }
         }
         else

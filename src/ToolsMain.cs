@@ -6,8 +6,8 @@ public class ToolsMain : MonoBehaviour {
 	public delegate void ToolsMenu_Callback <T> (T parameter);
 	public delegate void ToolsMenu_Callback <S, T> (S parameter1, T parameter2);
 	
-	public static event ToolsMenu_Callback<K.MainScreens> OnPressed;
-	public static event ToolsMenu_Callback<string, K.AndroidTopBarIcon> OnChangeStatusOfTopBar;
+	public static event ToolsMenu_Callback<GlobalState.MainScreens> OnPressed;
+	public static event ToolsMenu_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 		
 	
 	public void LibraryPressed () {
@@ -15,17 +15,17 @@ public class ToolsMain : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// The top bar is updated at once, and the screen switch is raised only after the K.A delay.
+	/// The top bar is updated at once, and the screen switch is raised only after the Constants.BUTTON_WAIT_TIME delay.
 	/// </summary>
 	IEnumerator LibraryCoroutine () {
 		
 		if (OnChangeStatusOfTopBar != null)
-			OnChangeStatusOfTopBar ("libraryTitle", K.AndroidTopBarIcon.Gear | K.AndroidTopBarIcon.FlatSharp);
+			OnChangeStatusOfTopBar ("libraryTitle", GlobalState.AndroidTopBarIcon.Gear | GlobalState.AndroidTopBarIcon.FlatSharp);
 
-		yield return new WaitForSeconds (K.A);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 		
 		if (OnPressed != null)
-			OnPressed (K.MainScreens.Library);
+			OnPressed (GlobalState.MainScreens.Library);
 	}
 	
 	public void MetronomePressed () {
@@ -35,11 +35,11 @@ public class ToolsMain : MonoBehaviour {
 	IEnumerator MetronomeCoroutine () {
 		
 		if (OnChangeStatusOfTopBar != null)
-			OnChangeStatusOfTopBar ("metronomeTitle", K.AndroidTopBarIcon.ThreeDots);
+			OnChangeStatusOfTopBar ("metronomeTitle", GlobalState.AndroidTopBarIcon.ThreeDots);
 
-		yield return new WaitForSeconds (K.A);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 		
 		if (OnPressed != null)
-			OnPressed (K.MainScreens.Metronome);
+			OnPressed (GlobalState.MainScreens.Metronome);
 	}
 }

@@ -91,7 +91,7 @@ public class TunerSettings : MonoBehaviour
 	/// </summary>
 	private void OnDisable()
 	{
-		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.None;
+		GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.None;
 		rootCanvasGroup.alpha = 0f;
 	}
 	
@@ -127,7 +127,7 @@ public class TunerSettings : MonoBehaviour
 	private void StartAnimation()
 	{
 		// The ready signal is ignored unless the Tuner main screen is current.
-		if(GUIStarterAndLoader.currentMenu != K.MainScreens.Tuner) return;
+		if(GUIStarterAndLoader.currentMenu != GlobalState.MainScreens.Tuner) return;
 		if(!gameObject.activeSelf)
 		{
 			gameObject.SetActive(true);
@@ -138,7 +138,7 @@ public class TunerSettings : MonoBehaviour
 		// it.
 		if(!GUIStarterAndLoader.openSecondScreenInSettings)
 		{
-			GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.Tuner_Settings_FirstScreen;
+			GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.Tuner_Settings_FirstScreen;
 			tuningCanvas.SetActive(false);
 			headCanvas.SetActive(false);
 			conventionCanvas.SetActive(false);
@@ -150,7 +150,7 @@ public class TunerSettings : MonoBehaviour
 		}
 		else
 		{
-			GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.Tuner_Settings_Top3AndInstruments;
+			GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.Tuner_Settings_Top3AndInstruments;
 			tuningCanvas.SetActive(true);
 			headCanvas.SetActive(false);
 			conventionCanvas.SetActive(false);
@@ -172,7 +172,7 @@ public class TunerSettings : MonoBehaviour
 	private void ChangeTuningName()
 	{
 		string string0 = GuitarTunaSettings.GetString("T0", string.Empty);
-		nameTuning.text = C.Get("tuningName") + " " + C.Get(string0.Substring(4, string0.Length-4));
+		nameTuning.text = Localization.Get("tuningName") + " " + Localization.Get(string0.Substring(4, string0.Length-4));
 	}
 
 	/// <summary>
@@ -183,7 +183,7 @@ public class TunerSettings : MonoBehaviour
 	{
 		switch(GUIStarterAndLoader.currentSecondaryMenu)
 		{
-		case K.SecondaryScreens.Tuner_Settings_Top3AndInstruments:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Top3AndInstruments:
 			if(GUIStarterAndLoader.openSecondScreenInSettings)
 			{
 				StartCoroutine(ClosePressed());
@@ -193,18 +193,18 @@ public class TunerSettings : MonoBehaviour
 				ToSettingsPressed();
 			}
 			break;
-		case K.SecondaryScreens.Tuner_Settings_Headstock:
-		case K.SecondaryScreens.Tuner_Settings_Convention:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Headstock:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Convention:
 			ToSettingsPressed();
 			break;
-		case K.SecondaryScreens.Tuner_Settings_License:
+		case GlobalState.SecondaryScreens.Tuner_Settings_License:
 			FromLicensePressed();
 			break;
-		case K.SecondaryScreens.Tuner_Settings_SelectedInstruments:
-		case K.SecondaryScreens.Tuner_Settings_CustomTunings:
+		case GlobalState.SecondaryScreens.Tuner_Settings_SelectedInstruments:
+		case GlobalState.SecondaryScreens.Tuner_Settings_CustomTunings:
 			FromCustomPressed();
 			break;
-		case K.SecondaryScreens.Tuner_Settings_FirstScreen:
+		case GlobalState.SecondaryScreens.Tuner_Settings_FirstScreen:
 			StartCoroutine(ClosePressed());
 			break;
 		}
@@ -369,7 +369,7 @@ public class TunerSettings : MonoBehaviour
 	/// </summary>
 	private void SetCalibrateText()
 	{
-		calibrateText.text = SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz+" "+C.Get("Hz");
+		calibrateText.text = SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz+" "+Localization.Get("Hz");
 		// The reset button is shown only when the pitch differs from the 440 Hz default.
 		if(SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz != 440)
 		{
@@ -442,28 +442,28 @@ public class TunerSettings : MonoBehaviour
 	/// The top-bar title is set right away, but the top bar is shown and currentSecondaryMenu is
 	/// updated only after 0.1 s. A back press within that window is handled as the previous screen.
 	/// </summary>
-	IEnumerator ChangeSettings(K.SecondaryScreens A)
+	IEnumerator ChangeSettings(GlobalState.SecondaryScreens A)
 	{
 		switch(A)
 		{
-		case K.SecondaryScreens.Tuner_Settings_FirstScreen:
+		case GlobalState.SecondaryScreens.Tuner_Settings_FirstScreen:
 			if(OnChangeStatusOfTopBar != null)
-				OnChangeStatusOfTopBar("settingsMenu", K.AndroidTopBarIcon.None);
+				OnChangeStatusOfTopBar("settingsMenu", GlobalState.AndroidTopBarIcon.None);
 			break;
-		case K.SecondaryScreens.Tuner_Settings_CustomTunings:
-		case K.SecondaryScreens.Tuner_Settings_SelectedInstruments:
-		case K.SecondaryScreens.Tuner_Settings_Top3AndInstruments:
+		case GlobalState.SecondaryScreens.Tuner_Settings_CustomTunings:
+		case GlobalState.SecondaryScreens.Tuner_Settings_SelectedInstruments:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Top3AndInstruments:
 			if(OnChangeStatusOfTopBar != null)
-				OnChangeStatusOfTopBar("tuningList", K.AndroidTopBarIcon.None);
+				OnChangeStatusOfTopBar("tuningList", GlobalState.AndroidTopBarIcon.None);
 			break;
-		case K.SecondaryScreens.Tuner_Settings_Headstock:
-		case K.SecondaryScreens.Tuner_Settings_Convention:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Headstock:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Convention:
 			if(OnChangeStatusOfTopBar != null)
-				OnChangeStatusOfTopBar("headList", K.AndroidTopBarIcon.None);
+				OnChangeStatusOfTopBar("headList", GlobalState.AndroidTopBarIcon.None);
 			break;
-		case K.SecondaryScreens.Tuner_Settings_License:
+		case GlobalState.SecondaryScreens.Tuner_Settings_License:
 			if(OnChangeStatusOfTopBar != null)
-				OnChangeStatusOfTopBar("fontLicenses", K.AndroidTopBarIcon.None);
+				OnChangeStatusOfTopBar("fontLicenses", GlobalState.AndroidTopBarIcon.None);
 			break;
 		}
 
@@ -492,7 +492,7 @@ public class TunerSettings : MonoBehaviour
 		headCanvas.SetActive(false);
 		conventionCanvas.SetActive(false);
 		AnimateFrom1To2Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_Top3AndInstruments));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_Top3AndInstruments));
 	}
 	#endregion TUNINGS
 
@@ -510,7 +510,7 @@ public class TunerSettings : MonoBehaviour
 		tuningCanvas.SetActive(false);
 		conventionCanvas.SetActive(false);
 		AnimateFrom1To2Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_Headstock));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_Headstock));
 	}
 	#endregion HEAD STOCK
 	
@@ -527,13 +527,13 @@ public class TunerSettings : MonoBehaviour
 		yield return new WaitForSeconds(K.TransitionDelay);
 
 		if(OnChangeStatusOfTopBar != null)
-			OnChangeStatusOfTopBar(string.Empty, K.AndroidTopBarIcon.Gear);
+			OnChangeStatusOfTopBar(string.Empty, GlobalState.AndroidTopBarIcon.Gear);
 		
 		if(OnCloseSettings != null)
 			OnCloseSettings();
 			
 		GUIStarterAndLoader.openSecondScreenInSettings = false;
-		GUIStarterAndLoader.currentSecondaryMenu = K.SecondaryScreens.None;
+		GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.None;
 	}
 	#endregion CLOSE
 
@@ -550,13 +550,13 @@ public class TunerSettings : MonoBehaviour
 	{			
 		switch(GUIStarterAndLoader.currentSecondaryMenu)
 		{
-		case K.SecondaryScreens.Tuner_Settings_SelectedInstruments:
-		case K.SecondaryScreens.Tuner_Settings_CustomTunings:
+		case GlobalState.SecondaryScreens.Tuner_Settings_SelectedInstruments:
+		case GlobalState.SecondaryScreens.Tuner_Settings_CustomTunings:
 			rootAnimation.Play("SettingsClose3_iOS");
 			break;			
-		case K.SecondaryScreens.Tuner_Settings_Headstock:
-		case K.SecondaryScreens.Tuner_Settings_Convention:
-		case K.SecondaryScreens.Tuner_Settings_Top3AndInstruments:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Headstock:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Convention:
+		case GlobalState.SecondaryScreens.Tuner_Settings_Top3AndInstruments:
 			instrumentCanvas.SetActive(false);
 			customCanvas.SetActive(false);
 			if(licenseCanvas.activeSelf) licenseCanvas.SetActive(false);
@@ -588,7 +588,7 @@ public class TunerSettings : MonoBehaviour
 		tuningCanvas.SetActive(false);
 		headCanvas.SetActive(false);
 		AnimateFrom1To2Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_Convention));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_Convention));
 	}
 	#endregion CONVENTION
 
@@ -597,7 +597,7 @@ public class TunerSettings : MonoBehaviour
 	{	
 		AnimateFrom2To1Screen();
 		if(licenseCanvas.activeSelf) licenseCanvas.SetActive(false);
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_FirstScreen));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_FirstScreen));
 	}
 	#endregion SETTINGS
 
@@ -608,7 +608,7 @@ public class TunerSettings : MonoBehaviour
 	public void FromLicensePressed()
 	{
 		AnimateFrom3To2Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_Convention));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_Convention));
 	}
 	#endregion LICENSE
 
@@ -616,7 +616,7 @@ public class TunerSettings : MonoBehaviour
 	public void FromCustomPressed()
 	{	
 		AnimateFrom3To2Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_Top3AndInstruments));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_Top3AndInstruments));
 	}
 
 	public void ToCustomPressed()
@@ -625,7 +625,7 @@ public class TunerSettings : MonoBehaviour
 		instrumentCanvas.SetActive(false);
 		if(licenseCanvas.activeSelf) licenseCanvas.SetActive(false);
 		AnimateFrom2To3Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_CustomTunings));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_CustomTunings));
 	}
 	#endregion CUSTOM
 
@@ -636,7 +636,7 @@ public class TunerSettings : MonoBehaviour
 		customCanvas.SetActive(false);
 		if(licenseCanvas.activeSelf) licenseCanvas.SetActive(false);
 		AnimateFrom2To3Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_SelectedInstruments));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_SelectedInstruments));
 	}
 	#endregion INSTRUMENT
 
@@ -647,7 +647,7 @@ public class TunerSettings : MonoBehaviour
 		instrumentCanvas.SetActive(false);
 		customCanvas.SetActive(false);
 		AnimateFrom2To3Screen();
-		StartCoroutine(ChangeSettings(K.SecondaryScreens.Tuner_Settings_License));
+		StartCoroutine(ChangeSettings(GlobalState.SecondaryScreens.Tuner_Settings_License));
 	}
 	#endregion LICENSE
 
@@ -689,6 +689,6 @@ public class TunerSettings : MonoBehaviour
 	public static event TunerSettings_Callback OnShowTopBar;
 	
 	public delegate void TunerSettings_Callback<S, T>(S parameter1, T parameter2);
-	public static event TunerSettings_Callback<string, K.AndroidTopBarIcon> OnChangeStatusOfTopBar;
+	public static event TunerSettings_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 	#endregion DELEGATES
 }

@@ -41,8 +41,8 @@ public class WarningPopup : MonoBehaviour
 
 		if (A)
 				{
-					warningTransform.Find("Title").GetComponent<Text>().text = global::C.G (B);
-					warningTransform.Find("Text").GetComponent<Text>().text = global::C.G (C);
+					warningTransform.Find("Title").GetComponent<Text>().text = global::Localization.Get(B);
+					warningTransform.Find("Text").GetComponent<Text>().text = global::Localization.Get(C);
 				}
 	}
 	public void ClosePopup()
@@ -51,8 +51,8 @@ public class WarningPopup : MonoBehaviour
 	}
 	IEnumerator ClosePopupCoroutine()
 	{
-		// Waits K.A seconds before clearing the tutorial state and hiding.
-		yield return new WaitForSeconds(K.A);
+		// Waits Constants.BUTTON_WAIT_TIME seconds before clearing the tutorial state and hiding.
+		yield return new WaitForSeconds(Constants.BUTTON_WAIT_TIME);
 
 		TutorialScript.tutorialState = TutorialScript.Tutorial.None;
 		ShowWarningWindow(false, string.Empty, string.Empty);
