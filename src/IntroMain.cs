@@ -158,11 +158,11 @@ public class IntroMain : MonoBehaviour
 	{
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("YS_Carousel_Pressed");
 
-		E e = new E();
+		Analytics e = new Analytics();
 
 		if(I.B())
-			e.A(this, "market://details?id=com.appvendor.musicapp", AnalyticsName.INTRO.ToString());
+			e.SendTrackingInfo(this, "market://details?id=com.appvendor.musicapp", AnalyticsName.INTRO.ToString());
 		else
-			e.A(this, "http://www.appvendor.example", AnalyticsName.INTRO.ToString());
+			e.SendTrackingInfo(this, "http://www.appvendor.example", AnalyticsName.INTRO.ToString());
 	}
 }

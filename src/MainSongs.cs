@@ -107,9 +107,9 @@ public class MainSongs : MonoBehaviour {
 		FlurryStuff.Instance.SendToFlurry("SongsButtonClicked"); 
 		Analytics analytics = new Analytics ();
 		if (DeviceTypeUtils.isAndroid()) {
-			analytics.appUrlScheme(this, "market://details?id=com.example.songsapp", AnalyticsName.SONGS.ToString());
+			analytics.SendTrackingInfo(this, "market://details?id=com.example.songsapp", AnalyticsName.SONGS.ToString());
 		}else {
-			analytics.appUrlScheme(this, "http://www.songsapp.example", AnalyticsName.SONGS.ToString());  
+			analytics.SendTrackingInfo(this, "http://www.songsapp.example", AnalyticsName.SONGS.ToString());  
 		}
 	} 
 

@@ -13,11 +13,11 @@ public class PermissionPopup : MonoBehaviour {
 	static GameObject settingsGO;
 	
 	void Awake () {
-		GUIStarterAndLoader.OnEscapePressed_Warning += ClosePopup;
+		GUIStarterAndLoader.OnEscapePressed_Permission += ClosePopup;
 	}
 	
 	void OnDestroy () {
-		GUIStarterAndLoader.OnEscapePressed_Warning -= ClosePopup;
+		GUIStarterAndLoader.OnEscapePressed_Permission -= ClosePopup;
 	}
 
 	/// <summary>

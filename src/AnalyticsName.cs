@@ -1,0 +1,2 @@
+
+public enum AnalyticsName { INTRO, SETTINGS, SONGS }

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public static class DeviceTypeUtils {
+	public static bool isAndroid() {
+		return Application.platform == RuntimePlatform.Android;
+	}
+}

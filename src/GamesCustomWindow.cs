@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class GamesCustomWindow : MonoBehaviour {
+
+	public delegate void GamesCustomWindow_Callback();
+	public delegate void GamesCustomWindow_Callback<T>(T parameter);
+	public delegate void GamesCustomWindow_Callback<S, T>(S parameter1, T parameter2);
+
+	public static event GamesCustomWindow_Callback<GlobalState.SecondaryScreens> OnStartMinigamePressed;
+	public static event GamesCustomWindow_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
+	public static event GamesCustomWindow_Callback OnCloseSettings;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class SetsCustomWindow : MonoBehaviour {
+
+	public delegate void SetsCustomWindow_Callback();
+
+	public static event SetsCustomWindow_Callback OnCloseSettings;
+}

@@ -1,0 +1,5 @@
+
+public static class SongScanner {
+	public static void scanForNewSongs() {
+	}
+}
