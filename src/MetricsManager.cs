@@ -162,12 +162,12 @@ public class MetricsManager : SingletonBehaviour<MetricsManager>{
 			}else if (TuningsAndInstruments.CustomGuitarTuning) {
 				// A custom tuning sends all six notes, so tunings needs at least six entries.
 				FlurryStuff.Instance.SendToFlurry("Alternative Tuning", "Custom",
-				                                  AX.V (tunings [0], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + AX.V (tunings [0]) + " " +
-				                                  AX.V (tunings [1], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + AX.V (tunings [1]) + " " +
-				                                  AX.V (tunings [2], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + AX.V (tunings [2]) + " " +
-				                                  AX.V (tunings [3], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + AX.V (tunings [3]) + " " +
-				                                  AX.V (tunings [4], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + AX.V (tunings [4]) + " " +
-				                                  AX.V (tunings [5], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + AX.V (tunings [5]));
+				                                  Tuner.getNoteNameForNoteIdx (tunings [0], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + Tuner.getOctave4ForNoteIdx (tunings [0]) + " " +
+				                                  Tuner.getNoteNameForNoteIdx (tunings [1], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + Tuner.getOctave4ForNoteIdx (tunings [1]) + " " +
+				                                  Tuner.getNoteNameForNoteIdx (tunings [2], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + Tuner.getOctave4ForNoteIdx (tunings [2]) + " " +
+				                                  Tuner.getNoteNameForNoteIdx (tunings [3], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + Tuner.getOctave4ForNoteIdx (tunings [3]) + " " +
+				                                  Tuner.getNoteNameForNoteIdx (tunings [4], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + Tuner.getOctave4ForNoteIdx (tunings [4]) + " " +
+				                                  Tuner.getNoteNameForNoteIdx (tunings [5], GuitarTunaSettings.Instance.conventionLanguage, GuitarTunaSettings.Instance.ConventionSharp) + "" + Tuner.getOctave4ForNoteIdx (tunings [5]));
 				
 				FlurryStuff.Instance.SendToFlurry("Alternative Tuning", "Tuning", "Custom "+instrument.ToString());
 			}

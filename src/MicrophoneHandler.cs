@@ -16,7 +16,7 @@ public class MicrophoneHandler : SingletonBehaviour<MicrophoneHandler> {
 		UnregisterSingleton ();
 	}
 
-	AX tunerObject;
+	Tuner tunerObject;
 
 	void Update(){
 		// Fetched again on each frame until it is available, so calls made before that throw
@@ -31,89 +31,89 @@ public class MicrophoneHandler : SingletonBehaviour<MicrophoneHandler> {
 	
 	public bool isWelObjectNull(){
 		// Check isTunerObjectNull first, because this also dereferences tunerObject.
-		return tunerObject.aqz == null;
+		return tunerObject.welObject == null;
 	}
 
 	public void SetMode(int mode){
-		tunerObject.D (mode);
+		tunerObject.setModeFollowNormalChromatic (mode);
 	}
 
 	public string GetTuningNoteName(int index, bool sharp){
-		return AX.V (index, 
+		return Tuner.getNoteNameForNoteIdx (index, 
 		             GuitarTunaSettings.Instance.conventionLanguage, 
 		             sharp);
 	}
 
 	public int GetTuningNoteOctave(int index){
-		return tunerObject.P (index);
+		return tunerObject.getCurrentTuningNoteOctave (index);
 	}
 
 	public int CurrentNote(){
-		return tunerObject.A ();
+		return tunerObject.getActiveModeId ();
 	}
 	
 	public int GetNumberOfTuningNotes(){
-		return tunerObject.Q ();
+		return tunerObject.getTuningNoteCount ();
 	}
 	public int GetPossibleWrongStringId(){
-		return tunerObject.M ();
+		return tunerObject.getClosestNoteIndex ();
 	}
 
 	public bool CanTunerHearANote(){
-		return tunerObject.L ();
+		return tunerObject.nowWithinTunablePitchRange ();
 	}
 
 	public bool NotePresent(){
-		return  tunerObject.B();
+		return  tunerObject.isInNote();
 	}
 
 	public void ResetNotePresenceAndCounters(){
-		tunerObject.E();
+		tunerObject.setModeTune();
 	}
 
 	public int CurrentTuningOutputId(){
-		return tunerObject.aqw;
+		return tunerObject.tunerTrailPointsWriteIdx;
 	}
 
 	public int TuningOutputsLength(){
-		return tunerObject.aqy.Length;
+		return tunerObject.tunerTrailPoints.Length;
 	}
 
 	public float GetInTuneRatio(){
-		return tunerObject.H();
+		return tunerObject.getSensitivityRatio();
 	}
 
 	public float TuningOutputs(int i){
-		return tunerObject.aqy[i];
+		return tunerObject.tunerTrailPoints[i];
 	}
 
 	public float FrequencyDifference(){
-		return tunerObject.C();
+		return tunerObject.getCentsLinear();
 	}
 
 	public float HzToMidiNote(float freq){
-		return tunerObject.T(freq);
+		return tunerObject.semitonesAtoAFromFrequency(freq);
 	}
 	
 	public float MidiNoteToHz(int MidiNote){
-		return tunerObject.S(MidiNote);
+		return tunerObject.frequencyFromSemitonesAtoA(MidiNote);
 	}
 
 	public void SetTuningNotes(float[] TuningNotesValues, string[] tuningNotesNames, int[] octave){
-		tunerObject.R (TuningNotesValues, tuningNotesNames, octave);
+		tunerObject.setTuning (TuningNotesValues, tuningNotesNames, octave);
 	}
 
 	public float GetTuningNoteReferenceFrequency(int index){
-		return tunerObject.Q (index);
+		return tunerObject.getCurrentTuningNoteFrequency (index);
 	}
 
 	public void SetTuningMinAndMaxNote(int min, int max){
 		// Needs WelObject to be non-null as well.
-		tunerObject.aqz.b (min, max);
+		tunerObject.welObject.SetTunerNoteRange (min, max);
 	}
 
-	public AY WelObject(){
-		return tunerObject.aqz;
+	public WelEvaluator WelObject(){
+		return tunerObject.welObject;
 	}
    
 }

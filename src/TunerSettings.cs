@@ -414,7 +414,7 @@ public class TunerSettings : MonoBehaviour
 		conventions[(int)SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage].SetActive(false);
 		conventions[A].SetActive(true);
 		PlayerPrefs.SetInt("NamingConvention", A);
-		SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage = (Drasaren.WelEvaluator.AX.Convention)A;
+		SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage = (Drasaren.WelEvaluator.Tuner.Convention)A;
 		if(OnChangeConvention != null) OnChangeConvention();
 		StartCoroutine(ClosePressed());
 	}

@@ -40,7 +40,12 @@ namespace Drasaren.WelEvaluator {
     	percussiveEvent = 6,
     	trainPick = 7,
     	trainPickNull = 8,
-    	trainStrumNull = 9
+    	trainStrumNull = 9,
+    	strum = strumAny,
+    	strumUp = upStrum,
+    	strumDown = downStrum,
+    	mutedStrumDown = mutedStrum,
+    	mutedStrumUp = 10
    };
 
 	public enum BendState

@@ -78,6 +78,7 @@ namespace Drasaren.WelEvaluator
 		private float[] tunerSalience;
 		private float tunerPitch;
 		private float tunerPeakiness;
+		private float tunerPeriodicity;
 		public int salienceBinCount;
 		private float[] noteFrequencies;
 		public Salience salienceAnalyzer;
@@ -1013,7 +1014,7 @@ namespace Drasaren.WelEvaluator
 				// Older correlation decays by 0.99 per call while each new sum is weighted by
 				// about 0.01, so the correlation is a running average over roughly the last
 				// hundred frames.
-				Drasaren.VectorToolsAPI.VectorAPI.Scale(delayCorrelation, 0.99f, delayLagCount);
+				Drasaren.VectorToolsAPI.VectorAPI.MultiplyScalar(delayCorrelation, 0.99f, delayLagCount);
 				int last = micEnvelope.Length - 1;
 				for (int lag = 0; lag < delayLagCount; lag++)
 				{
@@ -1589,6 +1590,7 @@ namespace Drasaren.WelEvaluator
 					}
 				}
 				RunTuner(out tunerPitch, out tunerPeakiness);
+				tunerPeriodicity = ComputeTunerPeriodicity(tunerPitch);
 			}
 			tunerUpdated = bufferFilled;
 			pitch = tunerPitch;
@@ -1763,6 +1765,43 @@ namespace Drasaren.WelEvaluator
 			// write energy and peak into the same frameDatas slots.
 			currentFrameIndex = (currentFrameIndex + 1) % frameDatas.Length;
 			tunerLevelIndex = (tunerLevelIndex + 1) % tunerLevels.Length;
+		}
+
+		/// <summary>
+		/// YIN's aperiodicity of the tuner frame at the period of the pitch: the difference
+		/// function over the energy of both windows, least at the lags next to the period.
+		/// Returned as periodicity (1 less it): 1 for a clean note, 0 for noise or silence.
+		/// </summary>
+		private float ComputeTunerPeriodicity(float pitch)
+		{
+			int period = Mathf.RoundToInt(sampleRate / pitch);
+			int length = tunerFrameSize - period - 1;
+			float aperiodicity = 1f;
+			for (int lag = period - 1; lag <= period + 1; lag++)
+			{
+				float difference = 0f;
+				float energy = 0f;
+				for (int i = 0; i < length; i++)
+				{
+					float d = tunerFrameBuffer[i] - tunerFrameBuffer[i + lag];
+					difference += d * d;
+					energy += tunerFrameBuffer[i] * tunerFrameBuffer[i] + tunerFrameBuffer[i + lag] * tunerFrameBuffer[i + lag];
+				}
+				if (energy > 0f && aperiodicity > difference / energy)
+				{
+					aperiodicity = difference / energy;
+				}
+			}
+			return 1f - aperiodicity;
+		}
+
+		/// <summary>
+		/// The tuner reads this as how clearly its last frame holds a note (larger = clearer), so
+		/// it gives the periodicity computed with that frame.
+		/// </summary>
+		public float getCurrentPureYinAperiodicity()
+		{
+			return tunerPeriodicity;
 		}
 
 		private void ApplyLowNoteBoost(float[] values, float[] frequencies)
@@ -1976,7 +2015,7 @@ namespace Drasaren.WelEvaluator
 		{
 			int eventIndex;
 			int hopStart = (micBufferWriteIndex - hopSize + micBuffer.Length) % micBuffer.Length;
-			float power = Drasaren.VectorToolsAPI.VectorAPI.SumOfSquares(micBuffer, micBuffer.Length, hopStart, hopSize);
+			float power = Drasaren.VectorToolsAPI.VectorAPI.vDSP_sve_Drasaren(micBuffer, micBuffer.Length, hopStart, hopSize);
 			power /= hopSize;
 			elapsedTime += hopSize / sampleRate;
 			float decay;

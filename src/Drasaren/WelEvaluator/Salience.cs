@@ -1,0 +1,186 @@
+using UnityEngine;
+using Dalvolia;
+
+namespace Drasaren.WelEvaluator
+{
+	/// <summary>
+	/// Spectral front end: windowed FFT of a frame and harmonic salience at given frequencies.
+	/// </summary>
+	public class Salience
+	{
+		/// <summary>
+		/// Frame level: sqrt of the half-spectrum energy over the frame length, about RMS / (2 sqrt(frameSize)).
+		/// </summary>
+		public float frameEnergy;
+
+		/// <summary>
+		/// Largest salience of the last frame, on the scale of frameEnergy.
+		/// </summary>
+		public float peakSalience;
+
+		const int harmonicCount = 5;
+		const float harmonicDecay = 0.8f;
+		const int zeroPadding = 4;
+		const float lowestBandFrequency = 62.5f;
+
+		private float sampleRate;
+		private int frameSize;
+		private float[] window;
+		private float threshold = 0f;
+		private float playbackSuppression = 0f;
+		private DalvoliaFFT fft = new DalvoliaFFT();
+		private float[] spectrum;
+		private float[] magnitudes;
+		private float[] bandEnergies;
+		private float brightness;
+
+		public Salience(float micSampleRate, int size)
+		{
+			sampleRate = micSampleRate;
+			frameSize = size;
+			window = new float[frameSize];
+			for (int i = 0; i < frameSize; i++)
+			{
+				window[i] = 0.54f - 0.46f * Mathf.Cos(6.2831855f * i / (frameSize - 1));
+			}
+			spectrum = new float[zeroPadding * frameSize];
+			magnitudes = new float[spectrum.Length / 2];
+			int bandCount = 0;
+			// Octave bands from 62.5 Hz up to the Nyquist frequency.
+			for (float f = lowestBandFrequency; f < sampleRate / 2f; f *= 2f)
+			{
+				bandCount++;
+			}
+			bandEnergies = new float[bandCount];
+		}
+
+		public void SetWindow(float[] newWindow)
+		{
+			window = newWindow;
+		}
+
+		public float[] GetWindow()
+		{
+			return window;
+		}
+
+		public void SetThreshold(float value)
+		{
+			threshold = value;
+		}
+
+		public int GetFeatureCount()
+		{
+			return bandEnergies.Length;
+		}
+
+		public float GetPlaybackSuppression()
+		{
+			return playbackSuppression;
+		}
+
+		/// <summary>
+		/// Spectral centroid of the last frame in Hz.
+		/// </summary>
+		public float GetBrightness()
+		{
+			return brightness;
+		}
+
+		public void GetBandEnergies(ref float[] bands)
+		{
+			if (bands == null || bands.Length != bandEnergies.Length)
+			{
+				bands = new float[bandEnergies.Length];
+			}
+			for (int i = 0; i < bands.Length; i++)
+			{
+				bands[i] = bandEnergies[i];
+			}
+		}
+
+		/// <summary>
+		/// Fills output[i] with the harmonic salience at frequencies[i]: the weighted sum of the
+		/// spectral magnitudes at its first harmonics, each read between FFT bins.
+		/// </summary>
+		public void Compute(float[] output, float[] frame, int size, float[] playbackFrame, float[] frequencies, int salienceMode, int playbackMode, int unused)
+		{
+			for (int i = 0; i < spectrum.Length; i++)
+			{
+				spectrum[i] = i < size ? frame[i] * window[i] : 0f;
+			}
+			fft.FFTFloatRealPositive(spectrum, true);
+			// Orthonormal FFT of the padded frame; magnitudes are divided by the frame length.
+			float scale = 1f / size;
+			float energy = 0f;
+			float weightedSum = 0f;
+			float sum = 0f;
+			float binWidth = sampleRate / spectrum.Length;
+			for (int b = 0; b < bandEnergies.Length; b++)
+			{
+				bandEnergies[b] = 0f;
+			}
+			magnitudes[0] = Mathf.Abs(spectrum[0]) * scale;
+			for (int k = 1; k < magnitudes.Length; k++)
+			{
+				float re = spectrum[2 * k];
+				float im = spectrum[2 * k + 1];
+				float power = re * re + im * im;
+				magnitudes[k] = Mathf.Sqrt(power) * scale;
+				energy += power;
+				weightedSum += k * binWidth * magnitudes[k];
+				sum += magnitudes[k];
+				int band = Mathf.FloorToInt(Mathf.Log(k * binWidth / lowestBandFrequency) * Tuner.LOG_TWO_COEFF);
+				if (band >= 0 && band < bandEnergies.Length)
+				{
+					bandEnergies[band] += power * scale * scale;
+				}
+			}
+			for (int b = 0; b < bandEnergies.Length; b++)
+			{
+				bandEnergies[b] = Mathf.Sqrt(bandEnergies[b]);
+			}
+			frameEnergy = Mathf.Sqrt(energy) / size;
+			brightness = sum > 0f ? weightedSum / sum : 0f;
+			for (int k = 0; k < magnitudes.Length; k++)
+			{
+				if (magnitudes[k] < threshold)
+				{
+					magnitudes[k] = 0f;
+				}
+			}
+
+			peakSalience = 0f;
+			for (int i = 0; i < frequencies.Length; i++)
+			{
+				float value = 0f;
+				float weight = 1f;
+				for (int h = 1; h <= harmonicCount; h++)
+				{
+					float position = h * frequencies[i] / binWidth;
+					int bin = Mathf.RoundToInt(position);
+					if (bin < 1 || bin >= magnitudes.Length - 1)
+					{
+						break;
+					}
+					// Parabola through the three bins around the harmonic, read at its position.
+					float offset = position - bin;
+					float left = magnitudes[bin - 1];
+					float centre = magnitudes[bin];
+					float right = magnitudes[bin + 1];
+					float magnitude = centre + 0.5f * offset * (right - left) + 0.5f * offset * offset * (right + left - 2f * centre);
+					if (magnitude > 0f)
+					{
+						value += weight * magnitude;
+					}
+					weight *= harmonicDecay;
+				}
+				output[i] = value;
+				if (peakSalience < value)
+				{
+					peakSalience = value;
+				}
+			}
+		}
+	}
+}
