@@ -1,0 +1,144 @@
+using System;
+using System.IO;
+using Drasaren.WelEvaluator;
+using UnityEngine;
+using Xunit;
+
+public class TunerTests
+{
+	const int rate = 44100;
+
+	static float Tone(float frequency, int n)
+	{
+		float v = 0f;
+		for (int h = 1; h <= 4; h++)
+		{
+			v += (float)Math.Sin(2 * Math.PI * frequency * h * n / rate) / h;
+		}
+		return 0.3f * v;
+	}
+
+	static Tuner NewTuner()
+	{
+		Tuner tuner = new Tuner();
+		tuner.welObject = new WelEvaluator(rate, 0.1f, 0f, 1f, true);
+		return tuner;
+	}
+
+	static void Feed(Tuner tuner, float frequency, float seconds)
+	{
+		float[] chunk = new float[1470];
+		for (int c = 0; c < seconds * 30; c++)
+		{
+			for (int i = 0; i < chunk.Length; i++)
+			{
+				chunk[i] = frequency > 0f ? Tone(frequency, c * chunk.Length + i) : 0f;
+			}
+			tuner.handleTunerInputAudio(chunk, chunk.Length, 1, 0);
+		}
+	}
+
+	[Theory]
+	[InlineData(110f, 1, 0f)]
+	[InlineData(116f, 1, 92f)]
+	[InlineData(329.6f, 5, 0f)]
+	public void MicrophoneHandlerReportsStringAndCentsOfTheMicrophoneTone(float frequency, int stringId, float cents)
+	{
+		EngineHost.Reset();
+		string wav = Path.Combine(Path.GetTempPath(), "tuner-" + frequency + ".wav");
+		using (BinaryWriter w = new BinaryWriter(File.Create(wav)))
+		{
+			int count = 3 * rate;
+			w.Write("RIFF".ToCharArray()); w.Write(36 + 2 * count); w.Write("WAVEfmt ".ToCharArray());
+			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(2 * rate); w.Write((short)2); w.Write((short)16);
+			w.Write("data".ToCharArray()); w.Write(2 * count);
+			for (int n = 0; n < count; n++)
+			{
+				w.Write((short)(Tone(frequency, n) * 32767));
+			}
+		}
+		EngineHost.MicrophoneWav = wav;
+		NoodlePermissionGranter.Granted = true;
+		new GameObject("App", typeof(GuitarTunaInitializer), typeof(MicrophoneHandler));
+		EngineHost.Run(2f);
+
+		MicrophoneHandler handler = MicrophoneHandler.Instance;
+		Assert.True(handler.NotePresent());
+		Assert.Equal(stringId, handler.CurrentNote());
+		Assert.InRange(handler.FrequencyDifference(), cents - 3f, cents + 3f);
+	}
+
+	[Fact]
+	public void SilenceGivesNoNote()
+	{
+		EngineHost.Reset();
+		Tuner tuner = NewTuner();
+		Feed(tuner, 0f, 1f);
+		Assert.False(tuner.isInNote());
+		Assert.Equal(-1, tuner.getActiveModeId());
+	}
+
+	[Fact]
+	public void LockedStringIsReleasedForAnotherSteadyString()
+	{
+		EngineHost.Reset();
+		Tuner tuner = NewTuner();
+		Feed(tuner, 110f, 1f);
+		Assert.Equal(1, tuner.getActiveModeId());
+		Feed(tuner, 196f, 1.5f);
+		Assert.Equal(3, tuner.getActiveModeId());
+	}
+
+	[Fact]
+	public void FixedStringModeNamesTheWrongString()
+	{
+		EngineHost.Reset();
+		Tuner tuner = NewTuner();
+		tuner.setModeFollowNormalChromatic(1);
+		Feed(tuner, 196f, 1f);
+		Assert.Equal(3, tuner.getClosestNoteIndex());
+		Assert.False(tuner.isInNote());
+	}
+
+	[Fact]
+	public void UnsupportedModeLogsTheTunerWarning()
+	{
+		EngineHost.Reset();
+		NewTuner().setModeFollowNormalChromatic(6);
+		Assert.Contains("warning: TUNER MODE 6 NOT SUPPORTED", EngineHost.Trace);
+	}
+
+	[Fact]
+	public void InTuneRatioFillsOnlyWithinSevenCents()
+	{
+		EngineHost.Reset();
+		Tuner tuner = NewTuner();
+		Feed(tuner, 112f, 1.5f);
+		Assert.Equal(0f, tuner.getSensitivityRatio());
+		Feed(tuner, 110f, 1.5f);
+		Assert.Equal(1f, tuner.getSensitivityRatio());
+	}
+
+	[Fact]
+	public void SaliencePeaksAtTheFundamentalOfAHarmonicTone()
+	{
+		EngineHost.Reset();
+		Salience salience = new Salience(rate, 4096);
+		float[] frame = new float[4096];
+		for (int n = 0; n < frame.Length; n++)
+		{
+			frame[n] = Tone(147f, n);
+		}
+		float[] frequencies = new float[35 * 15];
+		for (int i = 0; i < frequencies.Length; i++)
+		{
+			frequencies[i] = 65.406f * Mathf.Pow(2f, i / 180f);
+		}
+		float[] output = new float[frequencies.Length];
+		salience.Compute(output, frame, frame.Length, null, frequencies, 1, -1, 0);
+
+		int peak = Array.IndexOf(output, salience.peakSalience);
+		Assert.InRange(frequencies[peak], 146.5f, 147.5f);
+		Assert.True(salience.frameEnergy > 0f);
+	}
+}
