@@ -1,0 +1,44 @@
+// The host's part: builds the main scene's root that the scripts expect to find (the engine's
+// scene file is not part of this code).
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class MainScene {
+
+	public static GameObject Build() {
+		GameObject managers = new GameObject("Managers");
+		managers.SetActive(false);
+		managers.AddComponent<LanguageScript>();
+		managers.AddComponent<GuitarTunaSettings>();
+		managers.AddComponent<FlurryStuff>();
+		managers.AddComponent<TuningsAndInstruments>();
+		managers.AddComponent<GuitarTunaInitializer>();
+		managers.SetActive(true);
+
+		GameObject canvas = new GameObject("Canvas");
+		canvas.SetActive(false);
+		canvas.AddComponent<RectTransform>();
+		canvas.AddComponent<Canvas>();
+		canvas.AddComponent<CanvasScaler>();
+		GUIStarterAndLoader gui = canvas.AddComponent<GUIStarterAndLoader>();
+		gui.panel_Background = Panel(canvas, "Background");
+		gui.panel_Fullscreen = Panel(canvas, "Fullscreen");
+		gui.panel_1Part = Panel(canvas, "1Part");
+		gui.panel_2Parts_Top = Panel(canvas, "2Parts_Top");
+		gui.panel_2Parts_Bottom = Panel(canvas, "2Parts_Bottom");
+		gui.panel_iOS_MainMenu = Panel(canvas, "iOS_MainMenu");
+		gui.panel_Android_TopMainMenu = Panel(canvas, "Android_TopMainMenu");
+		Panel(gui.panel_Android_TopMainMenu.gameObject, "Empty");
+		gui.panel_Android_BottomMainMenu = Panel(canvas, "Android_BottomMainMenu");
+		gui.panel_Popup = Panel(canvas, "Popup");
+		canvas.SetActive(true);
+		return canvas;
+	}
+
+	private static Transform Panel(GameObject parent, string name) {
+		GameObject panel = new GameObject(name);
+		panel.AddComponent<RectTransform>();
+		panel.transform.SetParent(parent.transform);
+		return panel.transform;
+	}
+}
