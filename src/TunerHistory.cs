@@ -8,6 +8,14 @@ using UnityEngine;
 // Si certifica todas las cuerdas afinadas muestra la ventana del rate o congratz
 public class TunerHistory : MonoBehaviour
 {
+    public delegate void TunerHistory_Callback();
+
+    public static event TunerHistory_Callback OnAllStringsTuned;
+    public static event TunerHistory_Callback OnTunerIsNotBusyToShowPopup;
+    public static event TunerHistory_Callback OnOnceOneStringTuned;
+    public static event TunerHistory_Callback OnDisableAutoButton;
+    public static event TunerHistory_Callback OnEnableAutoButton;
+
     public int activeNote { get; set; }     //atributo de la clase con su get setter, hace referencia a el Tuner.GetActiveNote() que determina que nota es la mas clara en el micrófono
     public int notePressed { get; set; }    //atributo de la clase con su get setter, los valores indican los 12 tonos que se pueden reproducir al dar clic a las shapes de los instrumentos, -1 indica que no se da clic a niguna shape y está en modo "AutoMode" que solo interactua con ActiveNote
     private const float freqDiffSmoothing = 0.5f;
@@ -48,14 +56,6 @@ public class TunerHistory : MonoBehaviour
     //por frames si no escucha nada desactiva la letra en pantalla
     int framesNotHearingAnything = 0;
 
-    //variables para las cajas de texto "Rate" y "Elige YS"
-    int isRate = 0;
-    int tunedYS = 0;
-    int ratePrevious = -1;
-    int tunedPrevious = -1;
-    bool readyToRate = false;
-    bool readyToYSTuned = false;
-
     //Variables de configuración para la grafica
     [SerializeField]
     Color gridColor = new Color32(255, 255, 255, 30); //Color de las lineas blancas de la grafica
@@ -88,6 +88,36 @@ public class TunerHistory : MonoBehaviour
     {
         activeNote = -1;
         stringsTuned = new bool[ 12 ];
+        AutoButton.OnPressed_AutoButton += AutoButtonPressed;
+    }
+
+    void OnDestroy()
+    {
+        AutoButton.OnPressed_AutoButton -= AutoButtonPressed;
+    }
+
+    void AutoButtonPressed()
+    {
+        SetAutoMode( !tunerGUI.autoMode );
+    }
+
+    // Auto mode follows whichever string is heard (notePressed -1). Leaving it fixes the tuner on
+    // the string heard last.
+    void SetAutoMode( bool auto )
+    {
+        tunerGUI.autoMode = auto;
+        if ( auto )
+            notePressed = -1;
+        else if ( notePressed < 0 )
+            notePressed = ( prevActiveNote >= 0 ) ? prevActiveNote : 0;
+
+        if ( tunerObject != null )
+            tunerObject.setModeFollowNormalChromatic( notePressed );
+
+        if ( auto && OnEnableAutoButton != null )
+            OnEnableAutoButton();
+        else if ( !auto && OnDisableAutoButton != null )
+            OnDisableAutoButton();
     }
 
     // Use this for initialization
@@ -103,12 +133,7 @@ public class TunerHistory : MonoBehaviour
         ResetHistoryTex();
         tunerHistoryTex.Apply();
         SignalProcessingInitialization();  //Crea la barra roja, Asigna el mic a TunerAnalyzer, e inicia la lógica del mic
-
-        //read from playerpref before we rate or youtube
-        isRate = PlayerPrefs.GetInt("Rated", 0);
-        tunedYS = PlayerPrefs.GetInt("TunedYS", 0);
-        ratePrevious = PlayerPrefs.GetInt("RatePreviousTime", -5);
-        tunedPrevious = PlayerPrefs.GetInt("TunedPreviousTime", -5);
+        SetAutoMode( tunerGUI.autoMode );
     }
 
     void FixedUpdate()  //Mantiene un update pasivo, que solo se llama cada frame calculado? (90 ms), Redibuja el historial de la grafica, y mantiene la lógica del mic
@@ -126,13 +151,13 @@ public class TunerHistory : MonoBehaviour
             // The warning appears at most once, on the first fixed step, when setup left no tuner.
             if ( tunerObject == null )
             {
-                WarningPopUp.ShowWarningWindow(true,"Error","Mic can not start recording.");
+                WarningPopup.ShowWarningWindow(true,"Error","Mic can not start recording.");
             }
         }
 
         if ( tunerObject != null ) // when tunner is ready
         {
-            activeNote = tunerObject.GetActiveNote(); //activeNote, acomoda la variable activeNote con la variable GetActiveNote de TunerAnalyzer, tiene las opciones de 0 a 12 (tunning simple 0 al 5 // tunning completo 6 al 11)
+            activeNote = tunerObject.getActiveModeId(); //activeNote, acomoda la variable activeNote con la variable GetActiveNote de TunerAnalyzer, tiene las opciones de 0 a 12 (tunning simple 0 al 5 // tunning completo 6 al 11)
 
             // Wrong-string detection has to run before drawing, because drawing reads
             // previousSetWrongStringId.
@@ -156,20 +181,20 @@ public class TunerHistory : MonoBehaviour
                     micRecorder = go.AddComponent<Drasaren.Microphone.MicSignalFeeder>();
                     micRecorder.InitializeMicSignalFeeder();
                     tunerObject = new Drasaren.WelEvaluator.Tuner();
-                    tunerObject.Evaluator = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIChooser>.Instance.d1, SingletonBehaviour<GUIChooser>.Instance.d2, false );
+                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
                     SignalSinkAdd();
                     if ( !micRecorder.IsMicrophoneActiveAndRecording() )
                         micRecorder.StartAudioSignalCapture();
-                    tunerObject.SetTargetNote( -1 );
+                    tunerObject.setModeFollowNormalChromatic( -1 );
                     MicrophoneRecordingKicker mrk = go.AddComponent<MicrophoneRecordingKicker>();
                     mrk.mic = ( micRecorder );
 
                     // Checked after everything has been built, so a null anywhere sends control to
                     // the fallback branch.
-                    if ( mrk == null || micRecorder == null || tunerObject == null || tunerObject.Evaluator == null )
+                    if ( mrk == null || micRecorder == null || tunerObject == null || tunerObject.welObject == null )
                         throw new System.ArgumentNullException( "Mic null!" );
 
-                    tunerObject.Evaluator.StartEvaluation();
+                    tunerObject.welObject.ClearExerciseEvents();
                     Debug.LogWarning( "Android : New mic start" );
                 }
                 catch ( System.Exception ex )
@@ -193,20 +218,20 @@ public class TunerHistory : MonoBehaviour
                         micRecorderOld = go.AddComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
                         micRecorderOld.InitializeMicSignalFeeder();
                         tunerObject = new Drasaren.WelEvaluator.Tuner();
-                        tunerObject.Evaluator = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIChooser>.Instance.d1, SingletonBehaviour<GUIChooser>.Instance.d2, false );
+                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
                         // This path registers the sink directly, because SignalSinkAdd only
                         // handles the newer feeder.
-                        micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.ProcessAudioSignal ), "TunerAnalyser" );
+                        micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.handleTunerInputAudio ), "TunerAnalyser" );
                         if ( !micRecorderOld.IsMicrophoneActiveAndRecording() )
                             micRecorderOld.StartAudioSignalCapture();
-                        tunerObject.SetTargetNote( -1 );
+                        tunerObject.setModeFollowNormalChromatic( -1 );
                         MicrophoneRecordingKickerOld mrk2 = go.AddComponent<MicrophoneRecordingKickerOld>();
                         mrk2.mic = ( micRecorderOld );
 
-                        if ( mrk2 == null || micRecorderOld == null || tunerObject == null || tunerObject.Evaluator == null )
+                        if ( mrk2 == null || micRecorderOld == null || tunerObject == null || tunerObject.welObject == null )
                             throw new System.ArgumentNullException( "Mic null!" );
 
-                        tunerObject.Evaluator.StartLegacyEvaluation();
+                        tunerObject.welObject.ClearExerciseEvents();
                         Debug.LogWarning( "Android : New mic fail, Old mic start" );
                     }
                     catch ( System.Exception ex3 )
@@ -216,7 +241,7 @@ public class TunerHistory : MonoBehaviour
                         Debug.LogWarning( "Android : New and Old mic fail, Bad start" );
                         // When both feeders fail, tunerObject can be left non-null from the last
                         // attempt.
-                        WarningPopUp.ShowWarningWindow( true, "Error - 0N", "Mic can not start recording." ); ;
+                        WarningPopup.ShowWarningWindow( true, "Error - 0N", "Mic can not start recording." ); ;
                     }
                 }
             }
@@ -234,18 +259,18 @@ public class TunerHistory : MonoBehaviour
                     micRecorderOld = go.AddComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
                     micRecorderOld.InitializeMicSignalFeeder();
                     tunerObject = new Drasaren.WelEvaluator.Tuner();
-                    tunerObject.Evaluator = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIChooser>.Instance.d1, SingletonBehaviour<GUIChooser>.Instance.d2, false );
-                    micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.ProcessAudioSignal ), "TunerAnalyser" ); 
+                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
+                    micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.handleTunerInputAudio ), "TunerAnalyser" ); 
                     if ( !micRecorderOld.IsMicrophoneActiveAndRecording() )
                         micRecorderOld.StartAudioSignalCapture();
-                    tunerObject.SetTargetNote( -1 );
+                    tunerObject.setModeFollowNormalChromatic( -1 );
                     MicrophoneRecordingKickerOld mrk = go.AddComponent<MicrophoneRecordingKickerOld>();
                     mrk.mic = ( micRecorderOld );
 
-                    if ( mrk == null || micRecorderOld == null || tunerObject == null || tunerObject.Evaluator == null )
+                    if ( mrk == null || micRecorderOld == null || tunerObject == null || tunerObject.welObject == null )
                         throw new System.ArgumentNullException( "Mic null!" );
 
-                    tunerObject.Evaluator.StartLegacyEvaluation();
+                    tunerObject.welObject.ClearExerciseEvents();
                     Debug.LogWarning( "Android : Old mic start" );
                 }
                 catch ( System.Exception ex )
@@ -267,18 +292,18 @@ public class TunerHistory : MonoBehaviour
                         micRecorder = go.AddComponent<Drasaren.Microphone.MicSignalFeeder>();
                         micRecorder.InitializeMicSignalFeeder();
                         tunerObject = new Drasaren.WelEvaluator.Tuner();
-                        tunerObject.Evaluator = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIChooser>.Instance.d1, SingletonBehaviour<GUIChooser>.Instance.d2, false );
+                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
                         SignalSinkAdd();
                         if ( !micRecorder.IsMicrophoneActiveAndRecording() )
                             micRecorder.StartAudioSignalCapture();
-                        tunerObject.SetTargetNote( -1 );
+                        tunerObject.setModeFollowNormalChromatic( -1 );
                         MicrophoneRecordingKicker mrk2 = go.AddComponent<MicrophoneRecordingKicker>();
                         mrk2.mic = ( micRecorder );
 
-                        if ( mrk2 == null || micRecorder == null || tunerObject == null || tunerObject.Evaluator == null )
+                        if ( mrk2 == null || micRecorder == null || tunerObject == null || tunerObject.welObject == null )
                             throw new System.ArgumentNullException( "Mic null!" );
 
-                        tunerObject.Evaluator.StartEvaluation();
+                        tunerObject.welObject.ClearExerciseEvents();
                         Debug.LogWarning( "Android : Old mic fail, New mic start" );
                     }
                     catch ( System.Exception ex3 )
@@ -286,7 +311,7 @@ public class TunerHistory : MonoBehaviour
                         Debug.LogWarning( "Android : Old mic fail and New mic fail " + ex3 );
 
                         Debug.LogWarning( "Android : Old and New mic fail, Bad start" );
-                        WarningPopUp.ShowWarningWindow( true, "Error - 0O", "Mic can not start recording." ); ;
+                        WarningPopup.ShowWarningWindow( true, "Error - 0O", "Mic can not start recording." ); ;
                     }
                 }
             }
@@ -385,19 +410,19 @@ public class TunerHistory : MonoBehaviour
             return false;
         }
 
-        if ( previousSetWrongStringId < 0 && previousSetWrongStringId > tuningsAndInstruments.HowManyStrings() && notePressed < 0 && notePressed > tuningsAndInstruments.HowManyStrings() )
+        if ( previousSetWrongStringId < 0 || previousSetWrongStringId > tuningsAndInstruments.HowManyStrings() || notePressed < 0 || notePressed > tuningsAndInstruments.HowManyStrings() )
         {
             framesHearingWrongNote = 0;
             return false;
         }
 
         // Compares target frequencies to pick which side the needle is pinned to.
-        return tunerObject.GetStringFrequency( previousSetWrongStringId ) > tunerObject.GetStringFrequency( notePressed );
+        return tunerObject.getCurrentTuningNoteFrequency( previousSetWrongStringId ) > tunerObject.getCurrentTuningNoteFrequency( notePressed );
     }
 
     void UpdateWrongStringDetection()
     {
-        int newWrongNote = tunerObject.GetWrongStringId();
+        int newWrongNote = tunerObject.getClosestNoteIndex();
         // Any change of the reported wrong id restarts the frame count.
         if ( newWrongNote != previousWrongStringId )
         {
@@ -414,13 +439,13 @@ public class TunerHistory : MonoBehaviour
         {
             previousSetWrongStringId = newWrongNote;
         }
-        else if ( tunerObject.IsMagnitudeValid() && tunerObject.IsFrequencyValid() ) // si el valor es menor a 0 en steroides si esta mal y la frecuencia comprobada by ava es valida entonces wrongString es -1
+        else if ( tunerObject.isInNote() && tunerObject.nowWithinTunablePitchRange() ) // si el valor es menor a 0 en steroides si esta mal y la frecuencia comprobada by ava es valida entonces wrongString es -1
         {
             previousSetWrongStringId = -1;
             framesHearingNotes++;
             framesNotHearingAnything = 0;
         }
-        else if ( !tunerObject.IsMagnitudeValid() && !tunerObject.IsFrequencyValid() ) // si el valor es menor a 0 en steroides Y no certifica por magnitude or ava que la frecuencia es valida entonces reset.
+        else if ( !tunerObject.isInNote() && !tunerObject.nowWithinTunablePitchRange() ) // si el valor es menor a 0 en steroides Y no certifica por magnitude or ava que la frecuencia es valida entonces reset.
         {
             previousSetWrongStringId = -1;
             framesNotHearingAnything++;
@@ -439,7 +464,7 @@ public class TunerHistory : MonoBehaviour
             if ( Time.time < soundPlayed )
             {
                 if ( tunerObject != null )
-                    tunerObject.IgnoreInput();
+                    tunerObject.setModeTune();
             }
             else
                 soundPlayed = 0f;
@@ -452,15 +477,15 @@ public class TunerHistory : MonoBehaviour
         int halfBreathingRoom = centerPixel - pixelsOffset;  //tunerHistoryTexBreathingRoom -> Los bordes dle frame
         // HistoryIndex is the next write slot, so the latest sample is one before it. Index 0
         // wraps to the last element.
-        int historyIndex = ( tunerObject.HistoryIndex - 1 ); // iterador del historial de la textura
+        int historyIndex = ( tunerObject.tunerTrailPointsWriteIdx - 1 ); // iterador del historial de la textura
         if ( historyIndex < 0 )
         {
             // The history buffer is treated as a ring.
-            historyIndex = tunerObject.History.Length - 1;
+            historyIndex = tunerObject.tunerTrailPoints.Length - 1;
         }
 
         // Progress is clamped to 0..1 because it drives both bars directly.
-        float barValue = Mathf.Clamp( tunerObject.GetTuningProgress(), 0f, 1f); // se asena tal cual la clase TunerPython con la nueva logica por el software ava
+        float barValue = Mathf.Clamp( tunerObject.getSensitivityRatio(), 0f, 1f); // se asena tal cual la clase TunerPython con la nueva logica por el software ava
 
         //Certifica que la nota es correcta y de ser asi, activa la barra y desactiva el bool sound, de lo contrario certifica que si está presionando la shape y de ser asi asigna sonidos y actualiza la barra con los valores correctos
         if ( barValue >= 0.95f && !sound )
@@ -468,7 +493,8 @@ public class TunerHistory : MonoBehaviour
             if ( !onceOneStringTuned ) // if not once create once and Flurry
             {
                 onceOneStringTuned = true;
-                SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry( "TunedOneString" );
+                if ( OnOnceOneStringTuned != null )
+                    OnOnceOneStringTuned();
             }
 
             // activeNote indexes both stringsTuned (length 12) and the button and peg arrays. It
@@ -476,7 +502,7 @@ public class TunerHistory : MonoBehaviour
             stringsTuned[ activeNote ] = true;
             tunerGUI.stringButtons[ activeNote ].Enable();
             sound = true;
-            if ( !tunerGUI.muteSound )
+            if ( !GuitarTunaSettings.Instance.muteSound )
             {
                 audioSource.playOnAwake = false;
                 audioSource.volume = 1f;
@@ -506,31 +532,8 @@ public class TunerHistory : MonoBehaviour
                         if ( !onceAllStringTuned ) // if not onceAllStringTuned create onceAllStringTuned and Flurry
                         {
                             onceAllStringTuned = true;
-                            SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry( "TunedSuccess" );
-                        }
-                        // Rate prompt rules: not yet rated, online, tutorial finished, at least 3
-                        // sessions, and more than 5 sessions since it was last shown. The stored
-                        // default of -5 lets the first eligible session pass.
-                        if ( !readyToYSTuned && !readyToRate && isRate == 0 && Application.internetReachability != NetworkReachability.NotReachable && tunerGUI.sessionCount >= 3 && ratePrevious + 5 < tunerGUI.sessionCount && TunerGUI.tutorialState == 0 )
-                        {
-                            ratePrevious = tunerGUI.sessionCount;
-                            PlayerPrefs.SetInt( "RatePreviousTime", tunerGUI.sessionCount ); //safe the last time we show it
-                            PlayerPrefs.Save();
-                            readyToRate = true;
-                        }
-                        else if ( !readyToRate && !readyToYSTuned && tunedYS == 0 && Application.internetReachability != NetworkReachability.NotReachable && tunerGUI.sessionCount >= 2 && tunedPrevious + 2 < tunerGUI.sessionCount && TunerGUI.tutorialState == 0 )
-                        {
-                            tunedPrevious = tunerGUI.sessionCount;
-                            if ( tunedPrevious != -5 )
-                            {
-                                PlayerPrefs.SetInt( "TunedPreviousTime", 20000 ); //safe the last time we show it  
-                            }
-                            else
-                            {
-                                PlayerPrefs.SetInt( "TunedPreviousTime", tunerGUI.sessionCount ); //safe the last time we show it                                          
-                            }
-                            PlayerPrefs.Save();
-                            readyToYSTuned = true;
+                            if ( OnAllStringsTuned != null )
+                                OnAllStringsTuned();
                         }
                     }
                 }
@@ -570,9 +573,9 @@ public class TunerHistory : MonoBehaviour
             // Values at or below -9990 mean the history slot has no pitch. The first second after
             // start is skipped too. A detected wrong string forces drawing even without a valid
             // sample.
-            if ( ( tunerObject.History[ historyIndex ] > -9990f && Time.time > 1f ) || updateTuningBar )
+            if ( ( tunerObject.tunerTrailPoints[ historyIndex ] > -9990f && Time.time > 1f ) || updateTuningBar )
             {
-                if ( tunerGUI.proAccuracy )
+                if ( GuitarTunaSettings.Instance.proAccuracy )
                 {
                     midiNotesToEachSide = 1.4f;
                     dividerForCents = 1f;
@@ -583,7 +586,7 @@ public class TunerHistory : MonoBehaviour
                     dividerForCents = 0.1f;
                 }
 
-                float barPosition = Mathf.Clamp( tunerObject.History[ historyIndex ], -1f * midiNotesToEachSide, midiNotesToEachSide );
+                float barPosition = Mathf.Clamp( tunerObject.tunerTrailPoints[ historyIndex ], -1f * midiNotesToEachSide, midiNotesToEachSide );
                 if ( updateTuningBar ) // bar currentPosition ** if we update tunning bar...
                 {
                     // A wrong string pins the needle and trace to the matching edge of the range.
@@ -605,7 +608,7 @@ public class TunerHistory : MonoBehaviour
                 // when the offset is 0.
                 int historyPixelOffset = Mathf.RoundToInt( barPosition / midiNotesToEachSide * halfBreathingRoom + middleColorPixel );
                 historyPixelOffset = Mathf.Clamp( historyPixelOffset, 0, tunerHistoryTexWidth - 1 );
-                int currentCents = (int)tunerObject.GetCents();
+                int currentCents = (int)tunerObject.getSmoothedCents();
                 //invertir los colores de la grafica
                 tunerHistoryTex.SetPixel( historyPixelOffset, historyDrawLineId, colorBarColor );
                 tunerHistoryTex.SetPixel( historyPixelOffset - 1, historyDrawLineId, colorBarColor );
@@ -615,10 +618,10 @@ public class TunerHistory : MonoBehaviour
                     // Whole semitone distance between the pressed string and the detected wrong
                     // string. The int cast comes before the * 100, so the result is always a
                     // multiple of 100. The sign is negative when the wrong string is higher.
-                    currentCents = -1 * (int)( tunerObject.FrequencyToMidi( tunerObject.GetStringFrequency( notePressed ) ) - tunerObject.FrequencyToMidi( tunerObject.GetStringFrequency( previousSetWrongStringId ) ) ) * 100;
+                    currentCents = -1 * (int)( tunerObject.semitonesAtoAFromFrequency( tunerObject.getCurrentTuningNoteFrequency( notePressed ) ) - tunerObject.semitonesAtoAFromFrequency( tunerObject.getCurrentTuningNoteFrequency( previousSetWrongStringId ) ) ) * 100;
                 }
 
-                if ( !tunerGUI.proAccuracy )
+                if ( !GuitarTunaSettings.Instance.proAccuracy )
                 {
                     // The ±7 cent window is shared by the beginner badge here and the direction
                     // arrows below.
@@ -679,15 +682,11 @@ public class TunerHistory : MonoBehaviour
                 {
                     // oncePopup allows at most one popup per instance. The popup is only shown
                     // once the sound has stopped after all strings were tuned.
-                    if ( !oncePopup && readyToRate && !readyToYSTuned )
+                    if ( !oncePopup && allStringsTuned )
                     {
                         oncePopup = true;
-                        tunerGUI.StartRateCor();
-                    }
-                    else if ( !oncePopup && readyToYSTuned && !readyToRate )
-                    {
-                        oncePopup = true;
-                        tunerGUI.StartTunedCoroutine();
+                        if ( OnTunerIsNotBusyToShowPopup != null )
+                            OnTunerIsNotBusyToShowPopup();
                     }
 
                     tunerGUI.letterResize.Default();
@@ -743,7 +742,7 @@ public class TunerHistory : MonoBehaviour
         {
             if ( micRecorder.GetAudioSignalSinkCount() > 0 )
             {
-                micRecorder.RemoveAudioSignalSink( new Drasaren.Microphone.MicSignalFeeder.AudioSignalSink( tunerObject.ProcessAudioSignal ) );
+                micRecorder.RemoveAudioSignalSink( new Drasaren.Microphone.MicSignalFeeder.AudioSignalSink( tunerObject.handleTunerInputAudio ) );
             }
             else
                 Debug.Log( "TunerHistory - Remove - GetAudioSignalSinkCount <= 0" );
@@ -759,7 +758,7 @@ public class TunerHistory : MonoBehaviour
         {
             if ( micRecorder.GetAudioSignalSinkCount() <= 0 )
             {
-                micRecorder.AddAudioSignalSink( new Drasaren.Microphone.MicSignalFeeder.AudioSignalSink( tunerObject.ProcessAudioSignal ) );
+                micRecorder.AddAudioSignalSink( new Drasaren.Microphone.MicSignalFeeder.AudioSignalSink( tunerObject.handleTunerInputAudio ) );
             }
             else
                 Debug.Log( "TunerHistory - Add - GetAudioSignalSinkCount > 0" );
