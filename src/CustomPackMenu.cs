@@ -7,6 +7,13 @@ using System.Collections.Generic;
 /// </summary>
 public class CustomPackMenu : MonoBehaviour
 {
+	public delegate void CustomPackMenu_Callback<T>(T parameter);
+	public delegate void CustomPackMenu_Callback<S, T>(S parameter1, T parameter2);
+	
+	public static event CustomPackMenu_Callback<GlobalState.SecondaryScreens> OnPressedSecondary;
+	
+	public static event CustomPackMenu_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
+	
 	public int amountOfChoosedChords;
 	
 	public GameObject chooseGame;
@@ -16,6 +23,8 @@ public class CustomPackMenu : MonoBehaviour
 	public MenuAnimation gamesMenu;
 	
 	public GameObject unlockPopup;
+	
+	public Diagrams diagrams;
 	
 	private Games games;
 	
@@ -75,13 +84,13 @@ public class CustomPackMenu : MonoBehaviour
 	
 	public void OpenStore()
 	{
-		GUIChooser.Instance.OpenShopTab(1);
+		GUIStarterAndLoader.Instance.OpenShopTab(1);
 	}
 	
 	/// <summary>
 	/// Writes the selected chords to slot saveTo under keys "CMG_&lt;slot&gt;_&lt;i&gt;_...", then
-	/// starts the level. saveTo must already have been set by ShowGamesButton, or the keys land
-	/// under slot -1.
+	/// starts the level in the game screen. saveTo must already have been set by ShowGamesButton or
+	/// OnChangeSet, or the keys land under slot -1.
 	/// </summary>
 	public void SaveAndStart()
 	{
@@ -111,6 +120,11 @@ public class CustomPackMenu : MonoBehaviour
 		
 		// 100 marks a custom-pack game, as opposed to a built-in pack number.
 		Games.packNumber = 100;
+		if (OnPressedSecondary != null)
+		{
+			OnPressedSecondary(GlobalState.SecondaryScreens.Games_InGame);
+		}
+		games = GUIStarterAndLoader.Instance.GetGamesGO().GetComponent<Games>();
 		games.StartLevel(chords);
 	}
 	
@@ -152,7 +166,7 @@ public class CustomPackMenu : MonoBehaviour
 		// A pack needs at least 4 chords. Fewer shows a warning, and no slot is reserved.
 		if (chords.Count < 4)
 		{
-			WarningPopUp.ShowWarningWindow(true, "TooLessChordsTitle",
+			WarningPopup.ShowWarningWindow(true, "TooLessChordsTitle",
 				 "TooLessChordsText");
 			return;
 		}
@@ -173,7 +187,7 @@ public class CustomPackMenu : MonoBehaviour
 		}
 		if (saveTo == -1)
 		{
-			WarningPopUp.ShowWarningWindow(true, "TooManyPacksTitle",
+			WarningPopup.ShowWarningWindow(true, "TooManyPacksTitle",
 				 "TooManyPacksText");
 			return;
 		}
@@ -186,8 +200,27 @@ public class CustomPackMenu : MonoBehaviour
 		ShowGamesMenu(false);
 	}
 	
+	/// <summary>
+	/// The game type screen opens over this screen; closing it returns to this screen.
+	/// </summary>
 	private void ShowGamesMenu(bool show)
 	{
+		if (OnPressedSecondary != null)
+		{
+			OnPressedSecondary(show ? GlobalState.SecondaryScreens.Games_Settings_CustomType
+				 : GlobalState.SecondaryScreens.Games_Custom);
+		}
+		if (OnChangeStatusOfTopBar != null)
+		{
+			if (show)
+			{
+				OnChangeStatusOfTopBar("CustomGameType", GlobalState.AndroidTopBarIcon.None);
+			}
+			else
+			{
+				OnChangeStatusOfTopBar("chooseChords", GlobalState.AndroidTopBarIcon.Gear);
+			}
+		}
 		if (show)
 		{
 			gamesMenu.gameObject.SetActive(true);
@@ -221,15 +254,16 @@ public class CustomPackMenu : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reloads saved pack index into chords. Entries 0–8 are read, and any entry with an empty name
-	/// is skipped, so gaps are tolerated. The root and type are fixed placeholders, because only
+	/// Reloads saved pack index into chords and makes it the slot that SaveAndStart writes. Entries
+	/// are read up to the first empty name. The root and type are fixed placeholders, because only
 	/// the name, six strings and fret are stored.
 	/// </summary>
 	public void OnChangeSet(int index)
 	{
 		string tempString = string.Empty;
 		chords.Clear();
-		for (int i = 0; i < 9; i++)
+		saveTo = index;
+		for (int i = 0; ; i++)
 		{
 			tempString = PlayerPrefs.GetString("CMG_" + index + "_" + i
 				 + "_Name", string.Empty);
@@ -246,6 +280,10 @@ public class CustomPackMenu : MonoBehaviour
 					 + "_" + i + "_N_6", 0), PlayerPrefs.GetInt("CMG_" + index
 					 + "_" + i + "_Fret", 0), 0, ChordLibrary.ChordType.None));
 			}
+			else
+			{
+				break;
+			}
 		}
 		
 		ShowGamesMenu(true);
@@ -257,9 +295,14 @@ public class CustomPackMenu : MonoBehaviour
 	
 	public void OnDeleteSet(int index)
 	{
-		// Only the UserName marker is blanked. The chord entries stay behind but become
-		// overwritable, since an empty UserName frees the slot.
+		// Blanking UserName frees the slot; the chord names are removed so that a smaller pack
+		// saved there later does not load the old chords after its own.
 		PlayerPrefs.SetString("CMG_" + index + "_UserName", string.Empty);
+		for (int i = 0; PlayerPrefs.GetString("CMG_" + index + "_" + i + "_Name",
+			 string.Empty) != string.Empty; i++)
+		{
+			PlayerPrefs.DeleteKey("CMG_" + index + "_" + i + "_Name");
+		}
 		PlayerPrefs.Save();
 	}
 	
@@ -282,14 +325,14 @@ public class CustomPackMenu : MonoBehaviour
 			amountOfChoosedChords--;
 		}
 		
-		Diagrams.Chords tempChord = games.diagrams.GetChord(pack, chord);
+		Diagrams.Chords tempChord = diagrams.GetChord(pack, chord);
 		if (active)
 		{
 			chords.Add(tempChord);
 		}
 		else
 		{
-			for (int i = 0; i < chords.Count; i++)
+			for (int i = chords.Count - 1; i >= 0; i--)
 			{
 				// A chord matches on name, fret and the second string's value together, so
 				// same-named voicings at other positions are not removed.
@@ -309,7 +352,7 @@ public class CustomPackMenu : MonoBehaviour
 	
 	public void OpenShop()
 	{
-		GUIChooser.Instance.OpenShopTab(0);
+		GUIStarterAndLoader.Instance.OpenShopTab(0);
 	}
 	
 	public void ShowUnlock()

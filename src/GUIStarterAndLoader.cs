@@ -884,6 +884,13 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 		return gamesCustomMain_GO;
 	}
 
+	/// <summary>
+	/// The shop screen shows every item on one list, so the tab of the old shop is not used.
+	/// </summary>
+	public void OpenShopTab(int tab){
+		ProcessMenu(GlobalState.MainScreens.Shop);
+	}
+
 	private void Games_CustomType_Open(){
 		
 		Instantiator (panel_Fullscreen, settingsTypeSetPath, ref settingsTypeSet_GO);	
