@@ -165,13 +165,13 @@ public class TunerSettings : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Expects the stored "T0" value to be at least 4 characters, or Substring throws. It drops the
+	/// Reads the stored "T0" value, the default guitar tuning until one is chosen. It drops the
 	/// first 4 characters and looks up the rest as a localisation key; for example, "abcdStandard"
 	/// looks up "Standard".
 	/// </summary>
 	private void ChangeTuningName()
 	{
-		string string0 = GuitarTunaSettings.GetString("T0", string.Empty);
+		string string0 = GuitarTunaSettings.GetString("T0", TuningsAndInstruments.DefaultGuitarTuning);
 		nameTuning.text = Localization.Get("tuningName") + " " + Localization.Get(string0.Substring(4, string0.Length-4));
 	}
 
@@ -414,7 +414,7 @@ public class TunerSettings : MonoBehaviour
 		conventions[(int)SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage].SetActive(false);
 		conventions[A].SetActive(true);
 		PlayerPrefs.SetInt("NamingConvention", A);
-		SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage = (Drasaren.WelEvaluator.AX.Convention)A;
+		SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage = (Drasaren.WelEvaluator.Tuner.Convention)A;
 		if(OnChangeConvention != null) OnChangeConvention();
 		StartCoroutine(ClosePressed());
 	}
@@ -425,15 +425,15 @@ public class TunerSettings : MonoBehaviour
 	{
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("YS_Settings_Pressed");
 
-		var openURL = new OpenPrivarenURL();
+		var openURL = new Analytics();
 
-		if(DeviceInfo.IsMobilePlatform())
+		if(DeviceTypeUtils.isAndroid())
 		{
-			openURL.OpenPrivaren(this, "market://details?id=com.example.musictrainer", AnalyticsName.SETTINGS.ToString());
+			openURL.SendTrackingInfo(this, "market://details?id=com.example.musictrainer", AnalyticsName.SETTINGS.ToString());
 		}
 		else
 		{
-			openURL.OpenPrivaren(this, "http://www.musictrainer.example", AnalyticsName.SETTINGS.ToString());
+			openURL.SendTrackingInfo(this, "http://www.musictrainer.example", AnalyticsName.SETTINGS.ToString());
 		}
 	}
 	#endregion PRIVAREN
