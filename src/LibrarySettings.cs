@@ -142,6 +142,12 @@ public class LibrarySettings : MonoBehaviour
 		PlayerPrefs.SetInt("RotateDiagCL", A);
 	}
 	
+	void SaveInstrument(TuningsAndInstruments.Instrument A)
+	{
+		GuitarTunaSettings.Instance.tunerInstrument = A;
+		PlayerPrefs.SetInt("TunerInstrument", (int)A);
+	}
+	
 	public void PressedGuitar()
 	{
 		StartCoroutine(PressedGuitarCoroutine());
@@ -158,6 +164,7 @@ public class LibrarySettings : MonoBehaviour
 		
 		iconGuitar.SetActive(true);
 		iconUkulele.SetActive(false);			
+		SaveInstrument(TuningsAndInstruments.Instrument.Guitar);
 		if (OnChangeInstrument != null)
 			OnChangeInstrument(TuningsAndInstruments.Instrument.Guitar);
 		
@@ -179,6 +186,7 @@ public class LibrarySettings : MonoBehaviour
 
 		iconUkulele.SetActive(true);
 		iconGuitar.SetActive(false);
+		SaveInstrument(TuningsAndInstruments.Instrument.Ukulele);
 		if (OnChangeInstrument != null)
 			OnChangeInstrument(TuningsAndInstruments.Instrument.Ukulele);
 
