@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 public class RateWindow : MonoBehaviour 
 {
@@ -11,10 +12,20 @@ public class RateWindow : MonoBehaviour
 	public GameObject rateFirst;
 	public GameObject rateBad;
 	public GameObject rateGood;
-	public UILabel textFeedback;
-	public UILabel textEmail;
+	public Text textFeedback;
+	public Text textEmail;
 	
 	private int starsPressed;
+	
+	private void Awake()
+	{
+		GUIStarterAndLoader.OnEscapePressed_Rate += ClosePressed;
+	}
+	
+	private void OnDestroy()
+	{
+		GUIStarterAndLoader.OnEscapePressed_Rate -= ClosePressed;
+	}
 	
 	private void Start()
 	{
@@ -41,7 +52,7 @@ public class RateWindow : MonoBehaviour
 		rateWindow = false;
 		rateBad.SetActive(false);rateBad.transform.parent.Find("Shadow").gameObject.SetActive(false);
 		
-		WarningPopUp.ShowWarningWindow(true, " ", Localization.Get("RateThanksText"));
+		WarningPopup.ShowWarningWindow(true, " ", "RateThanksText");
 	}
 	
 	public void LaterPressed()
@@ -204,7 +215,7 @@ public class RateWindow : MonoBehaviour
 		
 		// User text is escaped; the other values are inserted as they are and must not contain
 		// quotes.
-		string data = "{\"token\": \"YOUR_FEEDBACK_TOKEN\", \"platform\": \"" + GUIChooser.platform + "\", \"platform_ver\": \"" + SystemInfo.operatingSystem + "\", \"version\": \"" + GUIChooser.version + "\", \"email\": \"" + EscapeJson(email) + "\", \"purchases\": \"" + purchasesString + "\", \"rating\": \"" + starsPressed + "\", \"feedback\": \"" + EscapeJson(text) + "\" }";
+		string data = "{\"token\": \"YOUR_FEEDBACK_TOKEN\", \"platform\": \"" + Application.platform + "\", \"platform_ver\": \"" + SystemInfo.operatingSystem + "\", \"version\": \"" + Application.version + "\", \"email\": \"" + EscapeJson(email) + "\", \"purchases\": \"" + purchasesString + "\", \"rating\": \"" + starsPressed + "\", \"feedback\": \"" + EscapeJson(text) + "\" }";
 		
 		byte[] passdataBytes = System.Text.Encoding.UTF8.GetBytes(data);
 		
