@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using UnityEngine.UI;
 
 public class RateWindow : MonoBehaviour 
 {
@@ -11,10 +12,20 @@ public class RateWindow : MonoBehaviour
 	public GameObject rateFirst;
 	public GameObject rateBad;
 	public GameObject rateGood;
-	public UILabel textFeedback;
-	public UILabel textEmail;
+	public Text textFeedback;
+	public Text textEmail;
 	
 	private int starsPressed;
+	
+	private void Awake()
+	{
+		GUIStarterAndLoader.OnEscapePressed_Rate += ClosePressed;
+	}
+	
+	private void OnDestroy()
+	{
+		GUIStarterAndLoader.OnEscapePressed_Rate -= ClosePressed;
+	}
 	
 	private void Start()
 	{
