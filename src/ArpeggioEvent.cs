@@ -1,6 +1,5 @@
 using UnityEngine;
 using Drasaren.WelEvaluator;
-using AX = Drasaren.WelEvaluator.AX;
 using O = Drasaren;
 using T = Drasaren.DetailedParserTree;
 

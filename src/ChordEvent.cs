@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Drasaren.WelEvaluator;
-using AX = Drasaren.WelEvaluator.AX;
 using O = Drasaren;
 using T = Drasaren.DetailedParserTree;
 

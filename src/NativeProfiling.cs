@@ -13,7 +13,7 @@ public class NativeProfiling {
     /// </summary>
     [DllImport("PrivarenDSP", EntryPoint = "ProfilerSetFunctions")]
     [System.Reflection.Obfuscation(Exclude = true)]
-	private static extern void ProfilerSetFunctions([MarshalAs(UnmanagedType.FunctionPtr)] IntPtr begin, [MarshalAs(UnmanagedType.FunctionPtr)] IntPtr end);
+	private static extern void ProfilerSetFunctions(IntPtr begin, IntPtr end);
 
 	
 	private static BeginDelegate _begin = new BeginDelegate(Begin);
