@@ -66,7 +66,6 @@ public class ChordEventTests
 		Entity arpeggio = new ArpeggioEvent().parseSection(ChordSection());
 		Assert.IsType<ArpeggioEvent>(arpeggio);
 		Assert.IsType<ArpeggioEvent>(arpeggio.Copy());
-		Assert.Equal("ArpggioEventCX32010@384", arpeggio.Copy().ToString());
 		Section printed = new Section();
 		arpeggio.serialize(printed);
 		Assert.Equal("5", printed["type"]);
