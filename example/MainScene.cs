@@ -15,6 +15,8 @@ public static class MainScene {
 		managers.AddComponent<GuitarTunaInitializer>();
 		managers.SetActive(true);
 
+		new GameObject("MicSignalProcessor");
+
 		GameObject canvas = new GameObject("Canvas");
 		canvas.SetActive(false);
 		canvas.AddComponent<RectTransform>();

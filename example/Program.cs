@@ -21,7 +21,7 @@ public static class Program {
 			case "--permission":
 				NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = args[++i] == "granted";
 				break;
-			case "--offline": EngineHost.InternetReachable = false; break;
+			case "--offline": EngineHost.InternetReachable = NetworkReachability.NotReachable; break;
 			case "--prefs": EngineHost.PrefsFile = args[++i]; break;
 			case "--server": EngineHost.HttpRedirect = args[++i]; break;
 			case "--seconds": seconds = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture); break;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -23,4 +24,9 @@ public class Games : MonoBehaviour {
 
 	public static int gameType;
 	public static int packNumber;
+
+	public Diagrams diagrams;
+
+	public void StartLevel(List<Diagrams.Chords> chords) {
+	}
 }

@@ -140,7 +140,7 @@ namespace UnityEngine
 		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
 		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { foreach (var g in Subtree(false).ToArray()) g.SendMessage(method, value, options); }
 
-		public static GameObject Find(string name) { return EngineHost.FindPath(name, false); }
+		public static GameObject Find(string name) { return EngineHost.FindPath(name, name.Contains("/")); }
 		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
 		public static GameObject FindGameObjectWithTag(string tag) { return EngineHost.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineHost.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
