@@ -89,8 +89,8 @@ public class CustomPackMenu : MonoBehaviour
 	
 	/// <summary>
 	/// Writes the selected chords to slot saveTo under keys "CMG_&lt;slot&gt;_&lt;i&gt;_...", then
-	/// starts the level in the game screen. saveTo must already have been set by ShowGamesButton or
-	/// OnChangeSet, or the keys land under slot -1.
+	/// starts the level. saveTo must already have been set by ShowGamesButton or OnChangeSet, or
+	/// the keys land under slot -1.
 	/// </summary>
 	public void SaveAndStart()
 	{
@@ -120,11 +120,6 @@ public class CustomPackMenu : MonoBehaviour
 		
 		// 100 marks a custom-pack game, as opposed to a built-in pack number.
 		Games.packNumber = 100;
-		if (OnPressedSecondary != null)
-		{
-			OnPressedSecondary(GlobalState.SecondaryScreens.Games_InGame);
-		}
-		games = GUIStarterAndLoader.Instance.GetGamesGO().GetComponent<Games>();
 		games.StartLevel(chords);
 	}
 	
