@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
@@ -23,4 +24,13 @@ public class Games : MonoBehaviour {
 
 	public static int gameType;
 	public static int packNumber;
+
+	public List<Diagrams.Chords> levelChords;
+
+	/// <summary>
+	/// Takes the chords that the level plays.
+	/// </summary>
+	public void StartLevel(List<Diagrams.Chords> chords) {
+		levelChords = chords;
+	}
 }

@@ -9,4 +9,17 @@ public class GamesCustomWindow : MonoBehaviour {
 	public static event GamesCustomWindow_Callback<GlobalState.SecondaryScreens> OnStartMinigamePressed;
 	public static event GamesCustomWindow_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 	public static event GamesCustomWindow_Callback OnCloseSettings;
+
+	/// <summary>
+	/// The game screen is opened before the pack starts in it.
+	/// </summary>
+	public void StartMinigame(int gameType) {
+		CustomPackMenu customPackMenu = GUIStarterAndLoader.Instance.GetCustomMiniGameGO().GetComponent<CustomPackMenu>();
+		customPackMenu.OnChangeGame(gameType);
+		if (OnStartMinigamePressed != null) {
+			OnStartMinigamePressed(GlobalState.SecondaryScreens.Games_InGame);
+		}
+		customPackMenu.SetGamesScript(GUIStarterAndLoader.Instance.GetGamesGO().GetComponent<Games>());
+		customPackMenu.SaveAndStart();
+	}
 }

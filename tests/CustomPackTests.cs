@@ -11,6 +11,8 @@ public class CustomPackTests
 
 	void Open()
 	{
+		// Reset keeps the old objects alive, so WarningPopup's cached popup would outlive its scene.
+		Object.DestroyImmediate(GameObject.Find("Canvas"));
 		EngineHost.Reset();
 		var canvas = new GameObject("Canvas");
 		var popup = new GameObject("Popup");
