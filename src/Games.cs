@@ -25,8 +25,12 @@ public class Games : MonoBehaviour {
 	public static int gameType;
 	public static int packNumber;
 
-	public Diagrams diagrams;
+	public List<Diagrams.Chords> levelChords;
 
+	/// <summary>
+	/// Takes the chords that the level plays.
+	/// </summary>
 	public void StartLevel(List<Diagrams.Chords> chords) {
+		levelChords = chords;
 	}
 }
