@@ -21,8 +21,6 @@ namespace UnityEngine
 	public partial class MonoBehaviour : Behaviour
 	{
 		internal bool awoken, started, onEnableCalled;
-		public bool useGUILayout = true;
-		public static void print(object message) { Debug.Log(message); }
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return StartCo(routine, null); }
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -52,22 +50,11 @@ namespace UnityEngine
 		public void StopAllCoroutines() { Stop(c => true); }
 		void Stop(Func<Coroutine, bool> which) { foreach (var c in EngineHost.coroutines.Where(c => c.owner == this && which(c)).ToArray()) c.Finish(); }
 
-		public void Invoke(string methodName, float time) { StartCo(Later(methodName, time, -1), "invoke:" + methodName); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { StartCo(Later(methodName, time, repeatRate), "invoke:" + methodName); }
-		public void CancelInvoke() { Stop(c => c.methodName != null && c.methodName.StartsWith("invoke:")); }
-		public void CancelInvoke(string methodName) { StopCoroutine("invoke:" + methodName); }
-		public bool IsInvoking(string methodName) { return EngineHost.coroutines.Any(c => c.owner == this && c.methodName == "invoke:" + methodName); }
-		IEnumerator Later(string methodName, float time, float repeat)
-		{
-			if (time > 0) yield return new WaitForSeconds(time);
-			do { Lifecycle.Call(this, methodName); if (repeat >= 0) yield return new WaitForSeconds(repeat); } while (repeat >= 0);
-		}
 	}
 
 	public partial class YieldInstruction { }
 	public sealed partial class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed partial class WaitForEndOfFrame : YieldInstruction { }
-	public sealed partial class WaitForFixedUpdate : YieldInstruction { }
 	public abstract partial class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -75,9 +62,6 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public void Reset() { }
 	}
-	public sealed partial class WaitUntil : CustomYieldInstruction { Func<bool> p; public WaitUntil(Func<bool> predicate) { p = predicate; } public override bool keepWaiting { get { return !p(); } } }
-	public sealed partial class WaitWhile : CustomYieldInstruction { Func<bool> p; public WaitWhile(Func<bool> predicate) { p = predicate; } public override bool keepWaiting { get { return p(); } } }
-	public partial class AsyncOperation : YieldInstruction { public bool isDone = true; public float progress = 1f; public bool allowSceneActivation = true; }
 
 	public sealed partial class Coroutine : YieldInstruction
 	{
@@ -96,7 +80,6 @@ namespace UnityEngine
 			if (done || endOfFrame || frame == Time.frameCount) return false;
 			if (waitFor is Coroutine) return ((Coroutine)waitFor).done;
 			if (waitFor is CustomYieldInstruction) return !((CustomYieldInstruction)waitFor).keepWaiting;
-			if (waitFor is AsyncOperation) return ((AsyncOperation)waitFor).isDone;
 			return Time.time >= until;
 		}
 		internal void Advance()

@@ -77,7 +77,6 @@ namespace UnityEngine
 			Fill(r.clip);
 			return r.clip.written % r.clip.samples;
 		}
-		public static void GetDeviceCaps(string deviceName, out int minFreq, out int maxFreq) { minFreq = 0; maxFreq = 0; }
 
 		// Writes into the ring the samples recorded since the last call, by the simulated clock.
 		internal static void Fill(AudioClip clip)
@@ -95,13 +94,11 @@ namespace UnityEngine
 	public sealed partial class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, time;
-		public bool loop, mute, playOnAwake = true;
+		public float volume = 1f;
+		public bool loop, playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }
 		public void Stop() { isPlaying = false; }
-		public void Pause() { isPlaying = false; }
-		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }
 	}
 
 	public sealed partial class AudioSettings
@@ -110,20 +107,12 @@ namespace UnityEngine
 		public static void GetDSPBufferSize(out int bufferLength, out int numBuffers) { bufferLength = 1024; numBuffers = 4; }
 	}
 
-	public sealed partial class AnimationState { public string name; public float speed = 1f, time, normalizedTime, length = 1f, weight = 1f; public WrapMode wrapMode; }
-	public enum WrapMode { Default = 0, Once = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-	public sealed partial class AnimationClip : Object { public float length = 1f; }
 	// Plays nothing: it records the clip played and traces "anim <path>: <clip>".
-	public sealed partial class Animation : Behaviour, System.Collections.IEnumerable
+	public sealed partial class Animation : Behaviour
 	{
-		public AnimationClip clip;
-		public bool playAutomatically = true;
-		public WrapMode wrapMode;
-		Dictionary<string, AnimationState> states = new Dictionary<string, AnimationState>();
 		internal string playing;
 		int playFrame = -1;
-		public AnimationState this[string name] { get { AnimationState s; if (!states.TryGetValue(name, out s)) states[name] = s = new AnimationState { name = name }; return s; } }
-		public bool Play() { return Play(clip != null ? clip.name : playing ?? ""); }
+		public bool Play() { return Play(playing ?? ""); }
 		public bool Play(string animation)
 		{
 			playing = animation; playFrame = Time.frameCount;
@@ -131,9 +120,7 @@ namespace UnityEngine
 			return true;
 		}
 		public bool isPlaying { get { return playing != null && playFrame == Time.frameCount; } }
-		public bool IsPlaying(string name) { return isPlaying && playing == name; }
 		public void Stop() { playFrame = -1; }
-		public System.Collections.IEnumerator GetEnumerator() { return states.Values.GetEnumerator(); }
 	}
 
 	public sealed partial class WWWForm
@@ -192,12 +179,9 @@ namespace UnityEngine
 			}
 		}
 		public override bool keepWaiting { get { return !isDone; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? err : null; } }
 		public byte[] bytes { get { return isDone && body != null ? body : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}
 }

@@ -13,8 +13,6 @@ namespace UnityEngine
 		int id = ++nextId;
 		string objectName = "";
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public HideFlags hideFlags;
-		public int GetInstanceID() { return id; }
 		static bool Dead(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
 		public static bool operator ==(Object a, Object b) { bool an = Dead(a), bn = Dead(b); return an || bn ? an && bn : ReferenceEquals(a, b); }
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
@@ -24,7 +22,6 @@ namespace UnityEngine
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
 		public static void Destroy(Object obj, float t = 0f) { if (obj) EngineHost.QueueDestroy(obj, t); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { if (obj) EngineHost.DestroyNow(obj); }
 		public static void DontDestroyOnLoad(Object target) { }
 		public static Object Instantiate(Object original) { return Cloner.Clone(original, null, false, null); }
 		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, false, null); }
@@ -34,21 +31,8 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			var all = EngineHost.SceneObjects().Where(g => g.activeInHierarchy);
-			if (type == typeof(GameObject)) return all.ToArray();
-			return all.SelectMany(g => g.components).Where(c => type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)).ToArray();
-		}
 	}
 
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
-	public enum Space { World, Self }
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public sealed partial class GameObject : Object
 	{
@@ -72,7 +56,6 @@ namespace UnityEngine
 		public GameObject gameObject { get { return this; } }
 		public bool activeSelf { get { return self; } }
 		public bool activeInHierarchy { get { return self && !template && !destroyed && (tr.parent == null ? EngineHost.roots.Contains(this) : tr.parent.gameObject.activeInHierarchy); } }
-		public bool isStatic;
 		internal bool InScene { get { return !template && tr.root.gameObject != null && EngineHost.roots.Contains(tr.root.gameObject); } }
 		public bool CompareTag(string t) { return tag == t; }
 
@@ -84,7 +67,6 @@ namespace UnityEngine
 			if (InScene && EngineHost.frameStarted) EngineHost.Log((value ? "show " : "hide ") + EngineHost.PathOf(tr));
 			if (before != activeInHierarchy) Lifecycle.HierarchyChanged(this, !before);
 		}
-		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		internal void Attach(Component c)
 		{
@@ -133,18 +115,9 @@ namespace UnityEngine
 		public T GetComponentInParent<T>() { for (var t = tr; t != null; t = t.parent) { var c = t.gameObject.GetComponent<T>(); if (c != null && !c.Equals(null)) return c; } return default(T); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { var l = new List<T>(); for (var t = tr; t != null; t = t.parent) l.AddRange(t.gameObject.GetComponents<T>()); return l.ToArray(); }
 
-		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			foreach (var c in components.OfType<MonoBehaviour>().ToArray()) Lifecycle.Call(c, method, value);
-		}
-		public void SendMessage(string method, SendMessageOptions options) { SendMessage(method, null, options); }
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { foreach (var g in Subtree(false).ToArray()) g.SendMessage(method, value, options); }
 
 		public static GameObject Find(string name) { return EngineHost.FindPath(name, false); }
-		public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-		public static GameObject FindGameObjectWithTag(string tag) { return EngineHost.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
-		public static GameObject[] FindGameObjectsWithTag(string tag) { return EngineHost.SceneObjects().Where(g => g.activeInHierarchy && g.tag == tag).ToArray(); }
-		public static GameObject CreatePrimitive(PrimitiveType type) { return new GameObject(type.ToString()); }
+		public static GameObject FindWithTag(string tag) { return EngineHost.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
 	}
 
 	public partial class Component : Object
@@ -165,8 +138,6 @@ namespace UnityEngine
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return go.GetComponentsInChildren<T>(includeInactive); }
 		public T GetComponentInParent<T>() { return go.GetComponentInParent<T>(); }
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return go.GetComponentsInParent<T>(includeInactive); }
-		public void SendMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.SendMessage(method, value, options); }
-		public void BroadcastMessage(string method, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { go.BroadcastMessage(method, value, options); }
 	}
 
 	public partial class Transform : Component, IEnumerable
@@ -198,12 +169,7 @@ namespace UnityEngine
 		public int childCount { get { return children.Count; } }
 		public Transform GetChild(int i) { return children[i]; }
 		public IEnumerator GetEnumerator() { return children.ToList().GetEnumerator(); }
-		public int GetSiblingIndex() { return parentT == null ? EngineHost.roots.IndexOf(go) : parentT.children.IndexOf(this); }
-		public void SetSiblingIndex(int i) { if (parentT == null) return; var l = parentT.children; l.Remove(this); l.Insert(Mathf.Clamp(i, 0, l.Count), this); }
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
-		public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 		public Transform Find(string path)
 		{
 			var t = this;
@@ -224,26 +190,15 @@ namespace UnityEngine
 			get { return parentT == null ? localPosition : parentT.TransformPoint(localPosition); }
 			set { localPosition = parentT == null ? value : parentT.InverseTransformPoint(value); }
 		}
-		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 localEulerAngles { get { return localRotation.eulerAngles; } set { localRotation = Quaternion.Euler(value); } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 forward { get { return rotation * Vector3.forward; } }
 		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
 		public Vector3 InverseTransformPoint(Vector3 p) { var l = Quaternion.Inverse(rotation) * (p - position); var s = lossyScale; return new Vector3(Div(l.x, s.x), Div(l.y, s.y), Div(l.z, s.z)); }
-		public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-		public void Translate(Vector3 d, Space space = Space.Self) { position += space == Space.Self ? rotation * d : d; }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-		public void Rotate(Vector3 euler, Space space = Space.Self) { if (space == Space.Self) localRotation = localRotation * Quaternion.Euler(euler); else rotation = Quaternion.Euler(euler) * rotation; }
-		public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-		public void LookAt(Transform target) { }
 	}
 
 	public partial class RectTransform : Transform
 	{
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f), sizeDelta = new Vector2(100, 100);
 		public enum Axis { Horizontal, Vertical }
-		public enum Edge { Left, Right, Top, Bottom }
 		public Vector2 anchoredPosition { get { return lp; } set { lp = new Vector3(value.x, value.y, lp.z); } }
 		public Vector3 anchoredPosition3D { get { return lp; } set { lp = value; } }
 		public override Vector3 localPosition { get { var r = AnchorRef(); return new Vector3(lp.x + r.x, lp.y + r.y, lp.z); } set { var r = AnchorRef(); lp = new Vector3(value.x - r.x, value.y - r.y, value.z); } }
@@ -279,11 +234,6 @@ namespace UnityEngine
 			var r = rect;
 			corners[0] = TransformPoint(new Vector3(r.xMin, r.yMin)); corners[1] = TransformPoint(new Vector3(r.xMin, r.yMax));
 			corners[2] = TransformPoint(new Vector3(r.xMax, r.yMax)); corners[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
-		}
-		public void GetLocalCorners(Vector3[] corners)
-		{
-			var r = rect;
-			corners[0] = new Vector3(r.xMin, r.yMin); corners[1] = new Vector3(r.xMin, r.yMax); corners[2] = new Vector3(r.xMax, r.yMax); corners[3] = new Vector3(r.xMax, r.yMin);
 		}
 	}
 }

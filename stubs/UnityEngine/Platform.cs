@@ -8,32 +8,29 @@ namespace UnityEngine
 {
 	public static partial class Time
 	{
-		public static float time, deltaTime, unscaledTime, unscaledDeltaTime, realtimeSinceStartup, timeSinceLevelLoad, fixedTime;
+		public static float time, deltaTime, unscaledTime, realtimeSinceStartup;
 		public static float timeScale = 1f, fixedDeltaTime = EngineHost.FrameTime;
 		public static int frameCount;
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		internal static void Reset() { time = deltaTime = unscaledTime = unscaledDeltaTime = realtimeSinceStartup = timeSinceLevelLoad = fixedTime = 0; timeScale = 1f; frameCount = 0; }
+		internal static void Reset() { time = deltaTime = unscaledTime = realtimeSinceStartup = 0; timeScale = 1f; frameCount = 0; }
 		internal static void Advance()
 		{
 			frameCount++;
-			unscaledDeltaTime = EngineHost.FrameTime; deltaTime = EngineHost.FrameTime * timeScale; fixedDeltaTime = deltaTime;
-			time += deltaTime; fixedTime = time; timeSinceLevelLoad += deltaTime; unscaledTime += unscaledDeltaTime; realtimeSinceStartup += unscaledDeltaTime;
+			deltaTime = EngineHost.FrameTime * timeScale; fixedDeltaTime = deltaTime;
+			time += deltaTime; unscaledTime += EngineHost.FrameTime; realtimeSinceStartup += EngineHost.FrameTime;
 		}
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32, Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9, A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z, UpArrow = 273, DownArrow, RightArrow, LeftArrow, Menu = 319, Mouse0 = 323, Mouse1, Mouse2 }
 	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-	public partial struct Touch { public int fingerId; public Vector2 position, deltaPosition; public TouchPhase phase; public int tapCount; }
+	public partial struct Touch { public Vector2 position, deltaPosition; public TouchPhase phase; }
 
 	public static partial class Input
 	{
 		static HashSet<KeyCode> queued = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
 		public static Vector3 mousePosition;
 		public static List<Touch> touches = new List<Touch>();
-		public static bool multiTouchEnabled = true;
 		public static int touchCount { get { return touches.Count; } }
 		public static Touch GetTouch(int i) { return touches[i]; }
-		public static bool anyKeyDown { get { return down.Count > 0; } }
 		public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
 		public static bool GetKey(KeyCode k) { return down.Contains(k); }
 		public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
@@ -56,40 +53,24 @@ namespace UnityEngine
 		public static void LogWarning(object message, Object context) { LogWarning(message); }
 		public static void LogError(object message) { Write("error: ", message); }
 		public static void LogError(object message, Object context) { LogError(message); }
-		public static void LogException(Exception e) { Write("error: ", e); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-		public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
-		public static void LogErrorFormat(string format, params object[] args) { LogError(string.Format(format, args)); }
-		public static void Assert(bool condition, object message = null) { if (!condition) Write("error: ", "Assertion failed " + message); }
-		public static void DrawLine(Vector3 a, Vector3 b, Color c = default(Color), float d = 0) { }
-		public static void Break() { }
+		public static void LogException(Exception e) { EngineHost.Log("error: " + e.GetType().Name + ": " + e.Message); Console.WriteLine(e); }
 	}
 
 	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17, WP8Player = 20, BlackBerryPlayer = 22 }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese, Finnish, French, German, Greek, Hebrew, Hungarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian, Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish, Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown }
-	public enum ApplicationInstallMode { Unknown, Store, DeveloperBuild, Adhoc, Enterprise, Editor }
 
 	public static partial class Application
 	{
 		public static RuntimePlatform platform { get { return EngineHost.Platform; } }
 		public static NetworkReachability internetReachability { get { return EngineHost.InternetReachable; } }
 		public static SystemLanguage systemLanguage { get { return EngineHost.SystemLanguage; } }
-		public static bool isEditor { get { return false; } }
-		public static bool isMobilePlatform { get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; } }
-		public static bool isPlaying { get { return true; } }
-		public static string version = "1.0", bundleIdentifier = "com.example.tuner", identifier = "com.example.tuner", productName = "Tuner", companyName = "Example", unityVersion = "5.6";
+		public static string version = "1.0";
 		public static int targetFrameRate = 30;
-		public static bool runInBackground;
-		public static ApplicationInstallMode installMode = ApplicationInstallMode.Store;
 		public static string persistentDataPath { get { var p = Path.Combine(Path.GetTempPath(), "tuner-data"); Directory.CreateDirectory(p); return p; } }
-		public static string temporaryCachePath { get { return persistentDataPath; } }
-		public static string dataPath { get { return EngineHost.ResourcesRoot; } }
-		public static string streamingAssetsPath { get { return EngineHost.ResourcesRoot; } }
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); EngineHost.Log("url " + url); }
 		public static void Quit() { if (!EngineHost.Quit) { EngineHost.Quit = true; EngineHost.Log("quit"); } }
 		[Obsolete] public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
-		[Obsolete] public static string loadedLevelName { get { return EngineHost.LoadedScenes.LastOrDefault() ?? ""; } }
 	}
 
 	public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, Landscape = 3, LandscapeRight = 4, AutoRotation = 5 }
@@ -119,7 +100,6 @@ namespace UnityEngine
 		public Ping(string address) { ip = address; }
 		public bool isDone { get { return EngineHost.InternetReachable != NetworkReachability.NotReachable; } }
 		public int time { get { return isDone ? 20 : -1; } }
-		public void DestroyPing() { }
 	}
 
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
@@ -128,7 +108,6 @@ namespace UnityEngine
 		public static string operatingSystem { get { return EngineHost.Platform == RuntimePlatform.IPhonePlayer ? "iOS 12.0" : "Android OS 8.0.0 / API-26"; } }
 		public static DeviceType deviceType = DeviceType.Handheld;
 		public static string deviceModel = "Stand-in device", deviceUniqueIdentifier = "0000", deviceName = "stand-in";
-		public static int systemMemorySize = 2048, processorCount = Environment.ProcessorCount;
 	}
 
 	public static partial class PlayerPrefs
@@ -167,27 +146,9 @@ namespace UnityEngine
 		}
 	}
 
-	public static partial class Random
-	{
-		static System.Random rng = new System.Random(1);
-		public static float value { get { return (float)rng.NextDouble(); } }
-		public static float Range(float min, float max) { return min + (float)rng.NextDouble() * (max - min); }
-		public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }
-		public static void InitState(int seed) { rng = new System.Random(seed); }
-	}
-
 	[AttributeUsage(AttributeTargets.Field)] public sealed partial class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed partial class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed partial class RangeAttribute : Attribute { public float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed partial class HeaderAttribute : Attribute { public string header; public HeaderAttribute(string header) { this.header = header; } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed partial class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed partial class SpaceAttribute : Attribute { public SpaceAttribute(float height = 8) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed partial class TextAreaAttribute : Attribute { public TextAreaAttribute(int minLines = 3, int maxLines = 3) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed partial class MultilineAttribute : Attribute { public MultilineAttribute(int lines = 3) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed partial class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed partial class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed partial class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Method)] public sealed partial class ContextMenu : Attribute { public ContextMenu(string itemName) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed partial class RequireComponent : Attribute
 	{
@@ -200,15 +161,10 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public partial struct Scene { public string name; public int buildIndex; public bool isLoaded; }
 	public enum LoadSceneMode { Single, Additive }
 	public static partial class SceneManager
 	{
 		public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { EngineHost.LoadedScenes.Add(sceneName); EngineHost.Log("scene " + sceneName); }
-		public static void LoadScene(int sceneBuildIndex) { LoadScene("#" + sceneBuildIndex); }
-		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode = LoadSceneMode.Single) { LoadScene(sceneName, mode); return new AsyncOperation(); }
-		public static AsyncOperation UnloadSceneAsync(string sceneName) { EngineHost.Log("unload scene " + sceneName); return new AsyncOperation(); }
-		public static Scene GetActiveScene() { return new Scene { name = EngineHost.LoadedScenes.LastOrDefault() ?? "Main", isLoaded = true }; }
 	}
 }
 

@@ -33,7 +33,6 @@ namespace UnityEngine
 			if (!(o is GameObject)) o.name = Path.GetFileName(path);
 			return cache[key] = o;
 		}
-		public static void UnloadUnusedAssets() { }
 	}
 
 	public partial class TextAsset : Object
@@ -45,7 +44,7 @@ namespace UnityEngine
 		public byte[] bytes { get { return data; } }
 		public override string ToString() { return text; }
 	}
-	public partial class Texture : Object { public int width = 1, height = 1; public FilterMode filterMode; public TextureWrapMode wrapMode; }
+	public partial class Texture : Object { public int width = 1, height = 1; }
 	public partial class Texture2D : Texture
 	{
 		Color[] pixels = new Color[1];
@@ -54,25 +53,18 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height) { }
 		public void SetPixel(int x, int y, Color c) { pixels[y * width + x] = c; }
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors) { for (int j = 0; j < blockHeight; j++) for (int i = 0; i < blockWidth; i++) pixels[(y + j) * width + x + i] = colors[j * blockWidth + i]; }
 		public void Apply() { }
 	}
 	public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp }
 	public partial class Sprite : Object { public Texture2D texture = new Texture2D(); public Rect rect = new Rect(0, 0, 1, 1); }
 	public partial class Font : Object { }
 	public partial class Material : Object
 	{
 		Dictionary<string, Texture> textures = new Dictionary<string, Texture>();
-		public Color color = Color.white;
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public void SetTexture(string name, Texture value) { textures[name] = value; }
-		public Texture GetTexture(string name) { Texture t; return textures.TryGetValue(name, out t) ? t : null; }
 	}
-	public partial class Collider : Component { public bool enabled = true; }
-	public partial class BoxCollider : Collider { public Vector3 size = Vector3.one, center; }
+	public partial class BoxCollider : Component { public Vector3 size = Vector3.one; }
 
 	static partial class Cloner
 	{
@@ -135,7 +127,7 @@ namespace UnityEngine
 		{
 			for (var t = from.GetType(); t != null && t != typeof(object) && !core.Contains(t); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && !f.IsNotSerialized && (Engine(t) || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType))))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (Engine(t) || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType))))
 						f.SetValue(to, Value(f.GetValue(from), map));
 		}
 
@@ -321,7 +313,6 @@ namespace UnityEngine
 				float F(int i) { return i < f.Length ? f[i] : 0f; }
 				if (type == typeof(Vector2)) return new Vector2(F(0), F(1));
 				if (type == typeof(Vector3)) return new Vector3(F(0), F(1), F(2));
-				if (type == typeof(Vector4)) return new Vector4(F(0), F(1), F(2), F(3));
 				if (type == typeof(Quaternion)) return f.Length == 4 ? new Quaternion(F(0), F(1), F(2), F(3)) : Quaternion.Euler(F(0), F(1), F(2));
 				if (type == typeof(Color)) return new Color(F(0), F(1), F(2), f.Length > 3 ? F(3) : 1f);
 				if (type == typeof(Color32)) return new Color32((byte)F(0), (byte)F(1), (byte)F(2), (byte)(f.Length > 3 ? F(3) : 255));
