@@ -19,9 +19,8 @@ namespace UnityEngine
 		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type type)
 		{
-			var key = type.FullName + ":" + path;
 			Object o;
-			if (cache.TryGetValue(key, out o) && o) return o;
+			if (cache.TryGetValue(path, out o) && o && type.IsInstanceOfType(o)) return o;
 			var file = Path.Combine(EngineHost.ResourcesRoot, path);
 			var dir = Path.GetDirectoryName(file);
 			var other = Directory.Exists(dir) ? Directory.GetFiles(dir, Path.GetFileName(file) + ".*").Where(f => !f.EndsWith(".prefab")).OrderBy(f => f).FirstOrDefault() : null;
@@ -31,7 +30,7 @@ namespace UnityEngine
 			else if (type != typeof(Object) && type != typeof(GameObject) && type != typeof(TextAsset) && typeof(Object).IsAssignableFrom(type) && !type.IsAbstract) o = (Object)Activator.CreateInstance(type, true);
 			if (o == null) return null;
 			if (!(o is GameObject)) o.name = Path.GetFileName(path);
-			return cache[key] = o;
+			return cache[path] = o;
 		}
 	}
 
