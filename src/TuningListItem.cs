@@ -1,5 +1,10 @@
 using UnityEngine;
+using UnityEngine.UI;
 
+/// <summary>
+/// One tuning in the settings lists. Pressing it makes the tuning current and closes the settings;
+/// an item marked toShop opens the shop instead.
+/// </summary>
 public class TuningListItem : MonoBehaviour {
 
 	public delegate void TuningListItem_Callback();
@@ -7,4 +12,44 @@ public class TuningListItem : MonoBehaviour {
 
 	public static event TuningListItem_Callback<GlobalState.MainScreens> OnShopOpen;
 	public static event TuningListItem_Callback OnCloseSettings;
+
+	public string tuningName;
+	public Text text;
+	public bool toShop;
+	public Text[] customNotes = new Text[0];
+
+	void OnEnable() {
+		Set(tuningName);
+	}
+
+	public void Set(string A) {
+		tuningName = A;
+		if (text != null && tuningName.Length > 4) text.text = Localization.Get(tuningName.Substring(4));
+		ShowCustomNotes();
+	}
+
+	public void Pressed() {
+		if (toShop) {
+			if (OnShopOpen != null) OnShopOpen(GlobalState.MainScreens.Shop);
+			return;
+		}
+		TuningsAndInstruments.Instance.ChooseTuning(tuningName);
+		if (OnCloseSettings != null) OnCloseSettings();
+	}
+
+	public void CustomNoteUp(int A) {
+		TuningsAndInstruments.Instance.ChangeCustomNote(A, 1);
+		ShowCustomNotes();
+	}
+
+	public void CustomNoteDown(int A) {
+		TuningsAndInstruments.Instance.ChangeCustomNote(A, -1);
+		ShowCustomNotes();
+	}
+
+	void ShowCustomNotes() {
+		for (int i = 0; i < customNotes.Length; i++) {
+			customNotes[i].text = TuningsAndInstruments.Instance.NoteName(tuningName, i);
+		}
+	}
 }

@@ -1,7 +1,10 @@
 using UnityEngine;
+using System.Collections.Generic;
 
 /// <summary>
-/// The instruments and their tunings, and the tuning chosen.
+/// The instruments and their tunings, read from the data file Tunings, and the tuning chosen. The
+/// chosen tuning goes to the tuner with the calibration applied, and the last three chosen are
+/// kept under "T0".."T2" ("T0" is the current one).
 /// </summary>
 public class TuningsAndInstruments : MonoBehaviour {
 
@@ -16,17 +19,162 @@ public class TuningsAndInstruments : MonoBehaviour {
 	public static TuningsAndInstruments Instance;
 
 	public static string DefaultGuitarTuning = "T000Standard";
+	public const string CustomGuitarTuningName = "T099Custom";
 	public static bool CustomGuitarTuning;
 
 	public string choosedTuning = DefaultGuitarTuning;
 	public bool acousticGuitar = true;
 
+	class Tuning {
+		public Instrument instrument;
+		public string name;
+		public string[] notes;
+		public int[] octaves;
+		public float[] frequencies;
+	}
+
+	List<Tuning> tunings = new List<Tuning>();
+	Tuning current;
+	bool sentToTuner;
+
 	void Awake() {
 		Instance = this;
+		Load();
+		TunerSettings.OnChangeCalibration += SendToTuner;
+	}
+
+	void OnDestroy() {
+		TunerSettings.OnChangeCalibration -= SendToTuner;
+		if (Instance == this) Instance = null;
+	}
+
+	void Start() {
+		SetCurrent(GuitarTunaSettings.GetString("T0", DefaultGuitarTuning));
+	}
+
+	/// <summary>
+	/// The tuner object appears a few frames after start, so the tuning is sent once it is there.
+	/// </summary>
+	void Update() {
+		if (!sentToTuner) SendToTuner();
+	}
+
+	/// <summary>
+	/// One line per tuning: instrument|name|note octave frequency, ... (string 0 first).
+	/// </summary>
+	void Load() {
+		TextAsset data = Resources.Load<TextAsset>("Tunings");
+		foreach (string line in data.text.Split('\n')) {
+			if (line.Trim().Length == 0 || line.StartsWith("#")) continue;
+			string[] parts = line.Trim().Split('|');
+			string[] strings = parts[2].Split(',');
+			Tuning tuning = new Tuning();
+			tuning.instrument = (Instrument)System.Enum.Parse(typeof(Instrument), parts[0]);
+			tuning.name = parts[1];
+			tuning.notes = new string[strings.Length];
+			tuning.octaves = new int[strings.Length];
+			tuning.frequencies = new float[strings.Length];
+			for (int i = 0; i < strings.Length; i++) {
+				string[] note = strings[i].Trim().Split(' ');
+				tuning.notes[i] = note[0];
+				tuning.octaves[i] = int.Parse(note[1]);
+				tuning.frequencies[i] = float.Parse(note[2], System.Globalization.CultureInfo.InvariantCulture);
+			}
+			tunings.Add(tuning);
+		}
+		LoadCustom();
+	}
+
+	/// <summary>
+	/// The custom guitar tuning is kept as MIDI note numbers under "CustomTuning".
+	/// </summary>
+	void LoadCustom() {
+		Tuning custom = Find(CustomGuitarTuningName);
+		string saved = PlayerPrefs.GetString("CustomTuning", string.Empty);
+		if (saved.Length == 0) return;
+		string[] midi = saved.Split(',');
+		for (int i = 0; i < custom.notes.Length; i++) SetCustomNote(custom, i, int.Parse(midi[i]));
+	}
+
+	void SetCustomNote(Tuning custom, int stringId, int midi) {
+		custom.notes[stringId] = Drasaren.WelEvaluator.Tuner.getNoteNameForNoteIdx(midi, true);
+		custom.octaves[stringId] = Drasaren.WelEvaluator.Tuner.getOctave4ForNoteIdx(midi);
+		custom.frequencies[stringId] = 440f * Mathf.Pow(2f, (midi - 69) / 12f);
+	}
+
+	Tuning Find(string name) {
+		foreach (Tuning tuning in tunings) {
+			if (tuning.name == name) return tuning;
+		}
+		return null;
+	}
+
+	public int CustomNote(int stringId) {
+		Tuning custom = Find(CustomGuitarTuningName);
+		return Mathf.RoundToInt(12f * Mathf.Log(custom.frequencies[stringId] / 440f, 2f)) + 69;
+	}
+
+	/// <summary>
+	/// Moves one string of the custom guitar tuning by the given semitones and saves it.
+	/// </summary>
+	public void ChangeCustomNote(int stringId, int semitones) {
+		Tuning custom = Find(CustomGuitarTuningName);
+		SetCustomNote(custom, stringId, CustomNote(stringId) + semitones);
+		string saved = string.Empty;
+		for (int i = 0; i < custom.notes.Length; i++) saved += (i > 0 ? "," : string.Empty) + CustomNote(i);
+		PlayerPrefs.SetString("CustomTuning", saved);
+		if (current == custom) SendToTuner();
+	}
+
+	public string NoteName(string name, int stringId) {
+		Tuning tuning = Find(name);
+		return tuning.notes[stringId] + tuning.octaves[stringId];
+	}
+
+	/// <summary>
+	/// Makes the named tuning current, first of the three last chosen, and tells the listeners.
+	/// </summary>
+	public void ChooseTuning(string name) {
+		string previous1 = GuitarTunaSettings.GetString("T0", DefaultGuitarTuning);
+		string previous2 = GuitarTunaSettings.GetString("T1", string.Empty);
+		if (previous1 != name) {
+			PlayerPrefs.SetString("T2", (previous2 != name) ? previous2 : GuitarTunaSettings.GetString("T2", string.Empty));
+			PlayerPrefs.SetString("T1", previous1);
+		}
+		PlayerPrefs.SetString("T0", name);
+		SetCurrent(name);
+		GuitarTunaSettings.SaveInt("TunerInstrument", (int)current.instrument);
+		GuitarTunaSettings.Save();
+		if (OnTuningWasChanged != null) OnTuningWasChanged();
+	}
+
+	void SetCurrent(string name) {
+		current = Find(name);
+		if (current == null) current = Find(DefaultGuitarTuning);
+		choosedTuning = current.name;
+		CustomGuitarTuning = current.name == CustomGuitarTuningName;
+		SingletonBehaviour<GuitarTunaSettings>.Instance.tunerInstrument = current.instrument;
+		SingletonBehaviour<GuitarTunaSettings>.Instance.tuningName = current.name;
+		sentToTuner = false;
+		SendToTuner();
+		if (OnNewTuningName != null) OnNewTuningName(Localization.Get(current.name.Substring(4)));
+	}
+
+	/// <summary>
+	/// Sends the current tuning to the tuner, every frequency scaled by the calibration (A4 in Hz).
+	/// </summary>
+	void SendToTuner() {
+		if (SingletonBehaviour<MicrophoneHandler>.Instance == null || SingletonBehaviour<MicrophoneHandler>.Instance.isTunerObjectNull()) return;
+		float[] frequencies = new float[current.frequencies.Length];
+		for (int i = 0; i < frequencies.Length; i++) {
+			frequencies[i] = current.frequencies[i] * SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz / 440f;
+		}
+		SingletonBehaviour<MicrophoneHandler>.Instance.SetTuningNotes(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+		sentToTuner = true;
 	}
 
 	public int HowManyStrings() {
-		return 6;
+		return current.frequencies.Length;
 	}
 
 	public void SameStringCompletedAndAnimate() {

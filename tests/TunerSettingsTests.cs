@@ -1,0 +1,135 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+public class TunerSettingsTests
+{
+	const string Root = "Canvas/TunerSettings(Clone)/Root/";
+
+	// Destroys the last test's objects first, so that their handlers leave the static events.
+	static void NewScene()
+	{
+		foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<GameObject>())
+		{
+			if (g != null && g.transform.parent == null) UnityEngine.Object.DestroyImmediate(g);
+		}
+		EngineHost.Reset();
+	}
+
+	// The app with the microphone on, the tuner screen's tunings and tuning name, the settings as the
+	// shell builds them, and the backdrop's ready signal that shows them.
+	static GameObject OpenSettings()
+	{
+		NoodlePermissionGranter.Granted = true;
+		new GameObject("App", typeof(GuitarTunaSettings), typeof(GuitarTunaInitializer), typeof(MicrophoneHandler));
+		GameObject name = new GameObject("TuningName", typeof(Text), typeof(TuningNameButton));
+		name.GetComponent<TuningNameButton>().text = name.GetComponent<Text>();
+		new GameObject("TunerMain", typeof(TuningsAndInstruments));
+		GameObject backdrop = new GameObject("EmptyAndroidSettings", typeof(Animation), typeof(AndroidEmptySettings), typeof(SettingsButton));
+		backdrop.GetComponent<AndroidEmptySettings>().mainAnimation = backdrop.GetComponent<Animation>();
+		GameObject canvas = new GameObject("Canvas");
+		GameObject popups = new GameObject("Popup");
+		popups.transform.SetParent(canvas.transform);
+		UnityEngine.Object.Instantiate(Resources.Load("PrefabsUGUI/Popup/Warning"), popups.transform);
+		GameObject settings = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PrefabsUGUI/Settings/TunerSettings"), canvas.transform);
+		settings.SetActive(false);
+		GUIStarterAndLoader.currentMenu = GlobalState.MainScreens.Tuner;
+		GUIStarterAndLoader.openSecondScreenInSettings = false;
+		EngineHost.Step();
+		backdrop.GetComponent<AndroidEmptySettings>().MakeItTransparent();
+		EngineHost.Run(0.5f);
+		return settings;
+	}
+
+	static string Label(string path)
+	{
+		return GameObject.Find(path).GetComponent<Text>().text;
+	}
+
+	[Fact]
+	public void SettingsShowStoredValuesAndSaveChanges()
+	{
+		NewScene();
+		PlayerPrefs.SetInt("CalibrateHz", 442);
+		GameObject settings = OpenSettings();
+
+		Assert.Equal(1f, settings.transform.Find("Root").GetComponent<CanvasGroup>().alpha);
+		Assert.Equal("Tuning: Standard", Label(Root + "FirstScreen/Tunings/Text"));
+		Assert.Equal("442 Hz", Label(Root + "FirstScreen/Calibrate/Text"));
+
+		EngineHost.PressButton(Root + "FirstScreen/Hand");
+		EngineHost.PressButton(Root + "FirstScreen/Accuracy");
+		Assert.Equal(0, PlayerPrefs.GetInt("RightHand"));
+		Assert.Equal(1, PlayerPrefs.GetInt("ProAccuracy"));
+		Assert.Equal("Pro accuracy", Label("Canvas/Popup/Warning(Clone)/Title"));
+
+		EngineHost.PressButton(Root + "FirstScreen/Convention");
+		EngineHost.Run(0.5f);
+		EngineHost.PressButton(Root + "SecondScreen/Convention/German");
+		EngineHost.Run(0.5f);
+		Assert.Equal(Drasaren.WelEvaluator.Tuner.Convention.German, GuitarTunaSettings.Instance.conventionLanguage);
+		Assert.Equal(GlobalState.SecondaryScreens.None, GUIStarterAndLoader.currentSecondaryMenu);
+	}
+
+	[Fact]
+	public void CalibrationStopsAtItsLimitsAndReachesTheTuner()
+	{
+		NewScene();
+		PlayerPrefs.SetInt("CalibrateHz", 465);
+		OpenSettings();
+
+		EngineHost.PressButton(Root + "FirstScreen/Calibrate/Up");
+		EngineHost.PressButton(Root + "FirstScreen/Calibrate/Up");
+		Assert.Equal("466 Hz", Label(Root + "FirstScreen/Calibrate/Text"));
+		Assert.Equal(466, PlayerPrefs.GetInt("CalibrateHz"));
+		Assert.Equal(82.41f * 466f / 440f, MicrophoneHandler.Instance.GetTuningNoteReferenceFrequency(0), 2);
+
+		GuitarTunaSettings.Instance.calibrateHz = 416;
+		EngineHost.PressButton(Root + "FirstScreen/Calibrate/Down");
+		EngineHost.PressButton(Root + "FirstScreen/Calibrate/Down");
+		Assert.Equal(415, PlayerPrefs.GetInt("CalibrateHz"));
+
+		EngineHost.PressButton(Root + "FirstScreen/Calibrate/Reset");
+		EngineHost.Run(0.5f);
+		Assert.Equal(440, PlayerPrefs.GetInt("CalibrateHz"));
+		Assert.False(GameObject.Find(Root + "FirstScreen/Calibrate/Reset").activeSelf);
+	}
+
+	[Fact]
+	public void ChosenTuningReachesTheTunerAndTheTuningName()
+	{
+		NewScene();
+		// The lowest string of Drop D, D2.
+		string wav = Path.Combine(Path.GetTempPath(), "settings-d2.wav");
+		using (BinaryWriter w = new BinaryWriter(File.Create(wav)))
+		{
+			int rate = 44100, count = 6 * rate;
+			w.Write("RIFF".ToCharArray()); w.Write(36 + 2 * count); w.Write("WAVEfmt ".ToCharArray());
+			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(2 * rate); w.Write((short)2); w.Write((short)16);
+			w.Write("data".ToCharArray()); w.Write(2 * count);
+			for (int n = 0; n < count; n++)
+			{
+				double v = 0;
+				for (int h = 1; h <= 4; h++) v += Math.Sin(2 * Math.PI * 73.42 * h * n / rate) / h;
+				w.Write((short)(0.3 * v * 32767));
+			}
+		}
+		EngineHost.MicrophoneWav = wav;
+		OpenSettings();
+
+		EngineHost.PressButton(Root + "FirstScreen/Tunings");
+		EngineHost.Run(0.5f);
+		EngineHost.PressButton(Root + "SecondScreen/Tunings/Instruments");
+		EngineHost.Run(0.5f);
+		EngineHost.PressButton(Root + "ThirdScreen/Instruments/GuitarDropD");
+		EngineHost.Run(2.5f);
+
+		Assert.Equal("Drop D", Label("TuningName"));
+		Assert.Equal("T001DropD", PlayerPrefs.GetString("T0"));
+		Assert.Equal("T000Standard", PlayerPrefs.GetString("T1"));
+		Assert.Equal(0, MicrophoneHandler.Instance.CurrentNote());
+		Assert.InRange(MicrophoneHandler.Instance.FrequencyDifference(), -5f, 5f);
+	}
+}
