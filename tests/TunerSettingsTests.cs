@@ -8,13 +8,8 @@ public class TunerSettingsTests
 {
 	const string Root = "Canvas/TunerSettings(Clone)/Root/";
 
-	// Destroys the last test's objects first, so that their handlers leave the static events.
 	static void NewScene()
 	{
-		foreach (GameObject g in UnityEngine.Object.FindObjectsOfType<GameObject>())
-		{
-			if (g != null && g.transform.parent == null) UnityEngine.Object.DestroyImmediate(g);
-		}
 		EngineHost.Reset();
 	}
 
