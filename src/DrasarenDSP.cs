@@ -1,21 +1,17 @@
 using UnityEngine;
+using Drasaren.Microphone;
 using Drasaren.WelEvaluator;
 
 /// <summary>
-/// Microphone front end of the tuner: records from the default microphone and feeds its samples,
-/// as mono, to a Tuner every frame.
+/// Microphone front end of the tuner: feeds what the microphone records, as mono, to a Tuner
+/// every frame.
 /// </summary>
 public class DrasarenDSP : MonoBehaviour
 {
-	const int micSampleRate = 44100;
-	const int micClipSeconds = 1;
-
 	static DrasarenDSP instance;
 
-	AudioClip micClip;
-	int readPosition;
-	float[] clipData = new float[0];
-	float[] monoSamples;
+	MicSignalCapture capture;
+	float[] samples;
 	Tuner tuner;
 
 	/// <summary>
@@ -44,10 +40,10 @@ public class DrasarenDSP : MonoBehaviour
 		{
 			return;
 		}
-		micClip = Microphone.Start(null, true, micClipSeconds, micSampleRate);
-		readPosition = 0;
-		WelEvaluator welObject = new WelEvaluator(micClip.frequency, 0.1f, 0f, 1f, true);
-		monoSamples = new float[welObject.tunerHopSize];
+		capture = new MicSignalCapture();
+		capture.Start();
+		WelEvaluator welObject = new WelEvaluator(capture.sampleRate, 0.1f, 0f, 1f, true);
+		samples = new float[welObject.tunerHopSize];
 		tuner = new Tuner();
 		tuner.welObject = welObject;
 	}
@@ -74,29 +70,13 @@ public class DrasarenDSP : MonoBehaviour
 		{
 			return;
 		}
-		int available = (Microphone.GetPosition(null) - readPosition + micClip.samples) % micClip.samples;
-		// Pieces of at most one tuner hop, so that every hop gets its tuner frame; a piece also
-		// stops at the end of the looping clip.
-		while (available > 0)
+		int count = capture.Read();
+		// Pieces of at most one tuner hop, so that every hop gets its tuner frame.
+		for (int start = 0; start < count; start += samples.Length)
 		{
-			int count = Mathf.Min(available, Mathf.Min(monoSamples.Length, micClip.samples - readPosition));
-			if (clipData.Length != count * micClip.channels)
-			{
-				clipData = new float[count * micClip.channels];
-			}
-			micClip.GetData(clipData, readPosition);
-			for (int i = 0; i < count; i++)
-			{
-				float sum = 0f;
-				for (int c = 0; c < micClip.channels; c++)
-				{
-					sum += clipData[i * micClip.channels + c];
-				}
-				monoSamples[i] = sum / micClip.channels;
-			}
-			tuner.handleTunerInputAudio(monoSamples, count, 1, AudioSettings.dspTime);
-			readPosition = (readPosition + count) % micClip.samples;
-			available -= count;
+			int piece = Mathf.Min(samples.Length, count - start);
+			System.Array.Copy(capture.mono, start, samples, 0, piece);
+			tuner.handleTunerInputAudio(samples, piece, 1, AudioSettings.dspTime);
 		}
 	}
 }
