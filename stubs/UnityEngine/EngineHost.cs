@@ -46,6 +46,9 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The old scene ends: its objects, still held in static fields, compare equal to null.
+			foreach (var g in roots) g.destroyed = true;
+			foreach (var b in behaviours) b.destroyed = true;
 			roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			Trace.Clear(); OpenedUrls.Clear(); LoadedScenes.Clear();
 			Quit = false; frameStarted = false;
