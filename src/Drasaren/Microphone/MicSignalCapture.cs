@@ -67,17 +67,18 @@ namespace Drasaren.Microphone
 		}
 
 		/// <summary>
-		/// Returns how many new samples are at the start of mono.
+		/// Reads at most maxCount of the samples recorded since the last read into mono and
+		/// returns how many it read; the rest waits for the next read.
 		/// </summary>
-		public int Read()
+		public int Read( int maxCount )
 		{
 			if ( !IsRecording() )
 				return 0;
-			int position = UnityEngine.Microphone.GetPosition( null );
-			int count = position - readPosition;
+			int count = UnityEngine.Microphone.GetPosition( null ) - readPosition;
 			// The clip loops, so the write position can be behind the read position.
 			if ( count < 0 )
 				count += clip.samples;
+			count = Mathf.Min( count, maxCount );
 			if ( count == 0 )
 				return 0;
 
@@ -85,7 +86,7 @@ namespace Drasaren.Microphone
 			if ( clipSamples.Length != count * channels )
 				clipSamples = new float[ count * channels ];
 			clip.GetData( clipSamples, readPosition );
-			readPosition = position;
+			readPosition = ( readPosition + count ) % clip.samples;
 
 			if ( mono.Length < count )
 				mono = new float[ count ];

@@ -10,6 +10,8 @@ namespace Drasaren.Microphone
 	{
 		public delegate void AudioSignalSink( float[] samples, int sampleCount, int channels, double dspTime );
 
+		public const int BlockSize = 1024;
+
 		MicSignalCapture capture;
 		List<AudioSignalSink> sinks = new List<AudioSignalSink>();
 
@@ -58,11 +60,11 @@ namespace Drasaren.Microphone
 		{
 			if ( capture == null )
 				return;
-			int count = capture.Read();
-			if ( count == 0 )
-				return;
-			for ( int i = 0; i < sinks.Count; i++ )
-				sinks[ i ]( capture.mono, count, 1, AudioSettings.dspTime );
+			int count;
+			// Pieces of at most one block, so that an analysis hop is never skipped.
+			while ( ( count = capture.Read( BlockSize ) ) > 0 )
+				for ( int i = 0; i < sinks.Count; i++ )
+					sinks[ i ]( capture.mono, count, 1, AudioSettings.dspTime );
 		}
 	}
 }

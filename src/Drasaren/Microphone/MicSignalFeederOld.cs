@@ -43,11 +43,10 @@ namespace Drasaren.MicrophoneOld
 		{
 			if ( capture == null )
 				return;
-			int count = capture.Read();
-			if ( count == 0 )
-				return;
-			foreach ( AudioSignalSink sink in sinks.Values )
-				sink( capture.mono, count, 1, AudioSettings.dspTime );
+			int count;
+			while ( ( count = capture.Read( MicSignalFeeder.BlockSize ) ) > 0 )
+				foreach ( AudioSignalSink sink in sinks.Values )
+					sink( capture.mono, count, 1, AudioSettings.dspTime );
 		}
 	}
 }

@@ -1,0 +1,123 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class TunerScreenTests : IDisposable
+{
+	const int Rate = 44100;
+	static readonly float[] OpenStrings = { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f };
+	readonly string wav = Path.GetTempFileName();
+	int allTuned, notBusy;
+
+	void AllTuned() { allTuned++; }
+	void NotBusy() { notBusy++; }
+
+	public TunerScreenTests()
+	{
+		EngineHost.Reset();
+		TunerHistory.OnAllStringsTuned += AllTuned;
+		TunerHistory.OnTunerIsNotBusyToShowPopup += NotBusy;
+	}
+
+	public void Dispose()
+	{
+		TunerHistory.OnAllStringsTuned -= AllTuned;
+		TunerHistory.OnTunerIsNotBusyToShowPopup -= NotBusy;
+		EngineHost.MicrophoneWav = null;
+		File.Delete(wav);
+	}
+
+	// Each part is (frequency, seconds); frequency 0 is quiet room noise. A plucked-string-like
+	// tone: five harmonics, falling in strength.
+	void WriteWav(params float[] parts)
+	{
+		var random = new System.Random(1);
+		var samples = new System.Collections.Generic.List<short>();
+		for (int p = 0; p < parts.Length; p += 2)
+			for (int i = 0; i < (int)(parts[p + 1] * Rate); i++)
+			{
+				double v = (random.NextDouble() - 0.5) * 0.01;
+				for (int h = 1; parts[p] > 0f && h <= 5; h++)
+					v += 0.3 / h * Math.Sin(2 * Math.PI * parts[p] * h * i / Rate);
+				samples.Add((short)(v * 32000));
+			}
+		using (var w = new BinaryWriter(File.Create(wav)))
+		{
+			w.Write("RIFF".ToCharArray()); w.Write(36 + samples.Count * 2); w.Write("WAVEfmt ".ToCharArray());
+			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(Rate); w.Write(Rate * 2); w.Write((short)2); w.Write((short)16);
+			w.Write("data".ToCharArray()); w.Write(samples.Count * 2);
+			foreach (short s in samples) w.Write(s);
+		}
+		EngineHost.MicrophoneWav = wav;
+	}
+
+	// The scene-root parts the tuner screen reads: the microphone object, the settings and the
+	// shell (registered by its Awake; not started, as its start builds the whole menu). Then the
+	// screen, as the shell instantiates it.
+	static TunerGUI OpenTunerScreen()
+	{
+		new GameObject("MicSignalProcessor");
+		new GameObject("Managers").AddComponent<GuitarTunaSettings>();
+		GUIStarterAndLoader shell = new GameObject("Canvas").AddComponent<GUIStarterAndLoader>();
+		shell.enabled = false;
+		shell.panel_Fullscreen = new GameObject("Fullscreen").transform;
+		shell.panel_Fullscreen.SetParent(shell.transform);
+		var screen = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PrefabsUGUI/Main/2Parts_Bottom/TunerMain"), shell.panel_Fullscreen);
+		screen.SetActive(true);
+		return screen.GetComponent<TunerGUI>();
+	}
+
+	[Fact]
+	public void ScreenFollowsATone()
+	{
+		// A string 20 cents sharp: the letter, the cents and the needle show it, not yet in tune.
+		WriteWav(110f * Mathf.Pow(2f, 20f / 1200f), 3f);
+		TunerGUI gui = OpenTunerScreen();
+		EngineHost.Run(3f);
+
+		Assert.Equal("A", gui.letterDisplay.text);
+		Assert.StartsWith("+", gui.needleCents.text);
+		Assert.True(gui.needleTransform.localPosition.x > 0f);
+		Assert.True(gui.barLeft.value < 0.95f);
+		Assert.Equal(0, allTuned);
+	}
+
+	[Fact]
+	public void WrongStringPinsTheNeedleOnItsSide()
+	{
+		// Auto off fixes the tuner on the low E string; a G played instead is a wrong string,
+		// higher, so the needle goes to the right edge and the letter stays empty.
+		WriteWav(0f, 1f, 195.9977f, 3f);
+		TunerGUI gui = OpenTunerScreen();
+		EngineHost.Run(0.5f);
+		Assert.True(gui.autoMode);
+		EngineHost.PressButton("TunerMain(Clone)/AutoButton");
+		Assert.False(gui.autoMode);
+		Assert.True(GameObject.Find("TunerMain(Clone)/AutoButton/Off").activeSelf);
+		EngineHost.Run(3f);
+
+		Assert.Equal(290f, gui.needleTransform.localPosition.x, 1);
+		Assert.Equal(string.Empty, gui.letterDisplay.text);
+	}
+
+	[Fact]
+	public void AllStringsTunedOnceEverySixAreInTuneThenTheTunedPopup()
+	{
+		var parts = new System.Collections.Generic.List<float>();
+		foreach (float f in OpenStrings) { parts.Add(f); parts.Add(2.5f); parts.Add(0f); parts.Add(1.5f); }
+		WriteWav(parts.ToArray());
+		// A third session with pro accuracy: the shell's rule lets the tuned popup open.
+		PlayerPrefs.SetInt("SessionCount", 2);
+		PlayerPrefs.SetInt("ProAccuracy", 1);
+		OpenTunerScreen();
+
+		EngineHost.Run(5 * 4f);
+		Assert.Equal(0, allTuned);
+		EngineHost.Run(4f);
+		Assert.Equal(1, allTuned);
+		Assert.Equal(1, notBusy);
+		EngineHost.Run(2f);
+		Assert.NotNull(GameObject.Find("Canvas/Fullscreen/YSTuned(Clone)"));
+	}
+}
