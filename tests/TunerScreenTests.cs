@@ -9,6 +9,7 @@ public class TunerScreenTests : IDisposable
 	static readonly float[] OpenStrings = { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f };
 	readonly string wav = Path.GetTempFileName();
 	int allTuned, notBusy;
+	GUIStarterAndLoader shell;
 
 	void AllTuned() { allTuned++; }
 	void NotBusy() { notBusy++; }
@@ -24,6 +25,8 @@ public class TunerScreenTests : IDisposable
 	{
 		TunerHistory.OnAllStringsTuned -= AllTuned;
 		TunerHistory.OnTunerIsNotBusyToShowPopup -= NotBusy;
+		// The shell and the screen drop their static event handlers.
+		if (shell != null) UnityEngine.Object.DestroyImmediate(shell.gameObject);
 		EngineHost.MicrophoneWav = null;
 		File.Delete(wav);
 	}
@@ -55,11 +58,11 @@ public class TunerScreenTests : IDisposable
 	// The scene-root parts the tuner screen reads: the microphone object, the settings and the
 	// shell (registered by its Awake; not started, as its start builds the whole menu). Then the
 	// screen, as the shell instantiates it.
-	static TunerGUI OpenTunerScreen()
+	TunerGUI OpenTunerScreen()
 	{
 		new GameObject("MicSignalProcessor");
 		new GameObject("Managers").AddComponent<GuitarTunaSettings>();
-		GUIStarterAndLoader shell = new GameObject("Canvas").AddComponent<GUIStarterAndLoader>();
+		shell = new GameObject("Canvas").AddComponent<GUIStarterAndLoader>();
 		shell.enabled = false;
 		shell.panel_Fullscreen = new GameObject("Fullscreen").transform;
 		shell.panel_Fullscreen.SetParent(shell.transform);

@@ -70,7 +70,7 @@ namespace Drasaren.Microphone
 		/// Reads at most maxCount of the samples recorded since the last read into mono and
 		/// returns how many it read; the rest waits for the next read.
 		/// </summary>
-		public int Read( int maxCount )
+		public int Read( int maxCount = int.MaxValue )
 		{
 			if ( !IsRecording() )
 				return 0;
