@@ -25,8 +25,7 @@ public class TunerScreenTests : IDisposable
 	{
 		TunerHistory.OnAllStringsTuned -= AllTuned;
 		TunerHistory.OnTunerIsNotBusyToShowPopup -= NotBusy;
-		// The shell and the screen drop their static event handlers.
-		if (shell != null) UnityEngine.Object.DestroyImmediate(shell.gameObject);
+		EngineHost.Reset();
 		EngineHost.MicrophoneWav = null;
 		File.Delete(wav);
 	}
