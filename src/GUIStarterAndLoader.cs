@@ -489,6 +489,12 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 						OnChangeStatusOfTopBar.Invoke(string.Empty,GlobalState.AndroidTopBarIcon.None);
 					}
 					ProcessMenu(GlobalState.MainScreens.Games);
+				}else {
+					// Off Android the bottom menu's Shop is reached from any screen; back returns there.
+					if(OnChangeStatusOfTopBar != null){
+						OnChangeStatusOfTopBar.Invoke(string.Empty,previousMenu == GlobalState.MainScreens.Metronome ? GlobalState.AndroidTopBarIcon.ThreeDots : previousMenu == GlobalState.MainScreens.Library ? GlobalState.AndroidTopBarIcon.Gear|GlobalState.AndroidTopBarIcon.FlatSharp : GlobalState.AndroidTopBarIcon.None);
+					}
+					ShopBackButtonPressed();
 				}
 			}else {
 				Application.Quit();
@@ -1049,6 +1055,11 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 		case GlobalState.MainScreens.Games:
 			if(currentSecondaryMenu == GlobalState.SecondaryScreens.Games_Custom && settingsLoadSet_GO != null){
 				settingsLoadSet_GO.SetActive(false);
+			}
+			break;
+		case GlobalState.MainScreens.Shop:
+			if(settingsShop_GO != null){
+				settingsShop_GO.SetActive(false);
 			}
 			break;
 		
