@@ -1,22 +1,85 @@
 using System;
 using System.Security.Cryptography;
 using System.Text;
+using Billing;
 using UnityEngine;
+using UnityEngine.UI;
 using Xunit;
 
 public class ShopTests {
+
+	const string Shop = "Canvas/Fullscreen/ShopMainScroll(Clone)/";
+	const string Receipt = "{\"productId\":\"com.drasaren.guitartuna.proversion\",\"purchaseState\":0}";
+
+	static string Label(string path) {
+		return GameObject.Find(path).GetComponent<Text>().text;
+	}
+
+	// Off Android the bottom menu shows Shop; the app is opened at Tools, then the shop.
+	static void OpenShop(NetworkReachability internet) {
+		EngineHost.Platform = RuntimePlatform.WindowsPlayer;
+		EngineHost.InternetReachable = internet;
+		string prefs = StartTests.NewPrefs();
+		StartTests.Launch(prefs, true);
+		StartTests.Launch(prefs, true);
+		EngineHost.PressButton("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Tools");
+		EngineHost.Run(1f);
+		EngineHost.PressButton("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Shop");
+		EngineHost.Run(2f);
+		EngineHost.Platform = RuntimePlatform.Android;
+		EngineHost.InternetReachable = NetworkReachability.ReachableViaLocalAreaNetwork;
+	}
+
+	static string Sign(RSA rsa, string data) {
+		return Convert.ToBase64String(rsa.SignData(Encoding.UTF8.GetBytes(data), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1));
+	}
+
+	[Fact]
+	public void ShopListsPricesBuysUnpaidRestoresNothingAndGoesBack() {
+		OpenShop(NetworkReachability.ReachableViaLocalAreaNetwork);
+		Assert.Equal("$4.99", Label(Shop + "Content/com.drasaren.guitartuna.proversion/Price"));
+		Assert.Equal("Power tunings", Label(Shop + "Content/com.drasaren.guitartuna.bundle1/Title"));
+		Assert.Null(GameObject.Find(Shop + "Content/com.drasaren.guitartuna.banjo"));
+		Assert.Equal("", Label(Shop + "LoadingText"));
+
+		EngineHost.PressButton(Shop + "Content/com.drasaren.guitartuna.proversion");
+		Assert.Equal("Payment not completed", Label(Shop + "LoadingText"));
+
+		// Bought at the store, but signed with a key other than the app's: the check refuses it.
+		using (RSA rsa = RSA.Create(2048)) BillingService.SetBought("com.drasaren.guitartuna.proversion", Receipt, Sign(rsa, Receipt));
+		EngineHost.PressButton(Shop + "Settings");
+		UnityEngine.Object.FindObjectOfType<AndroidEmptySettings>().MakeItTransparent();
+		EngineHost.Run(1f);
+		EngineHost.PressButton("Canvas/Fullscreen/ShopSettings(Clone)/Root/Restore");
+		EngineHost.Run(1f);
+		Assert.Equal("No purchases to restore", Label(Shop + "LoadingText"));
+		Assert.False(SaveShop.proVersion);
+		UnityEngine.Object.FindObjectOfType<AndroidEmptySettings>().ReadyForDisabling();
+		Assert.False(GameObject.Find("Canvas/Fullscreen/ShopSettings(Clone)").activeSelf);
+
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Run(1f);
+		Assert.True(GameObject.Find("Canvas/Fullscreen/ToolsMain(Clone)").activeInHierarchy);
+		Assert.False(GameObject.Find(Shop.TrimEnd('/')).activeInHierarchy);
+	}
+
+	[Fact]
+	public void OfflineShopShowsTheNoInternetTitle() {
+		OpenShop(NetworkReachability.NotReachable);
+		Assert.Equal("No internet connection", Label(Shop + "LoadingText"));
+		Assert.Equal(0, GameObject.Find(Shop + "Content").transform.childCount);
+	}
 
 	[Fact]
 	public void SignatureCheckAcceptsItsKeysSignatureAndRefusesATamperedOne() {
 		EngineHost.Reset();
 		using (RSA rsa = RSA.Create(2048)) {
 			string key = Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo());
-			string receipt = "{\"productId\":\"com.drasaren.guitartuna.proversion\",\"purchaseState\":0}";
-			byte[] signature = rsa.SignData(Encoding.UTF8.GetBytes(receipt), HashAlgorithmName.SHA1, RSASignaturePadding.Pkcs1);
+			byte[] signature = Convert.FromBase64String(Sign(rsa, Receipt));
 
-			Assert.True(new AndroidDecrypt().VerifyPublicPrivateBase64(receipt, Convert.ToBase64String(signature), key));
+			Assert.True(new AndroidDecrypt().VerifyPublicPrivateBase64(Receipt, Convert.ToBase64String(signature), key));
 			signature[signature.Length / 2] ^= 1;
-			Assert.False(new AndroidDecrypt().VerifyPublicPrivateBase64(receipt, Convert.ToBase64String(signature), key));
+			Assert.False(new AndroidDecrypt().VerifyPublicPrivateBase64(Receipt, Convert.ToBase64String(signature), key));
 		}
 	}
 }
