@@ -162,15 +162,23 @@ public class TuningsAndInstruments : MonoBehaviour {
 
 	/// <summary>
 	/// Sends the current tuning to the tuner, every frequency scaled by the calibration (A4 in Hz).
+	/// The tuner screen's own tuner, beside this component, gets the same notes.
 	/// </summary>
 	void SendToTuner() {
-		if (SingletonBehaviour<MicrophoneHandler>.Instance == null || SingletonBehaviour<MicrophoneHandler>.Instance.isTunerObjectNull()) return;
+		TunerHistory history = GetComponent<TunerHistory>();
+		bool screenTuner = history != null && history.tunerObject != null;
+		if (!screenTuner && (SingletonBehaviour<MicrophoneHandler>.Instance == null || SingletonBehaviour<MicrophoneHandler>.Instance.isTunerObjectNull())) return;
 		float[] frequencies = new float[current.frequencies.Length];
 		for (int i = 0; i < frequencies.Length; i++) {
 			frequencies[i] = current.frequencies[i] * SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz / 440f;
 		}
-		SingletonBehaviour<MicrophoneHandler>.Instance.SetTuningNotes(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
-		sentToTuner = true;
+		if (screenTuner) {
+			history.tunerObject.setTuning(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+		}
+		if (SingletonBehaviour<MicrophoneHandler>.Instance != null && !SingletonBehaviour<MicrophoneHandler>.Instance.isTunerObjectNull()) {
+			SingletonBehaviour<MicrophoneHandler>.Instance.SetTuningNotes(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+		}
+		sentToTuner = screenTuner || history == null;
 	}
 
 	public int HowManyStrings() {
