@@ -5,9 +5,7 @@ using Xunit;
 
 public class TunerScreenTests : IDisposable
 {
-	const int Rate = 44100;
 	static readonly float[] OpenStrings = { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f };
-	readonly string wav = Path.GetTempFileName();
 	int allTuned, notBusy;
 	GUIStarterAndLoader shell;
 
@@ -27,31 +25,6 @@ public class TunerScreenTests : IDisposable
 		TunerHistory.OnTunerIsNotBusyToShowPopup -= NotBusy;
 		EngineHost.Reset();
 		EngineHost.MicrophoneWav = null;
-		File.Delete(wav);
-	}
-
-	// Each part is (frequency, seconds); frequency 0 is quiet room noise. A plucked-string-like
-	// tone: five harmonics, falling in strength.
-	void WriteWav(params float[] parts)
-	{
-		var random = new System.Random(1);
-		var samples = new System.Collections.Generic.List<short>();
-		for (int p = 0; p < parts.Length; p += 2)
-			for (int i = 0; i < (int)(parts[p + 1] * Rate); i++)
-			{
-				double v = (random.NextDouble() - 0.5) * 0.01;
-				for (int h = 1; parts[p] > 0f && h <= 5; h++)
-					v += 0.3 / h * Math.Sin(2 * Math.PI * parts[p] * h * i / Rate);
-				samples.Add((short)(v * 32000));
-			}
-		using (var w = new BinaryWriter(File.Create(wav)))
-		{
-			w.Write("RIFF".ToCharArray()); w.Write(36 + samples.Count * 2); w.Write("WAVEfmt ".ToCharArray());
-			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(Rate); w.Write(Rate * 2); w.Write((short)2); w.Write((short)16);
-			w.Write("data".ToCharArray()); w.Write(samples.Count * 2);
-			foreach (short s in samples) w.Write(s);
-		}
-		EngineHost.MicrophoneWav = wav;
 	}
 
 	// The scene-root parts the tuner screen reads: the microphone object, the settings and the
@@ -74,7 +47,7 @@ public class TunerScreenTests : IDisposable
 	public void ScreenFollowsATone()
 	{
 		// A string 20 cents sharp: the letter, the cents and the needle show it, not yet in tune.
-		WriteWav(110f * Mathf.Pow(2f, 20f / 1200f), 3f);
+		TestWav.Use(110f * Mathf.Pow(2f, 20f / 1200f), 3f);
 		TunerGUI gui = OpenTunerScreen();
 		EngineHost.Run(3f);
 
@@ -90,7 +63,7 @@ public class TunerScreenTests : IDisposable
 	{
 		// Auto off fixes the tuner on the low E string; a G played instead is a wrong string,
 		// higher, so the needle goes to the right edge and the letter stays empty.
-		WriteWav(0f, 1f, 195.9977f, 3f);
+		TestWav.Use(0f, 1f, 195.9977f, 3f);
 		TunerGUI gui = OpenTunerScreen();
 		EngineHost.Run(0.5f);
 		Assert.True(gui.autoMode);
@@ -108,7 +81,7 @@ public class TunerScreenTests : IDisposable
 	{
 		var parts = new System.Collections.Generic.List<float>();
 		foreach (float f in OpenStrings) { parts.Add(f); parts.Add(2.5f); parts.Add(0f); parts.Add(1.5f); }
-		WriteWav(parts.ToArray());
+		TestWav.Use(parts.ToArray());
 		// A third session with pro accuracy: the shell's rule lets the tuned popup open.
 		PlayerPrefs.SetInt("SessionCount", 2);
 		PlayerPrefs.SetInt("ProAccuracy", 1);

@@ -97,21 +97,7 @@ public class TunerSettingsTests
 	{
 		NewScene();
 		// The lowest string of Drop D, D2.
-		string wav = Path.Combine(Path.GetTempPath(), "settings-d2.wav");
-		using (BinaryWriter w = new BinaryWriter(File.Create(wav)))
-		{
-			int rate = 44100, count = 6 * rate;
-			w.Write("RIFF".ToCharArray()); w.Write(36 + 2 * count); w.Write("WAVEfmt ".ToCharArray());
-			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(2 * rate); w.Write((short)2); w.Write((short)16);
-			w.Write("data".ToCharArray()); w.Write(2 * count);
-			for (int n = 0; n < count; n++)
-			{
-				double v = 0;
-				for (int h = 1; h <= 4; h++) v += Math.Sin(2 * Math.PI * 73.42 * h * n / rate) / h;
-				w.Write((short)(0.3 * v * 32767));
-			}
-		}
-		EngineHost.MicrophoneWav = wav;
+		TestWav.Use(73.42f, 6f);
 		OpenSettings();
 
 		EngineHost.PressButton(Root + "FirstScreen/Tunings");

@@ -6,17 +6,7 @@ using Xunit;
 
 public class TunerTests
 {
-	const int rate = 44100;
-
-	static float Tone(float frequency, int n)
-	{
-		float v = 0f;
-		for (int h = 1; h <= 4; h++)
-		{
-			v += (float)Math.Sin(2 * Math.PI * frequency * h * n / rate) / h;
-		}
-		return 0.3f * v;
-	}
+	const int rate = TestWav.Rate;
 
 	static Tuner NewTuner()
 	{
@@ -32,7 +22,7 @@ public class TunerTests
 		{
 			for (int i = 0; i < chunk.Length; i++)
 			{
-				chunk[i] = frequency > 0f ? Tone(frequency, c * chunk.Length + i) : 0f;
+				chunk[i] = frequency > 0f ? TestWav.Tone(frequency, c * chunk.Length + i) : 0f;
 			}
 			tuner.handleTunerInputAudio(chunk, chunk.Length, 1, 0);
 		}
@@ -45,19 +35,7 @@ public class TunerTests
 	public void MicrophoneHandlerReportsStringAndCentsOfTheMicrophoneTone(float frequency, int stringId, float cents)
 	{
 		EngineHost.Reset();
-		string wav = Path.Combine(Path.GetTempPath(), "tuner-" + frequency + ".wav");
-		using (BinaryWriter w = new BinaryWriter(File.Create(wav)))
-		{
-			int count = 3 * rate;
-			w.Write("RIFF".ToCharArray()); w.Write(36 + 2 * count); w.Write("WAVEfmt ".ToCharArray());
-			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(rate); w.Write(2 * rate); w.Write((short)2); w.Write((short)16);
-			w.Write("data".ToCharArray()); w.Write(2 * count);
-			for (int n = 0; n < count; n++)
-			{
-				w.Write((short)(Tone(frequency, n) * 32767));
-			}
-		}
-		EngineHost.MicrophoneWav = wav;
+		TestWav.Use(frequency, 3f);
 		NoodlePermissionGranter.Granted = true;
 		new GameObject("App", typeof(GuitarTunaInitializer), typeof(MicrophoneHandler));
 		EngineHost.Run(2f);
@@ -127,7 +105,7 @@ public class TunerTests
 		float[] frame = new float[4096];
 		for (int n = 0; n < frame.Length; n++)
 		{
-			frame[n] = Tone(147f, n);
+			frame[n] = TestWav.Tone(147f, n);
 		}
 		float[] frequencies = new float[35 * 15];
 		for (int i = 0; i < frequencies.Length; i++)
