@@ -14,6 +14,7 @@ public class TunerScreenTests : IDisposable
 
 	public TunerScreenTests()
 	{
+		EngineHost.PrefsFile = null;
 		EngineHost.Reset();
 		TunerHistory.OnAllStringsTuned += AllTuned;
 		TunerHistory.OnTunerIsNotBusyToShowPopup += NotBusy;

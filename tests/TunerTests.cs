@@ -34,6 +34,7 @@ public class TunerTests
 	[InlineData(329.6f, 5, 0f)]
 	public void MicrophoneHandlerReportsStringAndCentsOfTheMicrophoneTone(float frequency, int stringId, float cents)
 	{
+		EngineHost.PrefsFile = null;
 		EngineHost.Reset();
 		TestWav.Use(frequency, 3f);
 		NoodlePermissionGranter.Granted = true;
