@@ -23,6 +23,8 @@ public static class MainScene {
 		canvas.AddComponent<RectTransform>();
 		canvas.AddComponent<Canvas>();
 		canvas.AddComponent<CanvasScaler>();
+		canvas.AddComponent<GraphicRaycaster>();
+		canvas.AddComponent<MouseAndTouchPosition>();
 		GUIStarterAndLoader gui = canvas.AddComponent<GUIStarterAndLoader>();
 		gui.panel_Background = Panel(canvas, "Background");
 		gui.panel_Fullscreen = Panel(canvas, "Fullscreen");
