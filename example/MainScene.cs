@@ -13,6 +13,9 @@ public static class MainScene {
 		managers.AddComponent<FlurryStuff>();
 		managers.AddComponent<TuningsAndInstruments>();
 		managers.AddComponent<GuitarTunaInitializer>();
+		managers.AddComponent<MetricsManager>();
+		managers.AddComponent<FacebookStuff>();
+		managers.AddComponent<InternetChecker>();
 		managers.SetActive(true);
 
 		new GameObject("MicSignalProcessor");

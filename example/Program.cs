@@ -52,6 +52,8 @@ public static class Program {
 			EngineHost.Run(1f);
 			if (EngineHost.Quit) break;
 		}
+		// The engine writes the preferences when the app closes.
+		PlayerPrefs.Save();
 		return 0;
 	}
 }

@@ -25,6 +25,7 @@ public class Analytics
 	public static string GetIdentifier()
 	{
 		string identity = null;
+		identity = SystemInfo.deviceUniqueIdentifier;
 		return identity;
 	}
 

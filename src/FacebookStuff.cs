@@ -75,4 +75,27 @@ public class FacebookStuff : SingletonBehaviour<FacebookStuff> {
 			#pragma warning restore 168
 		}
 	}	
+
+	public void SendEvent(string ev, string key1, string value1, string key2, string value2){
+		Dictionary<string, object> param = new Dictionary<string, object>();
+		param.Add(key1, value1);
+		param.Add(key2, value2);
+		SendEvent(ev, param);
+	}
+
+	public void SendEvent(string ev, string key, string value){
+		Dictionary<string, object> param = new Dictionary<string, object>();
+		param.Add(key, value);
+		SendEvent(ev, param);
+	}
+
+	void SendEvent(string ev, Dictionary<string, object> param){
+		if(initCompleted){
+			#pragma warning disable 168
+			try{
+				FB.AppEvents.LogEvent(ev, null, param);
+			}catch(Exception e){}
+			#pragma warning restore 168
+		}
+	}
 }

@@ -31,7 +31,10 @@ public class LatencyUpdater : SingletonBehaviour<LatencyUpdater> {
 		keyCurrent = key;
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers.Add("Content-type", "application/json");
-		string request = "{\"key\": \"YOUR_API_KEY\", \"dsp\": \""+os+"\" }";
+		string dsp = string.Empty;
+		foreach (KeyValuePair<string, object> pair in os)
+			dsp += (dsp.Length > 0 ? ", " : "") + "\"" + pair.Key + "\": \"" + pair.Value + "\"";
+		string request = "{\"key\": \"YOUR_API_KEY\", \"dsp\": {"+dsp+"} }";
 		var bodyRaw = Encoding.UTF8.GetBytes(request);
 		
     	// WWW with a body sends a POST.

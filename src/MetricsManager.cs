@@ -43,9 +43,9 @@ public class MetricsManager : SingletonBehaviour<MetricsManager>{
 		internetNo = PlayerPrefs.GetInt("InternetNo", 0);
 		internetSended = PlayerPrefs.GetInt("InternetSended", 0);
 
-		// Older separate keys are merged into the combined "sent,yes,no" string only if both are
-		// non-zero. They are deleted either way.
-		if(internetYes != 0 && internetNo != 0)
+		// Older separate keys are merged into the combined "sent,yes,no" string when either is
+		// non-zero, then deleted.
+		if(internetYes != 0 || internetNo != 0)
 			PlayerPrefs.SetString("Internet", internetSended + "," + internetYes + "," + internetNo);
 
 		PlayerPrefs.DeleteKey("InternetYes");
@@ -78,14 +78,14 @@ public class MetricsManager : SingletonBehaviour<MetricsManager>{
 		// Waits one second before the platform SDKs are initialized.
 		yield return new WaitForSeconds (1f);
 
-		// Only this session's counter goes to its separate key. The next Start merges it back.
+		// This session's count is saved in the combined string, so an offline session is kept too.
 		try{
 			if(thereIsConnection){
 				internetYes++;
-				PlayerPrefs.SetInt("InternetYes",internetYes);
+				PlayerPrefs.SetString("Internet", internetSended + "," + internetYes + "," + internetNo);
 			}else{
 				internetNo++;
-				PlayerPrefs.SetInt("InternetNo",internetNo);
+				PlayerPrefs.SetString("Internet", internetSended + "," + internetYes + "," + internetNo);
 			}
 		}catch(Exception e){
 			Debug.Log (string.Empty + e);

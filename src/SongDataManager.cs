@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -18,5 +19,27 @@ public class SongDataManager : SingletonBehaviour<SongDataManager> {
 	}
 
 	public void RefreshSongListFromServer() {
+		RefreshingSongsFromServer = true;
+		StartCoroutine(RefreshSongList());
+	}
+
+	/// <summary>
+	/// The server answers on a later frame.
+	/// </summary>
+	private IEnumerator RefreshSongList() {
+		yield return null;
+		List<Song> songs = new List<Song>();
+		foreach (string line in SongServer.SongList().Split('\n')) {
+			string[] parts = line.Trim().Split('|');
+			if (parts.Length == 3) {
+				Song song = new Song();
+				song.SongId = parts[0];
+				song.Title = parts[1];
+				song.Level = int.Parse(parts[2]);
+				songs.Add(song);
+			}
+		}
+		SyllabusSongs = songs;
+		RefreshingSongsFromServer = false;
 	}
 }
