@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading.Tasks;
+using UnityEngine;
+using Xunit;
+
+// Job 15: session and internet counters, tuned-string events, install tracking.
+public class MetricsTests {
+
+	static bool Logged(string line) {
+		return EngineHost.Trace.Contains("log: " + line);
+	}
+
+	[Fact]
+	public void CountersAcrossAnOnlineAndAnOfflineStart() {
+		string prefs = Path.GetTempFileName();
+		File.WriteAllText(prefs, "string\tInternet\t0,8,1\n");
+
+		SongsTests.Start(prefs, NetworkReachability.ReachableViaLocalAreaNetwork);
+		Assert.True(Logged("analytics: Session start"));
+		Assert.True(Logged("analytics: Internet_Sended Internet_10=90"));
+		SongsTests.Close();
+
+		SongsTests.Start(prefs, NetworkReachability.NotReachable);
+		Assert.False(Logged("analytics: Session start"));
+		SongsTests.Close();
+
+		EngineHost.Reset();
+		Assert.Equal("10,9,2", PlayerPrefs.GetString("Internet"));
+		File.Delete(prefs);
+	}
+
+	[Fact]
+	public void TunedEventsGoToAnalyticsAndFacebook() {
+		// Each open string of the guitar in turn, 1.5 s of quiet and 2.5 s of tone.
+		float[] strings = { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f };
+		string wav = Path.GetTempFileName();
+		using (BinaryWriter w = new BinaryWriter(File.Create(wav))) {
+			int count = 4 * 44100 * strings.Length;
+			w.Write("RIFF".ToCharArray()); w.Write(36 + 2 * count); w.Write("WAVEfmt ".ToCharArray());
+			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44100); w.Write(2 * 44100); w.Write((short)2); w.Write((short)16);
+			w.Write("data".ToCharArray()); w.Write(2 * count);
+			for (int n = 0; n < count; n++) {
+				double v = 0, t = (n % (4 * 44100)) / 44100.0;
+				for (int h = 1; t >= 1.5 && h <= 5; h++) v += 0.27 / h * Math.Sin(2 * Math.PI * strings[n / (4 * 44100)] * h * t);
+				w.Write((short)(v * 32000));
+			}
+		}
+		EngineHost.MicrophoneWav = wav;
+		SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
+		EngineHost.Run(4f);
+		Assert.True(Logged("analytics: TunedOneString"));
+		Assert.True(Logged("facebook: TunedOneString Instrument=Guitar Tuning=Standard"));
+		Assert.False(Logged("analytics: TunedSuccess Instrument=Guitar"));
+		EngineHost.Run(20f);
+		Assert.True(Logged("analytics: TunedSuccess Instrument=Guitar"));
+		Assert.True(Logged("facebook: TunedSuccess Instrument=Guitar Tuning=Standard"));
+		SongsTests.Close();
+		EngineHost.MicrophoneWav = null;
+		File.Delete(wav);
+	}
+
+	[Fact]
+	public void InstallTrackingPostsToTheLocalServerThenOpensTheLink() {
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		string server = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		HttpListener listener = new HttpListener();
+		listener.Prefixes.Add(server + "/");
+		listener.Start();
+		List<string> seen = new List<string>();
+		Task.Run(() => {
+			while (listener.IsListening) {
+				HttpListenerContext c = listener.GetContext();
+				lock (seen) seen.Add(c.Request.HttpMethod + " " + c.Request.RawUrl + " " + new StreamReader(c.Request.InputStream).ReadToEnd());
+				c.Response.Close();
+			}
+		});
+
+		SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
+		EngineHost.HttpRedirect = server;
+		EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
+		EngineHost.Run(1f);
+		EngineHost.PressButton("SongsMain(Clone)/SongsApp");
+		EngineHost.Run(1f);
+		lock (seen) Assert.Contains("POST /guitartuna/install {\"identifier\":\"0000\", \"medium\":\"SONGS\"}", seen);
+		Assert.Equal(new[] { "market://details?id=com.example.songsapp" }, EngineHost.OpenedUrls);
+		SongsTests.Close();
+		listener.Stop();
+	}
+}
