@@ -13,6 +13,7 @@ public static class MainScene {
 		managers.AddComponent<FlurryStuff>();
 		managers.AddComponent<TuningsAndInstruments>();
 		managers.AddComponent<GuitarTunaInitializer>();
+		managers.AddComponent<MicrophoneHandler>();
 		managers.AddComponent<MetricsManager>();
 		managers.AddComponent<FacebookStuff>();
 		managers.AddComponent<InternetChecker>();
