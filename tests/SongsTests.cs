@@ -16,11 +16,8 @@ public class SongsTests {
 		EngineHost.Run(2f);
 	}
 
-	// The app closes: the scene's screens and managers are destroyed (their OnDestroy releases
-	// the static events) and the engine writes the preferences.
+	// The app closes: the engine writes the preferences.
 	public static void Close() {
-		Object.DestroyImmediate(GameObject.Find("/Canvas"));
-		Object.DestroyImmediate(GameObject.Find("/Managers"));
 		PlayerPrefs.Save();
 		EngineHost.InternetReachable = NetworkReachability.ReachableViaLocalAreaNetwork;
 		EngineHost.HttpRedirect = null;
