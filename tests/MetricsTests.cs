@@ -35,21 +35,10 @@ public class MetricsTests {
 
 	[Fact]
 	public void TunedEventsGoToAnalyticsAndFacebook() {
-		// Each open string of the guitar in turn, 1.5 s of quiet and 2.5 s of tone.
-		float[] strings = { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f };
-		string wav = Path.GetTempFileName();
-		using (BinaryWriter w = new BinaryWriter(File.Create(wav))) {
-			int count = 4 * 44100 * strings.Length;
-			w.Write("RIFF".ToCharArray()); w.Write(36 + 2 * count); w.Write("WAVEfmt ".ToCharArray());
-			w.Write(16); w.Write((short)1); w.Write((short)1); w.Write(44100); w.Write(2 * 44100); w.Write((short)2); w.Write((short)16);
-			w.Write("data".ToCharArray()); w.Write(2 * count);
-			for (int n = 0; n < count; n++) {
-				double v = 0, t = (n % (4 * 44100)) / 44100.0;
-				for (int h = 1; t >= 1.5 && h <= 5; h++) v += 0.27 / h * Math.Sin(2 * Math.PI * strings[n / (4 * 44100)] * h * t);
-				w.Write((short)(v * 32000));
-			}
-		}
-		EngineHost.MicrophoneWav = wav;
+		// Each open string of the guitar in turn, after 1.5 s of quiet.
+		List<float> parts = new List<float>();
+		foreach (float f in new[] { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f }) parts.AddRange(new[] { 0f, 1.5f, f, 2.5f });
+		string wav = TestWav.Use(parts.ToArray());
 		SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
 		EngineHost.Run(4f);
 		Assert.True(Logged("analytics: TunedOneString"));
