@@ -14,6 +14,9 @@ public static class MainScene {
 		managers.AddComponent<TuningsAndInstruments>();
 		managers.AddComponent<GuitarTunaInitializer>();
 		managers.AddComponent<MicrophoneHandler>();
+		managers.AddComponent<MetricsManager>();
+		managers.AddComponent<FacebookStuff>();
+		managers.AddComponent<InternetChecker>();
 		managers.SetActive(true);
 
 		new GameObject("MicSignalProcessor");
