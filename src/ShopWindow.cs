@@ -107,6 +107,8 @@ public class ShopWindow : MonoBehaviour {
 			return;
 		}
 		Open(A.productId);
+		Product p = products[A.productId];
+		SingletonBehaviour<FacebookStuff>.Instance.PublishPurchase(p.priceValue, p.currencyCode, "product", A.productId);
 	}
 
 	// A key or signature that cannot be read fails the check like a wrong signature.

@@ -19,6 +19,8 @@ public class ShopTests {
 	static void OpenShop(NetworkReachability internet) {
 		EngineHost.Platform = RuntimePlatform.WindowsPlayer;
 		EngineHost.InternetReachable = internet;
+		// A warning that an earlier test left open would take the back key.
+		WarningPopup.warningActive = false;
 		string prefs = StartTests.NewPrefs();
 		StartTests.Launch(prefs, true);
 		StartTests.Launch(prefs, true);
