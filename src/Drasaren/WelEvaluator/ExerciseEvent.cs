@@ -109,7 +109,8 @@ namespace Drasaren.WelEvaluator
 			}
 			else if (activeStringCount > 1)
 			{
-				chordTypeId = (int)ChordType.unknown;
+				// Chords are symbolic: their parameter type is minus their string count.
+				chordTypeId = -activeStringCount;
 				sbyte[] alternatives = null;
 				int alternativeCount;
 				ChordType baseType;

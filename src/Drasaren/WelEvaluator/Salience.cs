@@ -27,7 +27,12 @@ namespace Drasaren.WelEvaluator
 		private int frameSize;
 		private float[] window;
 		private float threshold = 0f;
-		private float playbackSuppression = 0f;
+		/// <summary>
+		/// Share of the playback's spectrum taken off the microphone's (playbackMode 0). Not a
+		/// trained value: the speaker is taken to reach the microphone at about half its level.
+		/// </summary>
+		private float playbackSuppression = 0.5f;
+		private float[] playbackSpectrum;
 		private DalvoliaFFT fft = new DalvoliaFFT();
 		private float[] spectrum;
 		private float[] magnitudes;
@@ -100,6 +105,29 @@ namespace Drasaren.WelEvaluator
 		}
 
 		/// <summary>
+		/// Takes playbackSuppression times the magnitudes of the playback frame off the
+		/// microphone's, so that what the speaker plays does not count as played.
+		/// </summary>
+		void SuppressPlayback(float[] playbackFrame, int size, float scale)
+		{
+			if (playbackSpectrum == null)
+			{
+				playbackSpectrum = new float[spectrum.Length];
+			}
+			for (int i = 0; i < playbackSpectrum.Length; i++)
+			{
+				playbackSpectrum[i] = i < size ? playbackFrame[i] * window[i] : 0f;
+			}
+			fft.FFTFloatRealPositive(playbackSpectrum, true);
+			for (int k = 1; k < magnitudes.Length; k++)
+			{
+				float re = playbackSpectrum[2 * k];
+				float im = playbackSpectrum[2 * k + 1];
+				magnitudes[k] = Mathf.Max(0f, magnitudes[k] - playbackSuppression * Mathf.Sqrt(re * re + im * im) * scale);
+			}
+		}
+
+		/// <summary>
 		/// Fills output[i] with the harmonic salience at frequencies[i]: the weighted sum of the
 		/// spectral magnitudes at its first harmonics, each read between FFT bins.
 		/// </summary>
@@ -142,6 +170,10 @@ namespace Drasaren.WelEvaluator
 			}
 			frameEnergy = Mathf.Sqrt(energy) / size;
 			brightness = sum > 0f ? weightedSum / sum : 0f;
+			if (playbackMode == 0 && playbackFrame != null && playbackSuppression > 0f)
+			{
+				SuppressPlayback(playbackFrame, size, scale);
+			}
 			for (int k = 0; k < magnitudes.Length; k++)
 			{
 				if (magnitudes[k] < threshold)

@@ -1464,7 +1464,7 @@ namespace Drasaren.WelEvaluator
 		/// </summary>
 		public void UpdateIntervalType(int eventIndex)
 		{
-			if (eventIndex >= 0)
+			if (eventIndex < 0)
 			{
 				return;
 			}
