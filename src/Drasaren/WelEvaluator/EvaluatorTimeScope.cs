@@ -25,10 +25,7 @@ namespace Drasaren.WelEvaluator
 			for (int i = 0; i < eventCount; i++)
 			{
 				ExerciseEvent e = events[i];
-				if (e.evaluated)
-				{
-					continue;
-				}
+				// A listed event is tried again on every frame while the caller waits for it.
 				if (mode == EvaluationMode.waitForNote)
 				{
 					if (eventsToEvaluate != null && System.Array.IndexOf(eventsToEvaluate, i) >= 0)
@@ -36,6 +33,10 @@ namespace Drasaren.WelEvaluator
 						affectedEvents.Add(i);
 						readyEvents.Add(i);
 					}
+					continue;
+				}
+				if (e.evaluated)
+				{
 					continue;
 				}
 				if (e.time + maxTimingDeviation + evaluationTail < firstFrameTime || e.time - maxTimingDeviation > currentTime)

@@ -1,3 +1,5 @@
+using UnityEngine;
+
 namespace Drasaren.WelEvaluator
 {
 	/// <summary>
@@ -66,8 +68,9 @@ namespace Drasaren.WelEvaluator
 
 		public void StorePitchDeviationForSingleNote(int stringIndex, bool accurate, float deviationSemitones, bool sameAsPrevious)
 		{
-			// Only misses carry a measured deviation; a repeat of the same note is not counted twice.
-			if (accurate || sameAsPrevious)
+			// Only misses carry a measured deviation; a repeat of the same note is not counted twice,
+			// and a semitone or more is a wrong note rather than a detuned string.
+			if (accurate || sameAsPrevious || Mathf.Abs(deviationSemitones) >= 1f)
 			{
 				return;
 			}
