@@ -1,7 +1,7 @@
 // The host's part: starts the main scene on the engine stand-in, feeds it the microphone WAV,
 // the permission answer and a list of presses, and prints what a person would see change.
 //   dotnet run --project example -- [--wav file.wav] [--permission granted|refused]
-//     [--offline] [--prefs file] [--server http://127.0.0.1:port] [--seconds n]
+//     [--offline] [--moves] [--prefs file] [--server http://127.0.0.1:port] [--seconds n]
 //     [press:<object path>] [key:<KeyCode>] [wait:<seconds>] ...   ("-" reads steps from stdin)
 using System;
 using System.Collections.Generic;
@@ -21,6 +21,7 @@ public static class Program {
 			case "--permission":
 				NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = args[++i] == "granted";
 				break;
+			case "--moves": EngineHost.TraceMoves = true; break;
 			case "--offline": EngineHost.InternetReachable = NetworkReachability.NotReachable; break;
 			case "--prefs": EngineHost.PrefsFile = args[++i]; break;
 			case "--server": EngineHost.HttpRedirect = args[++i]; break;

@@ -145,7 +145,7 @@ namespace UnityEngine
 		internal Transform parentT;
 		internal List<Transform> children = new List<Transform>();
 		internal Vector3 lp;
-		public virtual Vector3 localPosition { get { return lp; } set { lp = value; } }
+		public virtual Vector3 localPosition { get { return lp; } set { EngineHost.Moved(this, lp, value); lp = value; } }
 		public Quaternion localRotation = Quaternion.identity;
 		public Vector3 localScale = Vector3.one;
 
@@ -201,7 +201,7 @@ namespace UnityEngine
 		public enum Axis { Horizontal, Vertical }
 		public Vector2 anchoredPosition { get { return lp; } set { lp = new Vector3(value.x, value.y, lp.z); } }
 		public Vector3 anchoredPosition3D { get { return lp; } set { lp = value; } }
-		public override Vector3 localPosition { get { var r = AnchorRef(); return new Vector3(lp.x + r.x, lp.y + r.y, lp.z); } set { var r = AnchorRef(); lp = new Vector3(value.x - r.x, value.y - r.y, value.z); } }
+		public override Vector3 localPosition { get { var r = AnchorRef(); return new Vector3(lp.x + r.x, lp.y + r.y, lp.z); } set { var r = AnchorRef(); var n = new Vector3(value.x - r.x, value.y - r.y, value.z); EngineHost.Moved(this, lp, n); lp = n; } }
 		Vector2 ParentSize() { var p = parentT as RectTransform; return p == null ? new Vector2(Screen.width, Screen.height) : p.rect.size; }
 		// local position of the anchor reference point (pivot placed at the anchors), relative to the parent's pivot
 		Vector2 AnchorRef()
