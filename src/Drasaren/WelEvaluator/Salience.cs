@@ -5,6 +5,7 @@ namespace Drasaren.WelEvaluator
 {
 	/// <summary>
 	/// Spectral front end: windowed FFT of a frame and harmonic salience at given frequencies.
+	/// Its playback suppression is hand-set; no trained value is in the repository.
 	/// </summary>
 	public class Salience
 	{
