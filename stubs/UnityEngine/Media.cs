@@ -128,6 +128,7 @@ namespace UnityEngine
 		{
 			playing = animation; playFrame = Time.frameCount;
 			if (go != null && go.activeInHierarchy) EngineHost.Log("anim " + EngineHost.PathOf(transform) + ": " + animation);
+			PlayEvents(animation);
 			return true;
 		}
 		public bool isPlaying { get { return playing != null && playFrame == Time.frameCount; } }

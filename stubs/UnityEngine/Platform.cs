@@ -87,7 +87,7 @@ namespace UnityEngine
 		public static string dataPath { get { return EngineHost.ResourcesRoot; } }
 		public static string streamingAssetsPath { get { return EngineHost.ResourcesRoot; } }
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); EngineHost.Log("url " + url); }
-		public static void Quit() { if (!EngineHost.Quit) { EngineHost.Quit = true; EngineHost.Log("quit"); } }
+		public static void Quit() { if (!EngineHost.Quit) { EngineHost.Quit = true; PlayerPrefs.Save(); EngineHost.Log("quit"); } }
 		[Obsolete] public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 		[Obsolete] public static string loadedLevelName { get { return EngineHost.LoadedScenes.LastOrDefault() ?? ""; } }
 	}
