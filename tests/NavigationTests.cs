@@ -177,4 +177,58 @@ public class NavigationTests
 		Escape();
 		Assert.True(EngineHost.Quit);
 	}
+
+	[Fact]
+	public void ScrollingDownHidesTheBarsAndScrollingUpShowsThem()
+	{
+		Launch(null);
+		ScrollViewAnimator_Sender list = new GameObject("List").AddComponent<ScrollViewAnimator_Sender>();
+		list.ScrollScrolled(new Vector2(0, 0.5f));
+		list.ScrollScrolled(new Vector2(0, 0.4f));
+		list.ScrollScrolled(new Vector2(0, 0.3f));
+		Assert.False(GUIStarterAndLoader.topBarVisible);
+		Assert.False(GUIStarterAndLoader.bottomBarVisible);
+		Assert.Contains("anim Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone): AndroidBottomBarHide", EngineHost.Trace);
+
+		list.ScrollScrolled(new Vector2(0, 0.5f));
+		Assert.True(GUIStarterAndLoader.topBarVisible);
+		Assert.True(GUIStarterAndLoader.bottomBarVisible);
+		Assert.Contains("anim Canvas/Android_TopMainMenu/TopMainMenu_Android(Clone): AndroidTopBarShow", EngineHost.Trace);
+	}
+
+	static MainMenuButton_iOS IOSButton(GameObject menu, GlobalState.MainScreens screen)
+	{
+		GameObject go = new GameObject(screen.ToString());
+		go.transform.SetParent(menu.transform);
+		go.AddComponent<Image>();
+		MainMenuButton_iOS button = go.AddComponent<MainMenuButton_iOS>();
+		button.buttonName = screen;
+		button.animationTools = go.AddComponent<Animation>();
+		return button;
+	}
+
+	[Fact]
+	public void IOSToolsButtonOpensItsPanelAndAnotherScreenClosesIt()
+	{
+		EngineHost.Reset();
+		GameObject menu = new GameObject("iOS");
+		menu.SetActive(false);
+		MainMenuButton_iOS tuner = IOSButton(menu, GlobalState.MainScreens.Tuner);
+		MainMenuButton_iOS tools = IOSButton(menu, GlobalState.MainScreens.Tools);
+		MainMenuButton_iOS library = IOSButton(menu, GlobalState.MainScreens.Library);
+		menu.SetActive(true);
+		EngineHost.Run(0.5f);
+		Assert.False(library.gameObject.activeSelf);
+		Color lit = tuner.GetComponent<Image>().color;
+		Assert.NotEqual(lit, tools.GetComponent<Image>().color);
+
+		tools.Pressed();
+		EngineHost.Run(0.5f);
+		Assert.Contains("anim iOS/Tools: ShowTools", EngineHost.Trace);
+
+		tuner.Pressed();
+		EngineHost.Run(0.5f);
+		Assert.Contains("anim iOS/Tools: HideTools", EngineHost.Trace);
+		Assert.Equal(lit, tuner.GetComponent<Image>().color);
+	}
 }
