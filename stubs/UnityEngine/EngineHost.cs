@@ -46,6 +46,8 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			// The old scene ends: OnDisable and OnDestroy run, and its objects compare equal to null.
+			foreach (var r in roots.ToArray()) DestroyNow(r);
 			roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			Trace.Clear(); OpenedUrls.Clear(); LoadedScenes.Clear();
 			Quit = false; frameStarted = false;
