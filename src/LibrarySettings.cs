@@ -142,12 +142,6 @@ public class LibrarySettings : MonoBehaviour
 		PlayerPrefs.SetInt("RotateDiagCL", A);
 	}
 	
-	void SaveInstrument(TuningsAndInstruments.Instrument A)
-	{
-		GuitarTunaSettings.Instance.tunerInstrument = A;
-		PlayerPrefs.SetInt("TunerInstrument", (int)A);
-	}
-	
 	public void PressedGuitar()
 	{
 		StartCoroutine(PressedGuitarCoroutine());
@@ -164,7 +158,6 @@ public class LibrarySettings : MonoBehaviour
 		
 		iconGuitar.SetActive(true);
 		iconUkulele.SetActive(false);			
-		SaveInstrument(TuningsAndInstruments.Instrument.Guitar);
 		if (OnChangeInstrument != null)
 			OnChangeInstrument(TuningsAndInstruments.Instrument.Guitar);
 		
@@ -186,7 +179,6 @@ public class LibrarySettings : MonoBehaviour
 
 		iconUkulele.SetActive(true);
 		iconGuitar.SetActive(false);
-		SaveInstrument(TuningsAndInstruments.Instrument.Ukulele);
 		if (OnChangeInstrument != null)
 			OnChangeInstrument(TuningsAndInstruments.Instrument.Ukulele);
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
@@ -10,15 +9,16 @@ public class NavigationTests
 	const string Top = "Canvas/Android_TopMainMenu/TopMainMenu_Android(Clone)/";
 	const string Bottom = "Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/";
 
-	// A later launch (intro seen) with the microphone allowed: the menus are up, on the tuner.
-	static void Launch(string prefs)
+	// A later launch (the intro seen before) with the microphone allowed: the menus are up, on the tuner.
+	static string Launch(string prefs = null)
 	{
-		EngineHost.PrefsFile = prefs;
-		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = true;
-		EngineHost.Reset();
-		PlayerPrefs.SetInt("showCarosel", 1);
-		MainScene.Build();
-		EngineHost.Run(2f);
+		if (prefs == null)
+		{
+			prefs = StartTests.NewPrefs();
+			StartTests.Launch(prefs, true);
+		}
+		StartTests.Launch(prefs, true);
+		return prefs;
 	}
 
 	static void Press(string path)
@@ -53,7 +53,7 @@ public class NavigationTests
 	[Fact]
 	public void BottomMenuButtonOpensItsScreenAndLightsItself()
 	{
-		Launch(null);
+		Launch();
 		Press(Bottom + "Tools");
 		Assert.Equal(GlobalState.MainScreens.Tools, GUIStarterAndLoader.currentMenu);
 		Assert.True(Shown("Canvas/Fullscreen/ToolsMain(Clone)"));
@@ -65,7 +65,7 @@ public class NavigationTests
 	[Fact]
 	public void MetronomeSettingsTickThePickedKeyAndClose()
 	{
-		Launch(null);
+		Launch();
 		OpenTool("Metronome");
 		Assert.Equal(GlobalState.MainScreens.Metronome, GUIStarterAndLoader.currentMenu);
 		Assert.Equal("Metronome", Title());
@@ -84,17 +84,17 @@ public class NavigationTests
 	}
 
 	[Fact]
-	public void LibrarySettingsKeepFingeringRotationAndUkuleleAfterARestart()
+	public void LibrarySettingsSwitchTheInstrumentAndKeepFingeringAndRotationAfterARestart()
 	{
-		string prefs = Path.GetTempFileName();
-		File.Delete(prefs);
-		Launch(prefs);
+		string prefs = Launch();
 		OpenTool("Library");
 		Press(Top + "Gear");
 		Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Fingering");
 		Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Rotation");
 		Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Ukulele");
 		Assert.False(Shown("Canvas/Fullscreen/LibrarySettings(Clone)"));
+		Assert.True(GameObject.Find("LibrarySettings(Clone)/Root/Ukulele/Icon").activeSelf);
+		Assert.False(GameObject.Find("LibrarySettings(Clone)/Root/Guitar/Icon").activeSelf);
 		Escape();
 		Escape();
 		Assert.True(EngineHost.Quit);
@@ -104,15 +104,12 @@ public class NavigationTests
 		Press(Top + "Gear");
 		Assert.Equal(1, GameObject.Find("LibrarySettings(Clone)/Root/Fingering/Slider").GetComponent<Slider>().value);
 		Assert.Equal(1, GameObject.Find("LibrarySettings(Clone)/Root/Rotation/Slider").GetComponent<Slider>().value);
-		Assert.True(Shown("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Ukulele/Icon"));
-		Assert.False(Shown("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Guitar/Icon"));
-		File.Delete(prefs);
 	}
 
 	[Fact]
 	public void SharpFlatButtonFlipsItsSymbol()
 	{
-		Launch(null);
+		Launch();
 		MainLibrary.sharp = true;
 		OpenTool("Library");
 		Text symbol = GameObject.Find(Top + "SharpFlat/Text").GetComponent<Text>();
@@ -132,7 +129,7 @@ public class NavigationTests
 	[Fact]
 	public void TopBarShowsThreeDotsOverGearAndFlatSharpApart()
 	{
-		Launch(null);
+		Launch();
 		RaiseTopBar("metronomeTitle", GlobalState.AndroidTopBarIcon.ThreeDots | GlobalState.AndroidTopBarIcon.Gear | GlobalState.AndroidTopBarIcon.FlatSharp);
 		Assert.True(Shown(Top + "ThreeDots"));
 		Assert.False(Shown(Top + "Gear"));
@@ -153,7 +150,7 @@ public class NavigationTests
 	[Fact]
 	public void BackKeyClosesToolSettingsThenGoesToToolsThenQuits()
 	{
-		Launch(null);
+		Launch();
 		OpenTool("Library");
 		Press(Top + "Gear");
 		Escape();
@@ -181,7 +178,7 @@ public class NavigationTests
 	[Fact]
 	public void ScrollingDownHidesTheBarsAndScrollingUpShowsThem()
 	{
-		Launch(null);
+		Launch();
 		ScrollViewAnimator_Sender list = new GameObject("List").AddComponent<ScrollViewAnimator_Sender>();
 		list.ScrollScrolled(new Vector2(0, 0.5f));
 		list.ScrollScrolled(new Vector2(0, 0.4f));

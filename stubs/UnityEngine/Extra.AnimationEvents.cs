@@ -4,6 +4,7 @@
 // inactive.
 using System.Collections;
 using System.Globalization;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -29,7 +30,7 @@ namespace UnityEngine
 		IEnumerator CallLater(int play, float seconds, string function)
 		{
 			yield return new WaitForSeconds(seconds);
-			if (play == played) go.SendMessage(function);
+			if (play == played) foreach (var b in go.components.OfType<MonoBehaviour>().ToArray()) Lifecycle.Call(b, function);
 		}
 	}
 }
