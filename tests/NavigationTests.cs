@@ -10,15 +10,16 @@ public class NavigationTests
 	const string Bottom = "Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/";
 
 	// A later launch (the intro seen before) with the microphone allowed: the menus are up, on the tuner.
-	static string Launch(string prefs = null)
+	// A new process has no popup open; the popups' static flags outlive the scenes of earlier tests.
+	static void Launch(string prefs = null)
 	{
-		if (prefs == null)
-		{
-			prefs = StartTests.NewPrefs();
-			StartTests.Launch(prefs, true);
-		}
-		StartTests.Launch(prefs, true);
-		return prefs;
+		PermissionPopup.permissionActive = WarningPopup.warningActive = RateWindow.rateWindow = PromodePopup.popupActive = PopupsWindow.popupActive = false;
+		EngineHost.PrefsFile = prefs;
+		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = true;
+		EngineHost.Reset();
+		PlayerPrefs.SetInt("showCarosel", 1);
+		MainScene.Build();
+		EngineHost.Run(2f);
 	}
 
 	static void Press(string path)
@@ -86,7 +87,8 @@ public class NavigationTests
 	[Fact]
 	public void LibrarySettingsSwitchTheInstrumentAndKeepFingeringAndRotationAfterARestart()
 	{
-		string prefs = Launch();
+		string prefs = StartTests.NewPrefs();
+		Launch(prefs);
 		OpenTool("Library");
 		Press(Top + "Gear");
 		Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Fingering");
@@ -104,6 +106,7 @@ public class NavigationTests
 		Press(Top + "Gear");
 		Assert.Equal(1, GameObject.Find("LibrarySettings(Clone)/Root/Fingering/Slider").GetComponent<Slider>().value);
 		Assert.Equal(1, GameObject.Find("LibrarySettings(Clone)/Root/Rotation/Slider").GetComponent<Slider>().value);
+		EngineHost.PrefsFile = null;
 	}
 
 	[Fact]

@@ -10,6 +10,7 @@ public class TunerSettingsTests
 
 	static void NewScene()
 	{
+		EngineHost.PrefsFile = null;
 		EngineHost.Reset();
 	}
 
