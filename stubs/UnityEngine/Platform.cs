@@ -69,7 +69,7 @@ namespace UnityEngine
 		public static int targetFrameRate = 30;
 		public static string persistentDataPath { get { var p = Path.Combine(Path.GetTempPath(), "tuner-data"); Directory.CreateDirectory(p); return p; } }
 		public static void OpenURL(string url) { EngineHost.OpenedUrls.Add(url); EngineHost.Log("url " + url); }
-		public static void Quit() { if (!EngineHost.Quit) { EngineHost.Quit = true; EngineHost.Log("quit"); } }
+		public static void Quit() { if (!EngineHost.Quit) { EngineHost.Quit = true; PlayerPrefs.Save(); EngineHost.Log("quit"); } }
 		[Obsolete] public static void LoadLevel(string name) { SceneManagement.SceneManager.LoadScene(name); }
 	}
 
