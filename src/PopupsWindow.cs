@@ -74,8 +74,7 @@ public class PopupsWindow : MonoBehaviour
 		if(OnOk != null)
 			OnOk();
 		
-		// Closing here leaves the static popupActive unchanged; only ShowWindow sets it.
-		gameObject.SetActive(false);
+		ShowWindow(false);
 	}
 
 	//-------------------------------------------------------------------------------
@@ -94,7 +93,7 @@ public class PopupsWindow : MonoBehaviour
 		if(OnCancel != null)
 			OnCancel();
 		
-		gameObject.SetActive(false);
+		ShowWindow(false);
 	}
 
 	//-------------------------------------------------------------------------------
@@ -105,6 +104,6 @@ public class PopupsWindow : MonoBehaviour
 		if(OnSave != null)
 			OnSave(transform.Find("InputField/Text").GetComponent<Text>().text);
 
-		gameObject.SetActive(false);
+		ShowWindow(false);
 	}
 }

@@ -46,6 +46,7 @@ namespace UnityEngine
 
 		public static void Reset()
 		{
+			foreach (var r in roots.ToArray()) DestroyNow(r);
 			roots.Clear(); behaviours.Clear(); coroutines.Clear(); destroyQueue.Clear();
 			Trace.Clear(); OpenedUrls.Clear(); LoadedScenes.Clear();
 			Quit = false; frameStarted = false;
