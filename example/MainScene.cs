@@ -9,6 +9,13 @@ public static class MainScene {
 		GameObject managers = new GameObject("Managers");
 		managers.SetActive(false);
 		managers.AddComponent<LanguageScript>();
+		FontManager fonts = managers.AddComponent<FontManager>();
+		fonts.androidLight = Resources.Load<Font>("Fonts/Roboto-Light-Android");
+		fonts.androidRegular = Resources.Load<Font>("Fonts/Roboto-Regular-Android");
+		fonts.androidMedium = Resources.Load<Font>("Fonts/Roboto-Medium-Android");
+		fonts.androidBold = Resources.Load<Font>("Fonts/Roboto-Bold-Android");
+		fonts.asianFont = Resources.Load<Font>("Fonts/Asian");
+		fonts.japaneseFont = Resources.Load<Font>("Fonts/Japanese");
 		managers.AddComponent<GuitarTunaSettings>();
 		managers.AddComponent<FlurryStuff>();
 		managers.AddComponent<TuningsAndInstruments>();

@@ -229,12 +229,13 @@ public class HotSpotChecker : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Subscription is tied to the enabled state, so inactive badges miss events and only resync in
-	/// their own Start.
+	/// Subscription is tied to the enabled state, so inactive badges miss events and resync when
+	/// they are shown again.
 	/// </summary>
 	private void OnEnable()
 	{
 		hotSpotsRecalculate += RecalculateEvent;
+		ChangeNumber();
 	}
 	
 	private void OnDisable()

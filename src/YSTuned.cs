@@ -8,4 +8,22 @@ public class YSTuned : MonoBehaviour {
 	public delegate void YSTuned_Callback<T>(T parameter);
 
 	public static event YSTuned_Callback<GlobalState.MainScreens> OnOpenScreen;
+
+	/// <summary>
+	/// Going to the songs marks the popup as answered, so it is not offered again.
+	/// </summary>
+	public void OpenPressed() {
+		SingletonBehaviour<GuitarTunaSettings>.Instance.tunedYS = 1;
+		PlayerPrefs.SetInt("TunedYS", 1);
+		PlayerPrefs.Save();
+
+		gameObject.SetActive(false);
+
+		if (OnOpenScreen != null)
+			OnOpenScreen(GlobalState.MainScreens.Songs);
+	}
+
+	public void ClosePressed() {
+		gameObject.SetActive(false);
+	}
 }
