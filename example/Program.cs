@@ -54,6 +54,8 @@ public static class Program {
 			EngineHost.Run(1f);
 			if (EngineHost.Quit) break;
 		}
+		// The engine saves the prefs when the app leaves.
+		PlayerPrefs.Save();
 		return 0;
 	}
 }
