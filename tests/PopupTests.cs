@@ -63,7 +63,7 @@ public class PopupTests {
 		PopupsWindow.PopupsWindow_Callback<string> onSave = text => saved = text;
 		PopupsWindow.OnSave += onSave;
 		PopupsWindow.ShowWindow(true, "permissionAgainTitle");
-		GameObject.Find("Canvas/Popup/SavePopup(Clone)/InputField").GetComponent<InputField>().text = "My tuning";
+		GameObject.Find("Canvas/Popup/SavePopup(Clone)/InputField/Text").GetComponent<Text>().text = "My tuning";
 		Press("Canvas/Popup/SavePopup(Clone)/Save");
 		PopupsWindow.OnSave -= onSave;
 
@@ -140,7 +140,7 @@ public class PopupTests {
 			Assert.True(Shown(rate + "/Bad"));
 			Assert.False(Shown(rate + "/Good"));
 			Assert.Equal("You can type here", TextOf(rate + "/Bad/Feedback/Text"));
-			GameObject.Find(rate + "/Bad/Feedback").GetComponent<InputField>().text = "Needle \"jumps\"";
+			GameObject.Find(rate + "/Bad/Feedback/Text").GetComponent<Text>().text = "Needle \"jumps\"";
 			Press(rate + "/Bad/Submit");
 			for (int i = 0; i < 100 && !received.IsCompleted; i++) {
 				EngineHost.Run(0.1f);
@@ -270,5 +270,6 @@ public class PopupTests {
 		Launch(prefs, false);
 		Assert.False(Shown(tools + "/RedDot"));
 		File.Delete(prefs);
+		EngineHost.PrefsFile = null;
 	}
 }
