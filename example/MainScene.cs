@@ -21,6 +21,9 @@ public static class MainScene {
 		managers.AddComponent<TuningsAndInstruments>();
 		managers.AddComponent<GuitarTunaInitializer>();
 		managers.AddComponent<MicrophoneHandler>();
+		managers.AddComponent<MetricsManager>();
+		managers.AddComponent<FacebookStuff>();
+		managers.AddComponent<InternetChecker>();
 		managers.SetActive(true);
 
 		new GameObject("MicSignalProcessor");
@@ -30,6 +33,8 @@ public static class MainScene {
 		canvas.AddComponent<RectTransform>();
 		canvas.AddComponent<Canvas>();
 		canvas.AddComponent<CanvasScaler>();
+		canvas.AddComponent<GraphicRaycaster>();
+		canvas.AddComponent<MouseAndTouchPosition>();
 		GUIStarterAndLoader gui = canvas.AddComponent<GUIStarterAndLoader>();
 		gui.panel_Background = Panel(canvas, "Background");
 		gui.panel_Fullscreen = Panel(canvas, "Fullscreen");

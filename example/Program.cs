@@ -1,6 +1,6 @@
 // The host's part: starts the main scene on the engine stand-in, feeds it the microphone WAV,
 // the permission answer and a list of presses, and prints what a person would see change.
-//   dotnet run --project example -- [--wav file.wav] [--permission granted|refused|ask]
+//   dotnet run --project example -- [--wav file.wav] [--permission granted|refused]
 //     [--offline] [--prefs file] [--server http://127.0.0.1:port] [--seconds n]
 //     [press:<object path>] [key:<KeyCode>] [wait:<seconds>] ...   ("-" reads steps from stdin)
 using System;
@@ -19,9 +19,7 @@ public static class Program {
 			switch (args[i]) {
 			case "--wav": EngineHost.MicrophoneWav = args[++i]; break;
 			case "--permission":
-				// ask: not held yet, granted when the app asks for it
-				NoodlePermissionGranter.Granted = args[++i] == "granted";
-				NoodlePermissionGranter.HostAnswer = args[i] != "refused";
+				NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = args[++i] == "granted";
 				break;
 			case "--offline": EngineHost.InternetReachable = NetworkReachability.NotReachable; break;
 			case "--prefs": EngineHost.PrefsFile = args[++i]; break;
@@ -54,7 +52,7 @@ public static class Program {
 			EngineHost.Run(1f);
 			if (EngineHost.Quit) break;
 		}
-		// The engine saves the prefs when the app leaves.
+		// The engine writes the preferences when the app closes.
 		PlayerPrefs.Save();
 		return 0;
 	}

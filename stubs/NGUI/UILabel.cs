@@ -1,8 +1,9 @@
-// Stand-in for the NGUI plug-in's label widget: it keeps its text and, like the engine's Text, traces a change that shows.
+// Stand-in for the NGUI plug-in's label widget: it keeps its text and pixel width, and traces a text change that shows, like the engine's Text.
 using UnityEngine;
 
 public class UILabel : MonoBehaviour {
 	private string mText;
+	public int width;
 
 	public string text {
 		get { return mText; }
