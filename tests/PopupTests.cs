@@ -125,11 +125,16 @@ public class PopupTests {
 		HttpListener server = new HttpListener();
 		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
 		server.Start();
-		Task<string> received = Task.Run(() => {
-			HttpListenerContext context = server.GetContext();
-			string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-			context.Response.Close();
-			return context.Request.Url.AbsolutePath + " " + body;
+		TaskCompletionSource<string> received = new TaskCompletionSource<string>();
+		Task.Run(() => {
+			while (server.IsListening) {
+				HttpListenerContext context = server.GetContext();
+				string body = new StreamReader(context.Request.InputStream).ReadToEnd();
+				context.Response.Close();
+				if (context.Request.Url.AbsolutePath == "/tuner/feedback") {
+					received.TrySetResult(body);
+				}
+			}
 		});
 		EngineHost.HttpRedirect = "http://127.0.0.1:" + port;
 		try {
@@ -142,13 +147,12 @@ public class PopupTests {
 			Assert.Equal("You can type here", TextOf(rate + "/Bad/Feedback/Text"));
 			GameObject.Find(rate + "/Bad/Feedback/Text").GetComponent<Text>().text = "Needle \"jumps\"";
 			Press(rate + "/Bad/Submit");
-			for (int i = 0; i < 100 && !received.IsCompleted; i++) {
+			for (int i = 0; i < 100 && !received.Task.IsCompleted; i++) {
 				EngineHost.Run(0.1f);
 			}
 
-			Assert.Contains("/tuner/feedback {", received.Result);
-			Assert.Contains("\"email\": \"No email\"", received.Result);
-			Assert.Contains("\"rating\": \"2\", \"feedback\": \"Needle \\\"jumps\\\"\"", received.Result);
+			Assert.Contains("\"email\": \"No email\"", received.Task.Result);
+			Assert.Contains("\"rating\": \"2\", \"feedback\": \"Needle \\\"jumps\\\"\"", received.Task.Result);
 			Assert.Equal(2, PlayerPrefs.GetInt("Rated", 0));
 			Assert.Equal("Thank you for your feedback!", TextOf("Canvas/Popup/Warning(Clone)/Text"));
 			WarningPopup.ShowWarningWindow(false);
