@@ -1,6 +1,6 @@
 // The host's part: starts the main scene on the engine stand-in, feeds it the microphone WAV,
 // the permission answer and a list of presses, and prints what a person would see change.
-//   dotnet run --project example -- [--wav file.wav] [--permission granted|refused]
+//   dotnet run --project example -- [--wav file.wav] [--permission granted|refused|ask]
 //     [--offline] [--moves] [--prefs file] [--server http://127.0.0.1:port] [--seconds n]
 //     [press:<object path>] [key:<KeyCode>] [wait:<seconds>] ...   ("-" reads steps from stdin)
 using System;
@@ -19,7 +19,9 @@ public static class Program {
 			switch (args[i]) {
 			case "--wav": EngineHost.MicrophoneWav = args[++i]; break;
 			case "--permission":
-				NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = args[++i] == "granted";
+				// ask: not held yet, granted when the app asks for it
+				NoodlePermissionGranter.Granted = args[++i] == "granted";
+				NoodlePermissionGranter.HostAnswer = args[i] != "refused";
 				break;
 			case "--moves": EngineHost.TraceMoves = true; break;
 			case "--offline": EngineHost.InternetReachable = NetworkReachability.NotReachable; break;
