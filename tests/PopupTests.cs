@@ -117,6 +117,18 @@ public class PopupTests {
 	}
 
 	[Fact]
+	public void EscapeClosesTheRatePopup() {
+		Launch(null, false);
+		ShellShows("ShowRateWindow");
+		EngineHost.PressKey(KeyCode.Escape);
+		EngineHost.Run(1f);
+
+		Assert.False(Shown("Canvas/Fullscreen/RateGate(Clone)"));
+		Assert.False(RateWindow.rateWindow);
+		Assert.False(EngineHost.Quit);
+	}
+
+	[Fact]
 	public void RateTwoSmilesPostsTheTypedFeedback() {
 		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 		probe.Start();
