@@ -14,6 +14,8 @@ public class PopupTests {
 		EngineHost.PrefsFile = prefs;
 		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = true;
 		EngineHost.Reset();
+		// A new launch is a new process: no popup is open.
+		WarningPopup.warningActive = PermissionPopup.permissionActive = RateWindow.rateWindow = PromodePopup.popupActive = PopupsWindow.popupActive = false;
 		if (!intro) {
 			PlayerPrefs.SetInt("showCarosel", 1);
 		}
