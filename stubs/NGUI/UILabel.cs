@@ -1,7 +1,16 @@
-// Stand-in for the NGUI plug-in's label widget: it keeps its text and pixel width.
+// Stand-in for the NGUI plug-in's label widget: it keeps its text and pixel width, and traces a text change that shows, like the engine's Text.
 using UnityEngine;
 
 public class UILabel : MonoBehaviour {
-	public string text;
+	private string mText;
 	public int width;
+
+	public string text {
+		get { return mText; }
+		set {
+			if (mText == value) return;
+			mText = value;
+			if (gameObject.activeInHierarchy && EngineHost.frameStarted) EngineHost.Log("text " + EngineHost.PathOf(transform) + ": " + value);
+		}
+	}
 }
