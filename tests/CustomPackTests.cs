@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -7,24 +6,27 @@ public class CustomPackTests
 {
 	const string Screen = "Canvas/Fullscreen/GamesCustomMain(Clone)";
 	CustomPackMenu menu;
-	Games games;
 
-	void Open()
+	// A later launch: Games, then Custom.
+	void Open(string prefs = null)
 	{
-		EngineHost.Reset();
-		var canvas = new GameObject("Canvas");
-		var popup = new GameObject("Popup");
-		popup.transform.SetParent(canvas.transform);
-		var fullscreen = new GameObject("Fullscreen");
-		fullscreen.transform.SetParent(canvas.transform);
-		var warning = (GameObject)Object.Instantiate(Resources.Load("PrefabsUGUI/Popup/Warning"));
-		warning.transform.SetParent(popup.transform);
-		var screen = (GameObject)Object.Instantiate(Resources.Load("PrefabsUGUI/Main/2Parts_Bottom/GamesCustomMain"));
-		screen.transform.SetParent(fullscreen.transform);
-		games = new GameObject("InMiniGameScreen").AddComponent<Games>();
-		menu = screen.GetComponent<CustomPackMenu>();
-		menu.SetGamesScript(games);
-		EngineHost.Step();
+		App.Launch(prefs);
+		App.Press("BottomMainMenu_Android(Clone)/Games");
+		App.Press("GamesMain(Clone)/Custom");
+		menu = GameObject.Find(Screen).GetComponent<CustomPackMenu>();
+	}
+
+	// The pack starts as the first game type.
+	static Games StartPack()
+	{
+		App.Press("GamesCustomTypeSettings(Clone)/Game1");
+		return GUIStarterAndLoader.Instance.GetGamesGO().GetComponent<Games>();
+	}
+
+	static void SavedSet(string press)
+	{
+		App.Press("TopMainMenu_Android(Clone)/Gear");
+		App.Press("GamesCustomLoadSettings(Clone)/Root/" + press);
 	}
 
 	void Pick(params string[] chords)
@@ -38,37 +40,30 @@ public class CustomPackTests
 	[Fact]
 	public void PackIsSavedAndLoadsAfterRestartAndDeleteFreesItsSlot()
 	{
-		EngineHost.PrefsFile = Path.GetTempFileName();
-		try
-		{
-			Open();
-			Pick("Pack0/C", "Pack0/G", "Pack0/D", "Pack0/Em", "Pack0/Am");
-			Assert.True(EngineHost.PressButton(Screen + "/Play"));
-			menu.SaveAndStart();
-			Assert.Equal("C G D Em Am ", PlayerPrefs.GetString("CMG_0_UserName"));
-			Assert.Equal(100, Games.packNumber);
+		string prefs = App.NewPrefs();
+		Open(prefs);
+		Pick("Pack0/C", "Pack0/G", "Pack0/D", "Pack0/Em", "Pack0/Am");
+		App.Press(Screen + "/Play");
+		StartPack();
+		Assert.Equal("C G D Em Am ", PlayerPrefs.GetString("CMG_0_UserName"));
+		Assert.Equal(100, Games.packNumber);
 
-			Open();
-			menu.OnChangeSet(0);
-			menu.SaveAndStart();
-			Assert.Equal(new[] { "C", "G", "D", "Em", "Am" }, games.levelChords.Select(c => c.name));
-			Assert.Equal(new[] { -1, 3, 2, 0, 1, 0 }, games.levelChords[0].strings);
+		Open(prefs);
+		SavedSet("Set0");
+		Games games = StartPack();
+		Assert.Equal(new[] { "C", "G", "D", "Em", "Am" }, games.levelChords.Select(c => c.name));
+		Assert.Equal(new[] { -1, 3, 2, 0, 1, 0 }, games.levelChords[0].strings);
 
-			menu.OnDeleteSet(0);
-			Open();
-			Assert.Equal("", PlayerPrefs.GetString("CMG_0_UserName"));
-			Pick("Pack0/E", "Pack0/C", "Pack0/G", "Pack0/D");
-			Assert.True(EngineHost.PressButton(Screen + "/Play"));
-			menu.SaveAndStart();
-			menu.OnChangeSet(0);
-			menu.SaveAndStart();
-			Assert.Equal(new[] { "E", "C", "G", "D" }, games.levelChords.Select(c => c.name));
-		}
-		finally
-		{
-			File.Delete(EngineHost.PrefsFile);
-			EngineHost.PrefsFile = null;
-		}
+		Open(prefs);
+		SavedSet("Delete0");
+		Open(prefs);
+		Assert.Equal("", PlayerPrefs.GetString("CMG_0_UserName"));
+		Pick("Pack0/E", "Pack0/C", "Pack0/G", "Pack0/D");
+		App.Press(Screen + "/Play");
+		StartPack();
+		Open(prefs);
+		SavedSet("Set0");
+		Assert.Equal(new[] { "E", "C", "G", "D" }, StartPack().levelChords.Select(c => c.name));
 	}
 
 	[Fact]

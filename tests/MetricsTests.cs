@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -54,31 +51,15 @@ public class MetricsTests {
 
 	[Fact]
 	public void InstallTrackingPostsToTheLocalServerThenOpensTheLink() {
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		string server = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		HttpListener listener = new HttpListener();
-		listener.Prefixes.Add(server + "/");
-		listener.Start();
-		List<string> seen = new List<string>();
-		Task.Run(() => {
-			while (listener.IsListening) {
-				HttpListenerContext c = listener.GetContext();
-				lock (seen) seen.Add(c.Request.HttpMethod + " " + c.Request.RawUrl + " " + new StreamReader(c.Request.InputStream).ReadToEnd());
-				c.Response.Close();
-			}
-		});
-
-		SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
-		EngineHost.HttpRedirect = server;
-		EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
-		EngineHost.Run(1f);
-		EngineHost.PressButton("SongsMain(Clone)/SongsApp");
-		EngineHost.Run(1f);
-		lock (seen) Assert.Contains("POST /guitartuna/install {\"identifier\":\"0000\", \"medium\":\"SONGS\"}", seen);
-		Assert.Equal(new[] { "market://details?id=com.example.songsapp" }, EngineHost.OpenedUrls);
-		SongsTests.Close();
-		listener.Stop();
+		using (TestServer server = new TestServer()) {
+			SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
+			EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
+			EngineHost.Run(1f);
+			EngineHost.PressButton("SongsMain(Clone)/SongsApp");
+			EngineHost.Run(1f);
+			Assert.Contains("POST /guitartuna/install {\"identifier\":\"0000\", \"medium\":\"SONGS\"}", server.Seen);
+			Assert.Equal(new[] { "market://details?id=com.example.songsapp" }, EngineHost.OpenedUrls);
+			SongsTests.Close();
+		}
 	}
 }

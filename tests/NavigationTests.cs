@@ -9,37 +9,6 @@ public class NavigationTests
 	const string Top = "Canvas/Android_TopMainMenu/TopMainMenu_Android(Clone)/";
 	const string Bottom = "Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/";
 
-	// A later launch (the intro seen before) with the microphone allowed: the menus are up, on the tuner.
-	// A new process has no popup open; the popups' static flags outlive the scenes of earlier tests.
-	static void Launch(string prefs = null)
-	{
-		PermissionPopup.permissionActive = WarningPopup.warningActive = RateWindow.rateWindow = PromodePopup.popupActive = PopupsWindow.popupActive = false;
-		EngineHost.PrefsFile = prefs;
-		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = true;
-		EngineHost.Reset();
-		PlayerPrefs.SetInt("showCarosel", 1);
-		MainScene.Build();
-		EngineHost.Run(2f);
-	}
-
-	static void Press(string path)
-	{
-		Assert.True(EngineHost.PressButton(path));
-		EngineHost.Run(1f);
-	}
-
-	static void Escape()
-	{
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(1f);
-	}
-
-	static bool Shown(string path)
-	{
-		GameObject go = GameObject.Find(path);
-		return go != null && go.activeInHierarchy;
-	}
-
 	static string Title()
 	{
 		return GameObject.Find(Top + "BackAndTitle/Title").GetComponent<Text>().text;
@@ -47,18 +16,18 @@ public class NavigationTests
 
 	static void OpenTool(string tool)
 	{
-		Press(Bottom + "Tools");
-		Press("Canvas/Fullscreen/ToolsMain(Clone)/" + tool);
+		App.Press(Bottom + "Tools");
+		App.Press("Canvas/Fullscreen/ToolsMain(Clone)/" + tool);
 	}
 
 	[Fact]
 	public void BottomMenuButtonOpensItsScreenAndLightsItself()
 	{
-		Launch();
-		Press(Bottom + "Tools");
+		App.Launch();
+		App.Press(Bottom + "Tools");
 		Assert.Equal(GlobalState.MainScreens.Tools, GUIStarterAndLoader.currentMenu);
-		Assert.True(Shown("Canvas/Fullscreen/ToolsMain(Clone)"));
-		Assert.False(Shown("Canvas/Fullscreen/TunerMain(Clone)"));
+		Assert.True(App.Shown("Canvas/Fullscreen/ToolsMain(Clone)"));
+		Assert.False(App.Shown("Canvas/Fullscreen/TunerMain(Clone)"));
 		Assert.Equal(new Color(128 / 255f, 201 / 255f, 0, 1), GameObject.Find(Bottom + "Tools/Icon").GetComponent<Image>().color);
 		Assert.Equal(Color.white, GameObject.Find(Bottom + "Tuner/Icon").GetComponent<Image>().color);
 	}
@@ -66,18 +35,18 @@ public class NavigationTests
 	[Fact]
 	public void MetronomeSettingsTickThePickedKeyAndClose()
 	{
-		Launch();
+		App.Launch();
 		OpenTool("Metronome");
 		Assert.Equal(GlobalState.MainScreens.Metronome, GUIStarterAndLoader.currentMenu);
 		Assert.Equal("Metronome", Title());
-		Assert.True(Shown(Top + "ThreeDots"));
+		Assert.True(App.Shown(Top + "ThreeDots"));
 
-		Press(Top + "ThreeDots");
-		Assert.True(Shown("Canvas/Fullscreen/MetronomeSettings(Clone)"));
+		App.Press(Top + "ThreeDots");
+		Assert.True(App.Shown("Canvas/Fullscreen/MetronomeSettings(Clone)"));
 		Assert.Equal(GlobalState.SecondaryScreens.Metronome_Settings, GUIStarterAndLoader.currentSecondaryMenu);
 
-		Press("Canvas/Fullscreen/MetronomeSettings(Clone)/Root/Key3");
-		Assert.False(Shown("Canvas/Fullscreen/MetronomeSettings(Clone)"));
+		App.Press("Canvas/Fullscreen/MetronomeSettings(Clone)/Root/Key3");
+		Assert.False(App.Shown("Canvas/Fullscreen/MetronomeSettings(Clone)"));
 		Assert.Equal(GlobalState.SecondaryScreens.None, GUIStarterAndLoader.currentSecondaryMenu);
 		Assert.Equal(3, MainMetronome.Instance.currentKey);
 		Assert.True(GameObject.Find("MetronomeSettings(Clone)/Root/Key3/Tick").activeSelf);
@@ -87,23 +56,23 @@ public class NavigationTests
 	[Fact]
 	public void LibrarySettingsSwitchTheInstrumentAndKeepFingeringAndRotationAfterARestart()
 	{
-		string prefs = StartTests.NewPrefs();
-		Launch(prefs);
+		string prefs = App.NewPrefs();
+		App.Launch(prefs);
 		OpenTool("Library");
-		Press(Top + "Gear");
-		Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Fingering");
-		Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Rotation");
-		Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Ukulele");
-		Assert.False(Shown("Canvas/Fullscreen/LibrarySettings(Clone)"));
+		App.Press(Top + "Gear");
+		App.Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Fingering");
+		App.Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Rotation");
+		App.Press("Canvas/Fullscreen/LibrarySettings(Clone)/Root/Ukulele");
+		Assert.False(App.Shown("Canvas/Fullscreen/LibrarySettings(Clone)"));
 		Assert.True(GameObject.Find("LibrarySettings(Clone)/Root/Ukulele/Icon").activeSelf);
 		Assert.False(GameObject.Find("LibrarySettings(Clone)/Root/Guitar/Icon").activeSelf);
-		Escape();
-		Escape();
+		App.Escape();
+		App.Escape();
 		Assert.True(EngineHost.Quit);
 
-		Launch(prefs);
+		App.Launch(prefs);
 		OpenTool("Library");
-		Press(Top + "Gear");
+		App.Press(Top + "Gear");
 		Assert.Equal(1, GameObject.Find("LibrarySettings(Clone)/Root/Fingering/Slider").GetComponent<Slider>().value);
 		Assert.Equal(1, GameObject.Find("LibrarySettings(Clone)/Root/Rotation/Slider").GetComponent<Slider>().value);
 		EngineHost.PrefsFile = null;
@@ -112,12 +81,12 @@ public class NavigationTests
 	[Fact]
 	public void SharpFlatButtonFlipsItsSymbol()
 	{
-		Launch();
+		App.Launch();
 		MainLibrary.sharp = true;
 		OpenTool("Library");
 		Text symbol = GameObject.Find(Top + "SharpFlat/Text").GetComponent<Text>();
 		Assert.Equal("♭", symbol.text);
-		Press(Top + "SharpFlat");
+		App.Press(Top + "SharpFlat");
 		Assert.Equal("♯", symbol.text);
 		Assert.False(MainLibrary.sharp);
 	}
@@ -132,56 +101,56 @@ public class NavigationTests
 	[Fact]
 	public void TopBarShowsThreeDotsOverGearAndFlatSharpApart()
 	{
-		Launch();
+		App.Launch();
 		RaiseTopBar("metronomeTitle", GlobalState.AndroidTopBarIcon.ThreeDots | GlobalState.AndroidTopBarIcon.Gear | GlobalState.AndroidTopBarIcon.FlatSharp);
-		Assert.True(Shown(Top + "ThreeDots"));
-		Assert.False(Shown(Top + "Gear"));
-		Assert.True(Shown(Top + "SharpFlat"));
+		Assert.True(App.Shown(Top + "ThreeDots"));
+		Assert.False(App.Shown(Top + "Gear"));
+		Assert.True(App.Shown(Top + "SharpFlat"));
 
 		RaiseTopBar("libraryTitle", GlobalState.AndroidTopBarIcon.Gear);
-		Assert.False(Shown(Top + "ThreeDots"));
-		Assert.True(Shown(Top + "Gear"));
-		Assert.False(Shown(Top + "SharpFlat"));
+		Assert.False(App.Shown(Top + "ThreeDots"));
+		Assert.True(App.Shown(Top + "Gear"));
+		Assert.False(App.Shown(Top + "SharpFlat"));
 		Assert.Equal("Chord Library", Title());
 
 		RaiseTopBar(string.Empty, GlobalState.AndroidTopBarIcon.None);
-		Assert.False(Shown(Top + "Gear"));
-		Assert.True(Shown(Top + "Logo"));
-		Assert.False(Shown(Top + "BackAndTitle"));
+		Assert.False(App.Shown(Top + "Gear"));
+		Assert.True(App.Shown(Top + "Logo"));
+		Assert.False(App.Shown(Top + "BackAndTitle"));
 	}
 
 	[Fact]
 	public void BackKeyClosesToolSettingsThenGoesToToolsThenQuits()
 	{
-		Launch();
+		App.Launch();
 		OpenTool("Library");
-		Press(Top + "Gear");
-		Escape();
-		Assert.False(Shown("Canvas/Fullscreen/LibrarySettings(Clone)"));
+		App.Press(Top + "Gear");
+		App.Escape();
+		Assert.False(App.Shown("Canvas/Fullscreen/LibrarySettings(Clone)"));
 		Assert.Equal(GlobalState.MainScreens.Library, GUIStarterAndLoader.currentMenu);
 		Assert.Equal("Chord Library", Title());
 
-		Escape();
+		App.Escape();
 		OpenTool("Metronome");
-		Press(Top + "ThreeDots");
-		Escape();
-		Assert.False(Shown("Canvas/Fullscreen/MetronomeSettings(Clone)"));
+		App.Press(Top + "ThreeDots");
+		App.Escape();
+		Assert.False(App.Shown("Canvas/Fullscreen/MetronomeSettings(Clone)"));
 		Assert.Equal(GlobalState.MainScreens.Metronome, GUIStarterAndLoader.currentMenu);
 
-		Escape();
+		App.Escape();
 		Assert.Equal(GlobalState.MainScreens.Tools, GUIStarterAndLoader.currentMenu);
-		Assert.True(Shown("Canvas/Fullscreen/ToolsMain(Clone)"));
-		Assert.True(Shown(Top + "Logo"));
+		Assert.True(App.Shown("Canvas/Fullscreen/ToolsMain(Clone)"));
+		Assert.True(App.Shown(Top + "Logo"));
 		Assert.False(EngineHost.Quit);
 
-		Escape();
+		App.Escape();
 		Assert.True(EngineHost.Quit);
 	}
 
 	[Fact]
 	public void ScrollingDownHidesTheBarsAndScrollingUpShowsThem()
 	{
-		Launch();
+		App.Launch();
 		ScrollViewAnimator_Sender list = new GameObject("List").AddComponent<ScrollViewAnimator_Sender>();
 		list.ScrollScrolled(new Vector2(0, 0.5f));
 		list.ScrollScrolled(new Vector2(0, 0.4f));

@@ -1,41 +1,11 @@
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
-using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 public class PopupTests {
-
-	static void Launch(string prefs, bool intro) {
-		EngineHost.PrefsFile = prefs;
-		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = true;
-		EngineHost.Reset();
-		// A new launch is a new process: no popup is open.
-		WarningPopup.warningActive = PermissionPopup.permissionActive = RateWindow.rateWindow = PromodePopup.popupActive = PopupsWindow.popupActive = false;
-		if (!intro) {
-			PlayerPrefs.SetInt("showCarosel", 1);
-		}
-		MainScene.Build();
-		EngineHost.Run(2f);
-	}
-
-	static bool Shown(string path) {
-		GameObject go = GameObject.Find(path);
-		return go != null && go.activeInHierarchy;
-	}
-
-	static string TextOf(string path) {
-		return GameObject.Find(path).GetComponent<Text>().text;
-	}
-
-	static void Press(string path) {
-		Assert.True(EngineHost.PressButton(path));
-		EngineHost.Run(1f);
-	}
 
 	// The tuner path shows these popups through these two methods of the shell.
 	static void ShellShows(string method) {
@@ -45,73 +15,73 @@ public class PopupTests {
 
 	[Fact]
 	public void WarningShowsLocalizedTextAndEscapeClosesItEndingTheTutorial() {
-		Launch(null, false);
+		App.Launch();
 		TutorialScript.tutorialState = TutorialScript.Tutorial.AutoMode;
 		WarningPopup.ShowWarningWindow(true, "proAccuracy", "proPopup");
 		EngineHost.Run(1f);
-		Assert.Equal("Pro accuracy", TextOf("Canvas/Popup/Warning(Clone)/Title"));
+		Assert.Equal("Pro accuracy", App.TextOf("Canvas/Popup/Warning(Clone)/Title"));
 
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(1f);
-		Assert.False(Shown("Canvas/Popup/Warning(Clone)"));
+		Assert.False(App.Shown("Canvas/Popup/Warning(Clone)"));
 		Assert.False(WarningPopup.warningActive);
 		Assert.Equal(TutorialScript.Tutorial.None, TutorialScript.tutorialState);
 	}
 
 	[Fact]
 	public void SavePopupSavesTheTypedText() {
-		Launch(null, false);
+		App.Launch();
 		string saved = null;
 		PopupsWindow.PopupsWindow_Callback<string> onSave = text => saved = text;
 		PopupsWindow.OnSave += onSave;
 		PopupsWindow.ShowWindow(true, "permissionAgainTitle");
 		GameObject.Find("Canvas/Popup/SavePopup(Clone)/InputField/Text").GetComponent<Text>().text = "My tuning";
-		Press("Canvas/Popup/SavePopup(Clone)/Save");
+		App.Press("Canvas/Popup/SavePopup(Clone)/Save");
 		PopupsWindow.OnSave -= onSave;
 
 		Assert.Equal("My tuning", saved);
-		Assert.False(Shown("Canvas/Popup/SavePopup(Clone)"));
+		Assert.False(App.Shown("Canvas/Popup/SavePopup(Clone)"));
 	}
 
 	[Fact]
 	public void ProPopupOkTurnsOnProAccuracyAndExplainsIt() {
-		Launch(null, false);
+		App.Launch();
 		PromodePopup.ShowWindow(true);
-		Press("Canvas/Popup/PromodeTutorial(Clone)/OK");
+		App.Press("Canvas/Popup/PromodeTutorial(Clone)/OK");
 
 		Assert.True(GuitarTunaSettings.Instance.proAccuracy);
 		Assert.Equal(1, PlayerPrefs.GetInt("ProAccuracy", 0));
-		Assert.False(Shown("Canvas/Popup/PromodeTutorial(Clone)"));
-		Assert.Equal("Pro accuracy", TextOf("Canvas/Popup/Warning(Clone)/Title"));
+		Assert.False(App.Shown("Canvas/Popup/PromodeTutorial(Clone)"));
+		Assert.Equal("Pro accuracy", App.TextOf("Canvas/Popup/Warning(Clone)/Title"));
 		WarningPopup.ShowWarningWindow(false);
 	}
 
 	[Fact]
 	public void PermissionPopupOffersSettingsWhenTheSystemNoLongerAsksAndEscapeAsksAgain() {
-		Launch(null, false);
+		App.Launch();
 		NoodlePermissionGranter.CanAsk = false;
 		PermissionPopup.ShowPermissionWindow(true, "permissionAgainTitle", "permissionAgainText");
 		NoodlePermissionGranter.CanAsk = true;
 		EngineHost.Run(1f);
-		Press("Canvas/Popup/PermissionPopup(Clone)/Settings");
+		App.Press("Canvas/Popup/PermissionPopup(Clone)/Settings");
 		Assert.Contains("permission settings opened", EngineHost.Trace);
 
 		int asked = NoodlePermissionGranter.Requests;
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(1f);
-		Assert.False(Shown("Canvas/Popup/PermissionPopup(Clone)"));
+		Assert.False(App.Shown("Canvas/Popup/PermissionPopup(Clone)"));
 		Assert.Equal(asked + 1, NoodlePermissionGranter.Requests);
 	}
 
 	[Fact]
 	public void RateFiveSmilesOpensTheStoreAndIsSaved() {
-		Launch(null, false);
+		App.Launch();
 		ShellShows("ShowRateWindow");
 		string rate = "Canvas/Fullscreen/RateGate(Clone)";
 		Assert.True(RateWindow.rateWindow);
-		Press(rate + "/First/Smile5");
-		Assert.True(Shown(rate + "/Good"));
-		Press(rate + "/Good/Rate");
+		App.Press(rate + "/First/Smile5");
+		Assert.True(App.Shown(rate + "/Good"));
+		App.Press(rate + "/Good/Rate");
 
 		Assert.Contains("market://details?id=com.example.guitartuna", EngineHost.OpenedUrls);
 		Assert.Equal(1, PlayerPrefs.GetInt("Rated", 0));
@@ -120,79 +90,55 @@ public class PopupTests {
 
 	[Fact]
 	public void EscapeClosesTheRatePopup() {
-		Launch(null, false);
+		App.Launch();
 		ShellShows("ShowRateWindow");
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(1f);
 
-		Assert.False(Shown("Canvas/Fullscreen/RateGate(Clone)"));
+		Assert.False(App.Shown("Canvas/Fullscreen/RateGate(Clone)"));
 		Assert.False(RateWindow.rateWindow);
 		Assert.False(EngineHost.Quit);
 	}
 
 	[Fact]
 	public void RateTwoSmilesPostsTheTypedFeedback() {
-		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		HttpListener server = new HttpListener();
-		server.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		server.Start();
-		TaskCompletionSource<string> received = new TaskCompletionSource<string>();
-		Task.Run(() => {
-			while (server.IsListening) {
-				HttpListenerContext context = server.GetContext();
-				string body = new StreamReader(context.Request.InputStream).ReadToEnd();
-				context.Response.Close();
-				if (context.Request.Url.AbsolutePath == "/tuner/feedback") {
-					received.TrySetResult(body);
-				}
-			}
-		});
-		EngineHost.HttpRedirect = "http://127.0.0.1:" + port;
-		try {
-			Launch(null, false);
+		using (TestServer server = new TestServer()) {
+			App.Launch();
 			ShellShows("ShowRateWindow");
 			string rate = "Canvas/Fullscreen/RateGate(Clone)";
-			Press(rate + "/First/Smile2");
-			Assert.True(Shown(rate + "/Bad"));
-			Assert.False(Shown(rate + "/Good"));
-			Assert.Equal("You can type here", TextOf(rate + "/Bad/Feedback/Text"));
+			App.Press(rate + "/First/Smile2");
+			Assert.True(App.Shown(rate + "/Bad"));
+			Assert.False(App.Shown(rate + "/Good"));
+			Assert.Equal("You can type here", App.TextOf(rate + "/Bad/Feedback/Text"));
 			GameObject.Find(rate + "/Bad/Feedback/Text").GetComponent<Text>().text = "Needle \"jumps\"";
-			Press(rate + "/Bad/Submit");
-			for (int i = 0; i < 100 && !received.Task.IsCompleted; i++) {
-				EngineHost.Run(0.1f);
-			}
+			App.Press(rate + "/Bad/Submit");
+			string feedback = server.WaitFor("POST /tuner/feedback");
 
-			Assert.Contains("\"email\": \"No email\"", received.Task.Result);
-			Assert.Contains("\"rating\": \"2\", \"feedback\": \"Needle \\\"jumps\\\"\"", received.Task.Result);
+			Assert.Contains("\"email\": \"No email\"", feedback);
+			Assert.Contains("\"rating\": \"2\", \"feedback\": \"Needle \\\"jumps\\\"\"", feedback);
 			Assert.Equal(2, PlayerPrefs.GetInt("Rated", 0));
-			Assert.Equal("Thank you for your feedback!", TextOf("Canvas/Popup/Warning(Clone)/Text"));
+			Assert.Equal("Thank you for your feedback!", App.TextOf("Canvas/Popup/Warning(Clone)/Text"));
 			WarningPopup.ShowWarningWindow(false);
-		} finally {
-			EngineHost.HttpRedirect = null;
-			server.Stop();
 		}
 	}
 
 	[Fact]
 	public void TunedPopupLeadsToTheSongsOnce() {
-		Launch(null, false);
+		App.Launch();
 		ShellShows("ShowTunedWindow");
-		Press("Canvas/Fullscreen/YSTuned(Clone)/Open");
+		App.Press("Canvas/Fullscreen/YSTuned(Clone)/Open");
 
 		Assert.Equal(GlobalState.MainScreens.Songs, GUIStarterAndLoader.currentMenu);
-		Assert.False(Shown("Canvas/Fullscreen/YSTuned(Clone)"));
+		Assert.False(App.Shown("Canvas/Fullscreen/YSTuned(Clone)"));
 		Assert.Equal(1, PlayerPrefs.GetInt("TunedYS", 0));
 	}
 
 	[Fact]
 	public void IntroPagesByArrowsKeysDragAndWheelWithTheDotsFollowing() {
-		Launch(null, true);
+		App.Launch(null, true, false);
 		string intro = "Canvas/Background/IntroScreen(Clone)";
 		SnappingScrollView scroll = GameObject.Find(intro + "/Scroll").GetComponent<SnappingScrollView>();
-		Press(intro + "/Right");
+		App.Press(intro + "/Right");
 		Assert.Equal(1, scroll.CurrentPage);
 		Assert.Equal(Color.white, GameObject.Find(intro + "/Dots/1").GetComponent<Image>().color);
 		Assert.Equal(Color.grey, GameObject.Find(intro + "/Dots/0").GetComponent<Image>().color);
@@ -215,23 +161,23 @@ public class PopupTests {
 
 	[Fact]
 	public void IntroLastPageAsksForThePermissionThenOpensTheMenus() {
-		Launch(null, true);
+		App.Launch(null, true, false);
 		NoodlePermissionGranter.Granted = false;
 		string intro = "Canvas/Background/IntroScreen(Clone)";
 		GameObject.Find(intro + "/Scroll").GetComponent<SnappingScrollView>().NavigateToPage(3);
-		Press(intro + "/Scroll/Content/Page4/Continue");
+		App.Press(intro + "/Scroll/Content/Page4/Continue");
 		EngineHost.Run(2f);
 
 		Assert.Contains("permission request RECORD_AUDIO", EngineHost.Trace);
-		Assert.False(Shown(intro));
-		Assert.True(Shown("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)"));
+		Assert.False(App.Shown(intro));
+		Assert.True(App.Shown("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)"));
 	}
 
 	[Fact]
 	public void OtherLanguagesFallBackToEnglishAndAMissingKeyShowsItself() {
 		EngineHost.SystemLanguage = SystemLanguage.German;
 		try {
-			Launch(null, false);
+			App.Launch();
 		} finally {
 			EngineHost.SystemLanguage = SystemLanguage.English;
 		}
@@ -239,14 +185,14 @@ public class PopupTests {
 		EngineHost.Run(1f);
 
 		Assert.Equal("German", Localization.language);
-		Assert.Equal("Pro accuracy", TextOf("Canvas/Popup/Warning(Clone)/Title"));
-		Assert.Equal("noSuchKey", TextOf("Canvas/Popup/Warning(Clone)/Text"));
+		Assert.Equal("Pro accuracy", App.TextOf("Canvas/Popup/Warning(Clone)/Title"));
+		Assert.Equal("noSuchKey", App.TextOf("Canvas/Popup/Warning(Clone)/Text"));
 		WarningPopup.ShowWarningWindow(false);
 	}
 
 	[Fact]
 	public void FontsFollowTheLanguage() {
-		Launch(null, false);
+		App.Launch();
 		WarningPopup.ShowWarningWindow(true, "proAccuracy", "proPopup");
 		EngineHost.Run(1f);
 		Assert.Equal("Roboto-Bold-Android", GameObject.Find("Canvas/Popup/Warning(Clone)/Title").GetComponent<Text>().font.name);
@@ -255,7 +201,7 @@ public class PopupTests {
 
 		EngineHost.SystemLanguage = SystemLanguage.Japanese;
 		try {
-			Launch(null, false);
+			App.Launch();
 		} finally {
 			EngineHost.SystemLanguage = SystemLanguage.English;
 		}
@@ -270,23 +216,23 @@ public class PopupTests {
 		string prefs = Path.GetTempFileName();
 		File.Delete(prefs);
 		string tools = "Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Tools";
-		Launch(prefs, false);
+		App.Launch(prefs);
 		Assert.Equal("2", GameObject.Find(tools + "/RedDot/Count").GetComponent<UILabel>().text);
 
-		Press(tools);
-		Press("Canvas/Fullscreen/ToolsMain(Clone)/Metronome");
+		App.Press(tools);
+		App.Press("Canvas/Fullscreen/ToolsMain(Clone)/Metronome");
 		Assert.Equal("1", GameObject.Find(tools + "/RedDot/Count").GetComponent<UILabel>().text);
 		EngineHost.PressKey(KeyCode.Escape);
 		EngineHost.Run(1f);
-		Assert.False(Shown("Canvas/Fullscreen/ToolsMain(Clone)/Metronome/RedDot"));
-		Assert.True(Shown("Canvas/Fullscreen/ToolsMain(Clone)/Library/RedDot"));
-		Press("Canvas/Fullscreen/ToolsMain(Clone)/Library");
-		Assert.False(Shown(tools + "/RedDot"));
+		Assert.False(App.Shown("Canvas/Fullscreen/ToolsMain(Clone)/Metronome/RedDot"));
+		Assert.True(App.Shown("Canvas/Fullscreen/ToolsMain(Clone)/Library/RedDot"));
+		App.Press("Canvas/Fullscreen/ToolsMain(Clone)/Library");
+		Assert.False(App.Shown(tools + "/RedDot"));
 
 		// The engine saves the prefs when the app goes to the background.
 		PlayerPrefs.Save();
-		Launch(prefs, false);
-		Assert.False(Shown(tools + "/RedDot"));
+		App.Launch(prefs);
+		Assert.False(App.Shown(tools + "/RedDot"));
 		File.Delete(prefs);
 		EngineHost.PrefsFile = null;
 	}

@@ -11,19 +11,11 @@ public class ShopTests {
 	const string Shop = "Canvas/Fullscreen/ShopMainScroll(Clone)/";
 	const string Receipt = "{\"productId\":\"com.drasaren.guitartuna.proversion\",\"purchaseState\":0}";
 
-	static string Label(string path) {
-		return GameObject.Find(path).GetComponent<Text>().text;
-	}
-
 	// Off Android the bottom menu shows Shop; the app is opened at Tools, then the shop.
 	static void OpenShop(NetworkReachability internet) {
 		EngineHost.Platform = RuntimePlatform.WindowsPlayer;
 		EngineHost.InternetReachable = internet;
-		// A warning that an earlier test left open would take the back key.
-		WarningPopup.warningActive = false;
-		string prefs = StartTests.NewPrefs();
-		StartTests.Launch(prefs, true);
-		StartTests.Launch(prefs, true);
+		App.Launch();
 		EngineHost.PressButton("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Tools");
 		EngineHost.Run(1f);
 		EngineHost.PressButton("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Shop");
@@ -39,13 +31,13 @@ public class ShopTests {
 	[Fact]
 	public void ShopListsPricesBuysUnpaidRestoresNothingAndGoesBack() {
 		OpenShop(NetworkReachability.ReachableViaLocalAreaNetwork);
-		Assert.Equal("$4.99", Label(Shop + "Content/com.drasaren.guitartuna.proversion/Price"));
-		Assert.Equal("Power tunings", Label(Shop + "Content/com.drasaren.guitartuna.bundle1/Title"));
+		Assert.Equal("$4.99", App.TextOf(Shop + "Content/com.drasaren.guitartuna.proversion/Price"));
+		Assert.Equal("Power tunings", App.TextOf(Shop + "Content/com.drasaren.guitartuna.bundle1/Title"));
 		Assert.Null(GameObject.Find(Shop + "Content/com.drasaren.guitartuna.banjo"));
-		Assert.Equal("", Label(Shop + "LoadingText"));
+		Assert.Equal("", App.TextOf(Shop + "LoadingText"));
 
 		EngineHost.PressButton(Shop + "Content/com.drasaren.guitartuna.proversion");
-		Assert.Equal("Payment not completed", Label(Shop + "LoadingText"));
+		Assert.Equal("Payment not completed", App.TextOf(Shop + "LoadingText"));
 
 		// Bought at the store, but signed with a key other than the app's: the check refuses it.
 		using (RSA rsa = RSA.Create(2048)) BillingService.SetBought("com.drasaren.guitartuna.proversion", Receipt, Sign(rsa, Receipt));
@@ -54,7 +46,7 @@ public class ShopTests {
 		EngineHost.Run(1f);
 		EngineHost.PressButton("Canvas/Fullscreen/ShopSettings(Clone)/Root/Restore");
 		EngineHost.Run(1f);
-		Assert.Equal("No purchases to restore", Label(Shop + "LoadingText"));
+		Assert.Equal("No purchases to restore", App.TextOf(Shop + "LoadingText"));
 		Assert.False(SaveShop.proVersion);
 		UnityEngine.Object.FindObjectOfType<AndroidEmptySettings>().ReadyForDisabling();
 		Assert.False(GameObject.Find("Canvas/Fullscreen/ShopSettings(Clone)").activeSelf);
@@ -68,7 +60,7 @@ public class ShopTests {
 	[Fact]
 	public void OfflineShopShowsTheNoInternetTitle() {
 		OpenShop(NetworkReachability.NotReachable);
-		Assert.Equal("No internet connection", Label(Shop + "LoadingText"));
+		Assert.Equal("No internet connection", App.TextOf(Shop + "LoadingText"));
 		Assert.Equal(0, GameObject.Find(Shop + "Content").transform.childCount);
 	}
 

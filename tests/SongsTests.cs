@@ -7,13 +7,8 @@ public class SongsTests {
 
 	// A returning user starts the app from the example's scene (no intro).
 	public static void Start(string prefsFile, NetworkReachability network) {
-		EngineHost.PrefsFile = prefsFile;
 		EngineHost.InternetReachable = network;
-		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = true;
-		EngineHost.Reset();
-		PlayerPrefs.SetInt("showCarosel", 1);
-		MainScene.Build();
-		EngineHost.Run(2f);
+		App.Launch(prefsFile);
 	}
 
 	// The app closes: the engine writes the preferences.
@@ -25,11 +20,6 @@ public class SongsTests {
 
 	static GameObject Songs(string path) {
 		return GameObject.Find("Canvas/Fullscreen/SongsMain(Clone)/" + path);
-	}
-
-	static bool Shown(string path) {
-		GameObject go = GameObject.Find(path);
-		return go != null && go.activeInHierarchy;
 	}
 
 	[Fact]
@@ -55,9 +45,9 @@ public class SongsTests {
 		Assert.Equal(0.4f, Songs("SkillTest/Level").GetComponent<Image>().fillAmount, 3);
 
 		// No local server answers the connectivity check: eight seconds in, the offline warning.
-		Assert.False(Shown("Canvas/Popup/Warning(Clone)"));
+		Assert.False(App.Shown("Canvas/Popup/Warning(Clone)"));
 		EngineHost.Run(8f);
-		Assert.True(Shown("Canvas/Popup/Warning(Clone)"));
+		Assert.True(App.Shown("Canvas/Popup/Warning(Clone)"));
 		Close();
 	}
 
@@ -81,7 +71,7 @@ public class SongsTests {
 		Start(null, NetworkReachability.NotReachable);
 		EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
 		EngineHost.Run(1f);
-		Assert.True(Shown("Canvas/Popup/Warning(Clone)"));
+		Assert.True(App.Shown("Canvas/Popup/Warning(Clone)"));
 		Assert.Equal("No internet connection", GameObject.Find("Canvas/Popup/Warning(Clone)/Title").GetComponent<Text>().text);
 		Assert.True(Songs("Song1/Loading").activeSelf);
 		Assert.Equal("", Songs("Song1/Title").GetComponent<Text>().text);
@@ -102,17 +92,17 @@ public class SongsTests {
 		EngineHost.PressButton("SongsMain(Clone)/Song1");
 		EngineHost.Run(3f);
 		Assert.Equal(new[] { "YsMainGamePlay" }, EngineHost.LoadedScenes);
-		Assert.True(Shown("Canvas/Background/LoadingSong(Clone)"));
-		Assert.False(Shown("Canvas/Fullscreen/SongsMain(Clone)"));
-		Assert.False(Shown("Canvas/Android_BottomMainMenu"));
+		Assert.True(App.Shown("Canvas/Background/LoadingSong(Clone)"));
+		Assert.False(App.Shown("Canvas/Fullscreen/SongsMain(Clone)"));
+		Assert.False(App.Shown("Canvas/Android_BottomMainMenu"));
 		Assert.Equal(0, GUIStarterAndLoader.indexOfSong);
 
 		// The gameplay scene is not written, so only its own close call brings the user back.
 		GUIStarterAndLoader.Instance.CloseGamePlay(GlobalState.MainScreens.Songs);
 		EngineHost.Run(1f);
-		Assert.True(Shown("Canvas/Fullscreen/SongsMain(Clone)"));
-		Assert.True(Shown("Canvas/Android_BottomMainMenu"));
-		Assert.False(Shown("Canvas/Background/LoadingSong(Clone)"));
+		Assert.True(App.Shown("Canvas/Fullscreen/SongsMain(Clone)"));
+		Assert.True(App.Shown("Canvas/Android_BottomMainMenu"));
+		Assert.False(App.Shown("Canvas/Background/LoadingSong(Clone)"));
 		Close();
 	}
 }

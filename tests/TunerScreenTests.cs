@@ -7,7 +7,6 @@ public class TunerScreenTests : IDisposable
 {
 	static readonly float[] OpenStrings = { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f };
 	int allTuned, notBusy;
-	GUIStarterAndLoader shell;
 
 	void AllTuned() { allTuned++; }
 	void NotBusy() { notBusy++; }
@@ -28,27 +27,18 @@ public class TunerScreenTests : IDisposable
 		EngineHost.MicrophoneWav = null;
 	}
 
-	// The scene-root parts the tuner screen reads: the microphone object, the settings and the
-	// shell (registered by its Awake; not started, as its start builds the whole menu). Then the
-	// screen, as the shell instantiates it.
-	TunerGUI OpenTunerScreen()
+	// A later launch: the menus open on the tuner screen.
+	static TunerGUI OpenTunerScreen()
 	{
-		new GameObject("MicSignalProcessor");
-		new GameObject("Managers").AddComponent<GuitarTunaSettings>();
-		shell = new GameObject("Canvas").AddComponent<GUIStarterAndLoader>();
-		shell.enabled = false;
-		shell.panel_Fullscreen = new GameObject("Fullscreen").transform;
-		shell.panel_Fullscreen.SetParent(shell.transform);
-		var screen = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PrefabsUGUI/Main/2Parts_Bottom/TunerMain"), shell.panel_Fullscreen);
-		screen.SetActive(true);
-		return screen.GetComponent<TunerGUI>();
+		App.Launch();
+		return GameObject.Find("Canvas/Fullscreen/TunerMain(Clone)").GetComponent<TunerGUI>();
 	}
 
 	[Fact]
 	public void ScreenFollowsATone()
 	{
 		// A string 20 cents sharp: the letter, the cents and the needle show it, not yet in tune.
-		TestWav.Use(110f * Mathf.Pow(2f, 20f / 1200f), 3f);
+		TestWav.Use(110f * Mathf.Pow(2f, 20f / 1200f), 6f);
 		TunerGUI gui = OpenTunerScreen();
 		EngineHost.Run(3f);
 
@@ -64,7 +54,7 @@ public class TunerScreenTests : IDisposable
 	{
 		// Auto off fixes the tuner on the low E string; a G played instead is a wrong string,
 		// higher, so the needle goes to the right edge and the letter stays empty.
-		TestWav.Use(0f, 1f, 195.9977f, 3f);
+		TestWav.Use(0f, 3f, 195.9977f, 3f);
 		TunerGUI gui = OpenTunerScreen();
 		EngineHost.Run(0.5f);
 		Assert.True(gui.autoMode);
@@ -82,11 +72,13 @@ public class TunerScreenTests : IDisposable
 	{
 		var parts = new System.Collections.Generic.List<float>();
 		foreach (float f in OpenStrings) { parts.Add(f); parts.Add(2.5f); parts.Add(0f); parts.Add(1.5f); }
+		parts.Insert(0, 2f);
+		parts.Insert(0, 0f);
 		TestWav.Use(parts.ToArray());
-		// A third session with pro accuracy: the shell's rule lets the tuned popup open.
-		PlayerPrefs.SetInt("SessionCount", 2);
-		PlayerPrefs.SetInt("ProAccuracy", 1);
 		OpenTunerScreen();
+		// A third session with pro accuracy: the shell's rule lets the tuned popup open.
+		GuitarTunaSettings.Instance.sessionCount = 3;
+		GuitarTunaSettings.Instance.proAccuracy = true;
 
 		EngineHost.Run(5 * 4f);
 		Assert.Equal(0, allTuned);

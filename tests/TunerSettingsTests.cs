@@ -6,60 +6,32 @@ using Xunit;
 
 public class TunerSettingsTests
 {
-	const string Root = "Canvas/TunerSettings(Clone)/Root/";
+	const string Root = "Canvas/Fullscreen/TunerSettings(Clone)/Root/";
 
-	static void NewScene()
+	// A later launch, on the tuner; the gear on the top bar opens its settings, which show the values
+	// the settings hold.
+	static GameObject OpenSettings(int calibrateHz = 440)
 	{
-		EngineHost.PrefsFile = null;
-		EngineHost.Reset();
-	}
-
-	// The app with the microphone on, the tuner screen's tunings and tuning name, the settings as the
-	// shell builds them, and the backdrop's ready signal that shows them.
-	static GameObject OpenSettings()
-	{
-		NoodlePermissionGranter.Granted = true;
-		new GameObject("App", typeof(GuitarTunaSettings), typeof(GuitarTunaInitializer), typeof(MicrophoneHandler));
-		GameObject name = new GameObject("TuningName", typeof(Text), typeof(TuningNameButton));
-		name.GetComponent<TuningNameButton>().text = name.GetComponent<Text>();
-		new GameObject("TunerMain", typeof(TuningsAndInstruments));
-		GameObject backdrop = new GameObject("EmptyAndroidSettings", typeof(Animation), typeof(AndroidEmptySettings), typeof(SettingsButton));
-		backdrop.GetComponent<AndroidEmptySettings>().mainAnimation = backdrop.GetComponent<Animation>();
-		GameObject canvas = new GameObject("Canvas");
-		GameObject popups = new GameObject("Popup");
-		popups.transform.SetParent(canvas.transform);
-		UnityEngine.Object.Instantiate(Resources.Load("PrefabsUGUI/Popup/Warning"), popups.transform);
-		GameObject settings = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("PrefabsUGUI/Settings/TunerSettings"), canvas.transform);
-		settings.SetActive(false);
-		GUIStarterAndLoader.currentMenu = GlobalState.MainScreens.Tuner;
-		GUIStarterAndLoader.openSecondScreenInSettings = false;
-		EngineHost.Step();
-		backdrop.GetComponent<AndroidEmptySettings>().MakeItTransparent();
-		EngineHost.Run(0.5f);
-		return settings;
-	}
-
-	static string Label(string path)
-	{
-		return GameObject.Find(path).GetComponent<Text>().text;
+		App.Launch();
+		GuitarTunaSettings.Instance.calibrateHz = calibrateHz;
+		App.Press("TopMainMenu_Android(Clone)/Gear");
+		return GameObject.Find("Canvas/Fullscreen/TunerSettings(Clone)");
 	}
 
 	[Fact]
 	public void SettingsShowStoredValuesAndSaveChanges()
 	{
-		NewScene();
-		PlayerPrefs.SetInt("CalibrateHz", 442);
-		GameObject settings = OpenSettings();
+		GameObject settings = OpenSettings(442);
 
 		Assert.Equal(1f, settings.transform.Find("Root").GetComponent<CanvasGroup>().alpha);
-		Assert.Equal("Tuning: Standard", Label(Root + "FirstScreen/Tunings/Text"));
-		Assert.Equal("442 Hz", Label(Root + "FirstScreen/Calibrate/Text"));
+		Assert.Equal("Tuning: Standard", App.TextOf(Root + "FirstScreen/Tunings/Text"));
+		Assert.Equal("442 Hz", App.TextOf(Root + "FirstScreen/Calibrate/Text"));
 
 		EngineHost.PressButton(Root + "FirstScreen/Hand");
 		EngineHost.PressButton(Root + "FirstScreen/Accuracy");
 		Assert.Equal(0, PlayerPrefs.GetInt("RightHand"));
 		Assert.Equal(1, PlayerPrefs.GetInt("ProAccuracy"));
-		Assert.Equal("Pro accuracy", Label("Canvas/Popup/Warning(Clone)/Title"));
+		Assert.Equal("Pro accuracy", App.TextOf("Canvas/Popup/Warning(Clone)/Title"));
 
 		EngineHost.PressButton(Root + "FirstScreen/Convention");
 		EngineHost.Run(0.5f);
@@ -72,13 +44,11 @@ public class TunerSettingsTests
 	[Fact]
 	public void CalibrationStopsAtItsLimitsAndReachesTheTuner()
 	{
-		NewScene();
-		PlayerPrefs.SetInt("CalibrateHz", 465);
-		OpenSettings();
+		OpenSettings(465);
 
 		EngineHost.PressButton(Root + "FirstScreen/Calibrate/Up");
 		EngineHost.PressButton(Root + "FirstScreen/Calibrate/Up");
-		Assert.Equal("466 Hz", Label(Root + "FirstScreen/Calibrate/Text"));
+		Assert.Equal("466 Hz", App.TextOf(Root + "FirstScreen/Calibrate/Text"));
 		Assert.Equal(466, PlayerPrefs.GetInt("CalibrateHz"));
 		Assert.Equal(82.41f * 466f / 440f, MicrophoneHandler.Instance.GetTuningNoteReferenceFrequency(0), 2);
 
@@ -96,7 +66,6 @@ public class TunerSettingsTests
 	[Fact]
 	public void ChosenTuningReachesTheTunerAndTheTuningName()
 	{
-		NewScene();
 		// The lowest string of Drop D, D2.
 		TestWav.Use(73.42f, 6f);
 		OpenSettings();
@@ -108,7 +77,7 @@ public class TunerSettingsTests
 		EngineHost.PressButton(Root + "ThirdScreen/Instruments/GuitarDropD");
 		EngineHost.Run(2.5f);
 
-		Assert.Equal("Drop D", Label("TuningName"));
+		Assert.Equal("Drop D", App.TextOf("TunerMain(Clone)/TuningName"));
 		Assert.Equal("T001DropD", PlayerPrefs.GetString("T0"));
 		Assert.Equal("T000Standard", PlayerPrefs.GetString("T1"));
 		Assert.Equal(0, MicrophoneHandler.Instance.CurrentNote());

@@ -34,12 +34,8 @@ public class TunerTests
 	[InlineData(329.6f, 5, 0f)]
 	public void MicrophoneHandlerReportsStringAndCentsOfTheMicrophoneTone(float frequency, int stringId, float cents)
 	{
-		EngineHost.PrefsFile = null;
-		EngineHost.Reset();
 		TestWav.Use(frequency, 3f);
-		NoodlePermissionGranter.Granted = true;
-		new GameObject("App", typeof(GuitarTunaInitializer), typeof(MicrophoneHandler));
-		EngineHost.Run(2f);
+		App.Launch();
 
 		MicrophoneHandler handler = MicrophoneHandler.Instance;
 		Assert.True(handler.NotePresent());
