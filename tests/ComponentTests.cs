@@ -210,4 +210,111 @@ public class ComponentTests {
 		Assert.Equal(0f, changer.Image.color.a);
 		Assert.False(go.activeSelf);
 	}
+
+	const string Top = "Canvas/Android_TopMainMenu/TopMainMenu_Android(Clone)/";
+	const string Bottom = "Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/";
+	const string Settings = "Canvas/Fullscreen/TunerSettings(Clone)/";
+
+	static RectTransform Rect(string path) {
+		return (RectTransform)GameObject.Find(path).transform;
+	}
+
+	static float Edge(RectTransform rect, int corner) {
+		Vector3[] corners = new Vector3[4];
+		rect.GetWorldCorners(corners);
+		return corners[corner].y;
+	}
+
+	// The tuner settings screen fits between the bars' markers while the app is on the tuner.
+	[Fact]
+	public void SettingsFollowTheBarsOnTheTunerAndStopElsewhere() {
+		App.Launch();
+		App.Press(Top + "Gear");
+		Rect(Top.TrimEnd('/')).anchoredPosition += new Vector2(0, 400);
+		Rect(Bottom.TrimEnd('/')).anchoredPosition -= new Vector2(0, 400);
+		EngineHost.Run(0.2f);
+
+		RectTransform root = Rect(Settings + "Root");
+		float top = Rect(Top + "TopBar").position.y, bottom = Rect(Bottom + "BottomBar").position.y;
+		Assert.Equal(350f, top, 3);
+		Assert.Equal(Rect(Top + "TopBar").position, Rect(Settings + "TopBar").position);
+		Assert.Equal(top, Edge(root, 1), 3);
+		Assert.Equal(bottom, Edge(root, 0), 3);
+
+		App.Press(Bottom + "Tools");
+		EngineHost.Run(2f);
+		Rect(Top.TrimEnd('/')).anchoredPosition -= new Vector2(0, 100);
+		EngineHost.Run(0.2f);
+		Assert.Null(GameObject.Find(Top + "TopBar").GetComponent<FlyingPoint_DP>());
+		Assert.Null(root.GetComponent<FlyingPointChecker_TopBottom>());
+		Assert.Equal(top, FlyingPoint_DP.positionTop.y, 3);
+		Assert.Equal(top, Edge(root, 1), 3);
+	}
+
+	[Fact]
+	public void SettingsRowsTakeTheBarHeightAndTheTopBarColumns() {
+		App.Launch();
+		App.Press(Top + "Gear");
+		string first = Settings + "Root/FirstScreen/";
+
+		float size = Rect(Settings + "Root").offsetMax.y;
+		Assert.Equal(Rect(Top + "TopBar").position.y - Edge(Rect(Settings.TrimEnd('/')), 1), size, 3);
+		Assert.False(GameObject.Find(first + "Template").activeSelf);
+		Assert.Equal(Vector3.zero, Rect(first + "Tunings").anchoredPosition3D);
+		Assert.Equal(new Vector3(0, size, 0), Rect(first + "Hand").anchoredPosition3D);
+		Assert.Equal(new Vector3(0, 8 * size, 0), Rect(first + "Privaren").anchoredPosition3D);
+		Assert.Equal(new Vector2(Rect(first + "Template").sizeDelta.x, -size), Rect(first + "Hand").sizeDelta);
+
+		float icon = Rect(Top + "RightIcon").position.x - Rect(Top + "LeftIcon").position.x;
+		RectTransform slider = Rect(first + "Mute/Root/Slider");
+		Assert.Equal(icon / 80f, slider.localScale.x, 3);
+		Assert.Equal(Rect(Top + "RightObject").position.x - Rect(first.TrimEnd('/')).position.x, slider.anchoredPosition.x, 3);
+		Assert.False(GameObject.Find(first + "Mute/Root/Slider/iOS").activeSelf);
+		Assert.Equal(1f, GameObject.Find(first.TrimEnd('/')).GetComponent<CanvasGroup>().alpha);
+		Assert.Equal(1f, GameObject.Find(Settings + "Root/iOS").GetComponent<CanvasGroup>().alpha);
+	}
+
+	[Fact]
+	public void SameRatioSetsTheHeightFromThePreferredWidth() {
+		EngineHost.Reset();
+		GameObject page = Ui("Page", null);
+		page.AddComponent<LayoutElement>().preferredWidth = 96;
+		SetSameRatio same = page.AddComponent<SetSameRatio>();
+		same.ratio = 0.5f;
+		same.element = page.GetComponent<LayoutElement>();
+		EngineHost.Step();
+		Assert.Equal(new Vector2(96, 48), ((RectTransform)page.transform).sizeDelta);
+	}
+
+	[Fact]
+	public void LevelsScreenHidesWhenItsScreenCloses() {
+		App.Launch();
+		App.Press(Bottom + "Games");
+		App.Press("Canvas/Fullscreen/GamesMain(Clone)/Levels");
+		Assert.True(App.Shown("Canvas/Fullscreen/LevelsMain(Clone)"));
+		App.Escape();
+		Assert.True(App.Shown("Canvas/Fullscreen/GamesMain(Clone)"));
+		Assert.False(App.Shown("Canvas/Fullscreen/LevelsMain(Clone)"));
+	}
+
+	[Fact]
+	public void ScrollingTheShopListHidesTheBarsAndLeavingShowsThem() {
+		App.Launch();
+		App.Press(Top + "Gear");
+		App.Press(Settings + "Root/FirstScreen/Tunings");
+		App.Press(Settings + "Root/SecondScreen/Tunings/Shop");
+		ScrollRect list = GameObject.Find("Canvas/Fullscreen/ShopMainScroll(Clone)").GetComponent<ScrollRect>();
+		list.content.sizeDelta = new Vector2(100, 1000);
+		list.verticalNormalizedPosition = 0.5f;
+		list.verticalNormalizedPosition = 0.4f;
+		list.verticalNormalizedPosition = 0.3f;
+		Assert.False(GUIStarterAndLoader.topBarVisible);
+		Assert.False(GUIStarterAndLoader.bottomBarVisible);
+
+		App.Escape();
+		Assert.Equal(GlobalState.MainScreens.Tuner, GUIStarterAndLoader.currentMenu);
+		Assert.True(GUIStarterAndLoader.topBarVisible);
+		Assert.True(GUIStarterAndLoader.bottomBarVisible);
+		Assert.Contains("anim Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone): AndroidBottomBarShow", EngineHost.Trace);
+	}
 }
