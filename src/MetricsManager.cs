@@ -82,11 +82,10 @@ public class MetricsManager : SingletonBehaviour<MetricsManager>{
 		try{
 			if(thereIsConnection){
 				internetYes++;
-				PlayerPrefs.SetString("Internet", internetSended + "," + internetYes + "," + internetNo);
 			}else{
 				internetNo++;
-				PlayerPrefs.SetString("Internet", internetSended + "," + internetYes + "," + internetNo);
 			}
+			PlayerPrefs.SetString("Internet", internetSended + "," + internetYes + "," + internetNo);
 		}catch(Exception e){
 			Debug.Log (string.Empty + e);
 		}
