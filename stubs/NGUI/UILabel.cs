@@ -10,7 +10,7 @@ public class UILabel : MonoBehaviour {
 		set {
 			if (mText == value) return;
 			mText = value;
-			if (gameObject.activeInHierarchy && EngineHost.frameStarted) EngineHost.Log("text " + EngineHost.PathOf(transform) + ": " + value);
+			EngineHost.LogChange(this, "text", value);
 		}
 	}
 }

@@ -8,9 +8,9 @@ namespace UnityEngine
 
 		internal static void Moved(Transform t, Vector3 from, Vector3 to)
 		{
-			if (!TraceMoves || !frameStarted || t.gameObject == null || !t.gameObject.activeInHierarchy) return;
+			if (!TraceMoves) return;
 			if (Mathf.RoundToInt(from.x) == Mathf.RoundToInt(to.x) && Mathf.RoundToInt(from.y) == Mathf.RoundToInt(to.y)) return;
-			Log("move " + PathOf(t) + ": " + Mathf.RoundToInt(to.x) + ", " + Mathf.RoundToInt(to.y));
+			LogChange(t, "move", Mathf.RoundToInt(to.x) + ", " + Mathf.RoundToInt(to.y));
 		}
 	}
 }

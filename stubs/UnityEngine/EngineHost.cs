@@ -44,6 +44,12 @@ namespace UnityEngine
 			if (TraceToConsole) Console.WriteLine(line);
 		}
 
+		// "<kind> <path>: <value>" for a change on an object shown in the running scene.
+		internal static void LogChange(Component c, string kind, string value)
+		{
+			if (frameStarted && c.go != null && c.go.activeInHierarchy) Log(kind + " " + PathOf(c.transform) + ": " + value);
+		}
+
 		public static void Reset()
 		{
 			// The old scene ends: OnDisable and OnDestroy run, and its objects compare equal to null.

@@ -141,7 +141,7 @@ namespace UnityEngine.UI
 				value = value ?? "";
 				if (m_Text == value) return;
 				m_Text = value;
-				if (go != null && go.activeInHierarchy && EngineHost.frameStarted) EngineHost.Log("text " + EngineHost.PathOf(transform) + ": " + value);
+				EngineHost.LogChange(this, "text", value);
 			}
 		}
 	}
