@@ -116,7 +116,7 @@ namespace UnityEngine
 			else o.destroyed = true;
 		}
 
-		internal static IEnumerable<GameObject> SceneObjects() { return roots.ToArray().SelectMany(r => r.Subtree(true)); }
+		internal static IEnumerable<GameObject> SceneObjects(bool includeInactive) { return roots.ToArray().SelectMany(r => r.Subtree(includeInactive)); }
 
 		public static string PathOf(Transform t) { return t.parentT == null ? t.name : PathOf(t.parentT) + "/" + t.name; }
 
@@ -125,9 +125,8 @@ namespace UnityEngine
 		{
 			bool rooted = path.StartsWith("/");
 			var parts = path.Trim('/').Split('/');
-			foreach (var g in SceneObjects())
+			foreach (var g in SceneObjects(includeInactive))
 			{
-				if (!includeInactive && !g.activeInHierarchy) continue;
 				var t = g.tr; int i = parts.Length - 1;
 				while (t != null && i >= 0 && t.name == parts[i]) { t = t.parentT; i--; }
 				if (i < 0 && (!rooted || t == null)) return g;

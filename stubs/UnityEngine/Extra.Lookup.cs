@@ -7,7 +7,7 @@ namespace UnityEngine
 	{
 		public static T FindObjectOfType<T>() where T : Object
 		{
-			return EngineHost.SceneObjects().Where(g => g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+			return EngineHost.SceneObjects(false).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
 		}
 	}
 

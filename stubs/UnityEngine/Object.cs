@@ -117,7 +117,7 @@ namespace UnityEngine
 
 
 		public static GameObject Find(string name) { return EngineHost.FindPath(name, name.Contains("/")); }
-		public static GameObject FindWithTag(string tag) { return EngineHost.SceneObjects().FirstOrDefault(g => g.activeInHierarchy && g.tag == tag); }
+		public static GameObject FindWithTag(string tag) { return EngineHost.SceneObjects(false).FirstOrDefault(g => g.tag == tag); }
 	}
 
 	public partial class Component : Object
