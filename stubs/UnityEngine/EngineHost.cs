@@ -44,6 +44,12 @@ namespace UnityEngine
 			if (TraceToConsole) Console.WriteLine(line);
 		}
 
+		// "<kind> <path>: <value>" for a change on an object shown in the running scene.
+		internal static void LogChange(Component c, string kind, string value)
+		{
+			if (frameStarted && c.go != null && c.go.activeInHierarchy) Log(kind + " " + PathOf(c.transform) + ": " + value);
+		}
+
 		public static void Reset()
 		{
 			// The old scene ends: OnDisable and OnDestroy run, and its objects compare equal to null.
@@ -110,7 +116,7 @@ namespace UnityEngine
 			else o.destroyed = true;
 		}
 
-		internal static IEnumerable<GameObject> SceneObjects() { return roots.ToArray().SelectMany(r => r.Subtree(true)); }
+		internal static IEnumerable<GameObject> SceneObjects(bool includeInactive) { return roots.ToArray().SelectMany(r => r.Subtree(includeInactive)); }
 
 		public static string PathOf(Transform t) { return t.parentT == null ? t.name : PathOf(t.parentT) + "/" + t.name; }
 
@@ -119,9 +125,8 @@ namespace UnityEngine
 		{
 			bool rooted = path.StartsWith("/");
 			var parts = path.Trim('/').Split('/');
-			foreach (var g in SceneObjects())
+			foreach (var g in SceneObjects(includeInactive))
 			{
-				if (!includeInactive && !g.activeInHierarchy) continue;
 				var t = g.tr; int i = parts.Length - 1;
 				while (t != null && i >= 0 && t.name == parts[i]) { t = t.parentT; i--; }
 				if (i < 0 && (!rooted || t == null)) return g;
