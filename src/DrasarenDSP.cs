@@ -11,7 +11,6 @@ public class DrasarenDSP : MonoBehaviour
 	static DrasarenDSP instance;
 
 	MicSignalCapture capture;
-	float[] samples;
 	Tuner tuner;
 
 	/// <summary>
@@ -42,10 +41,8 @@ public class DrasarenDSP : MonoBehaviour
 		}
 		capture = new MicSignalCapture();
 		capture.Start();
-		WelEvaluator welObject = new WelEvaluator(capture.sampleRate, 0.1f, 0f, 1f, true);
-		samples = new float[welObject.tunerHopSize];
 		tuner = new Tuner();
-		tuner.welObject = welObject;
+		tuner.welObject = new WelEvaluator(capture.sampleRate, 0.1f, 0f, 1f, true);
 	}
 
 	/// <summary>
@@ -70,13 +67,11 @@ public class DrasarenDSP : MonoBehaviour
 		{
 			return;
 		}
-		int count = capture.Read();
+		int count;
 		// Pieces of at most one tuner hop, so that every hop gets its tuner frame.
-		for (int start = 0; start < count; start += samples.Length)
+		while ((count = capture.Read(tuner.welObject.tunerHopSize)) > 0)
 		{
-			int piece = Mathf.Min(samples.Length, count - start);
-			System.Array.Copy(capture.mono, start, samples, 0, piece);
-			tuner.handleTunerInputAudio(samples, piece, 1, AudioSettings.dspTime);
+			tuner.handleTunerInputAudio(capture.mono, count, 1, AudioSettings.dspTime);
 		}
 	}
 }
