@@ -38,6 +38,10 @@ namespace Drasaren.WelEvaluator
 		private float[] spectrum;
 		private float[] magnitudes;
 		private float[] bandEnergies;
+		/// <summary>
+		/// Octave band of each magnitude bin; negative below the lowest band.
+		/// </summary>
+		private int[] binBands;
 		private float brightness;
 
 		public Salience(float micSampleRate, int size)
@@ -58,6 +62,12 @@ namespace Drasaren.WelEvaluator
 				bandCount++;
 			}
 			bandEnergies = new float[bandCount];
+			binBands = new int[magnitudes.Length];
+			float binWidth = sampleRate / spectrum.Length;
+			for (int k = 1; k < magnitudes.Length; k++)
+			{
+				binBands[k] = Mathf.FloorToInt(Mathf.Log(k * binWidth / lowestBandFrequency) * Tuner.LOG_TWO_COEFF);
+			}
 		}
 
 		public void SetWindow(float[] newWindow)
@@ -159,7 +169,7 @@ namespace Drasaren.WelEvaluator
 				energy += power;
 				weightedSum += k * binWidth * magnitudes[k];
 				sum += magnitudes[k];
-				int band = Mathf.FloorToInt(Mathf.Log(k * binWidth / lowestBandFrequency) * Tuner.LOG_TWO_COEFF);
+				int band = binBands[k];
 				if (band >= 0 && band < bandEnergies.Length)
 				{
 					bandEnergies[band] += power * scale * scale;
