@@ -78,7 +78,6 @@ namespace Drasaren.WelEvaluator
 		private float[] tunerSalience;
 		private float tunerPitch;
 		private float tunerPeakiness;
-		private float tunerPeriodicity;
 		public int salienceBinCount;
 		private float[] noteFrequencies;
 		public Salience salienceAnalyzer;
@@ -1590,7 +1589,6 @@ namespace Drasaren.WelEvaluator
 					}
 				}
 				RunTuner(out tunerPitch, out tunerPeakiness);
-				tunerPeriodicity = ComputeTunerPeriodicity(tunerPitch);
 			}
 			tunerUpdated = bufferFilled;
 			pitch = tunerPitch;
@@ -1797,11 +1795,11 @@ namespace Drasaren.WelEvaluator
 
 		/// <summary>
 		/// The tuner reads this as how clearly its last frame holds a note (larger = clearer), so
-		/// it gives the periodicity computed with that frame.
+		/// it gives the periodicity of that frame, at its pitch.
 		/// </summary>
 		public float getCurrentPureYinAperiodicity()
 		{
-			return tunerPeriodicity;
+			return ComputeTunerPeriodicity(tunerPitch);
 		}
 
 		private void ApplyLowNoteBoost(float[] values, float[] frequencies)
