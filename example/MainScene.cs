@@ -18,7 +18,6 @@ public static class MainScene {
 		fonts.japaneseFont = Resources.Load<Font>("Fonts/Japanese");
 		managers.AddComponent<GuitarTunaSettings>();
 		managers.AddComponent<FlurryStuff>();
-		managers.AddComponent<TuningsAndInstruments>();
 		managers.AddComponent<GuitarTunaInitializer>();
 		managers.AddComponent<MicrophoneHandler>();
 		managers.AddComponent<MetricsManager>();

@@ -35,7 +35,7 @@ public class TuningsAndInstruments : MonoBehaviour {
 
 	List<Tuning> tunings = new List<Tuning>();
 	Tuning current;
-	bool sentToTuner;
+	bool sentToScreen, sentToMicrophone;
 
 	void Awake() {
 		Instance = this;
@@ -53,10 +53,10 @@ public class TuningsAndInstruments : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// The tuner object appears a few frames after start, so the tuning is sent once it is there.
+	/// The tuners appear a few frames after start, so the tuning is sent to each once it is there.
 	/// </summary>
 	void Update() {
-		if (!sentToTuner) SendToTuner();
+		if (!sentToScreen || !sentToMicrophone) SendToNewTuners();
 	}
 
 	/// <summary>
@@ -155,30 +155,40 @@ public class TuningsAndInstruments : MonoBehaviour {
 		CustomGuitarTuning = current.name == CustomGuitarTuningName;
 		SingletonBehaviour<GuitarTunaSettings>.Instance.tunerInstrument = current.instrument;
 		SingletonBehaviour<GuitarTunaSettings>.Instance.tuningName = current.name;
-		sentToTuner = false;
 		SendToTuner();
 		if (OnNewTuningName != null) OnNewTuningName(Localization.Get(current.name.Substring(4)));
 	}
 
 	/// <summary>
-	/// Sends the current tuning to the tuner, every frequency scaled by the calibration (A4 in Hz).
-	/// The tuner screen's own tuner, beside this component, gets the same notes.
+	/// Sends the current tuning to the tuners, every frequency scaled by the calibration (A4 in Hz):
+	/// the tuner screen's own tuner, beside this component, and the microphone's.
 	/// </summary>
 	void SendToTuner() {
+		sentToScreen = sentToMicrophone = false;
+		SendToNewTuners();
+	}
+
+	/// <summary>
+	/// Sends the current tuning to each tuner that is there and has not had it yet.
+	/// </summary>
+	void SendToNewTuners() {
 		TunerHistory history = GetComponent<TunerHistory>();
-		bool screenTuner = history != null && history.tunerObject != null;
-		if (!screenTuner && (SingletonBehaviour<MicrophoneHandler>.Instance == null || SingletonBehaviour<MicrophoneHandler>.Instance.isTunerObjectNull())) return;
+		bool toScreen = !sentToScreen && history != null && history.tunerObject != null;
+		MicrophoneHandler microphone = SingletonBehaviour<MicrophoneHandler>.Instance;
+		bool toMicrophone = !sentToMicrophone && microphone != null && !microphone.isTunerObjectNull();
+		if (!toScreen && !toMicrophone) return;
 		float[] frequencies = new float[current.frequencies.Length];
 		for (int i = 0; i < frequencies.Length; i++) {
 			frequencies[i] = current.frequencies[i] * SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz / 440f;
 		}
-		if (screenTuner) {
+		if (toScreen) {
 			history.tunerObject.setTuning(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+			sentToScreen = true;
 		}
-		if (SingletonBehaviour<MicrophoneHandler>.Instance != null && !SingletonBehaviour<MicrophoneHandler>.Instance.isTunerObjectNull()) {
-			SingletonBehaviour<MicrophoneHandler>.Instance.SetTuningNotes(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+		if (toMicrophone) {
+			microphone.SetTuningNotes(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+			sentToMicrophone = true;
 		}
-		sentToTuner = screenTuner || history == null;
 	}
 
 	public int HowManyStrings() {
