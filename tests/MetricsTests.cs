@@ -53,10 +53,8 @@ public class MetricsTests {
 	public void InstallTrackingPostsToTheLocalServerThenOpensTheLink() {
 		using (TestServer server = new TestServer()) {
 			SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
-			EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
-			EngineHost.Run(1f);
-			EngineHost.PressButton("SongsMain(Clone)/SongsApp");
-			EngineHost.Run(1f);
+			App.Press("BottomMainMenu_Android(Clone)/Songs");
+			App.Press("SongsMain(Clone)/SongsApp");
 			Assert.Contains("POST /guitartuna/install {\"identifier\":\"0000\", \"medium\":\"SONGS\"}", server.Seen);
 			Assert.Equal(new[] { "market://details?id=com.example.songsapp" }, EngineHost.OpenedUrls);
 			SongsTests.Close();

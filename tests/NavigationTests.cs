@@ -11,7 +11,7 @@ public class NavigationTests
 
 	static string Title()
 	{
-		return GameObject.Find(Top + "BackAndTitle/Title").GetComponent<Text>().text;
+		return App.TextOf(Top + "BackAndTitle/Title");
 	}
 
 	static void OpenTool(string tool)

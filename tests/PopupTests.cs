@@ -21,8 +21,7 @@ public class PopupTests {
 		EngineHost.Run(1f);
 		Assert.Equal("Pro accuracy", App.TextOf("Canvas/Popup/Warning(Clone)/Title"));
 
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(1f);
+		App.Escape();
 		Assert.False(App.Shown("Canvas/Popup/Warning(Clone)"));
 		Assert.False(WarningPopup.warningActive);
 		Assert.Equal(TutorialScript.Tutorial.None, TutorialScript.tutorialState);
@@ -67,8 +66,7 @@ public class PopupTests {
 		Assert.Contains("permission settings opened", EngineHost.Trace);
 
 		int asked = NoodlePermissionGranter.Requests;
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(1f);
+		App.Escape();
 		Assert.False(App.Shown("Canvas/Popup/PermissionPopup(Clone)"));
 		Assert.Equal(asked + 1, NoodlePermissionGranter.Requests);
 	}
@@ -92,8 +90,7 @@ public class PopupTests {
 	public void EscapeClosesTheRatePopup() {
 		App.Launch();
 		ShellShows("ShowRateWindow");
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(1f);
+		App.Escape();
 
 		Assert.False(App.Shown("Canvas/Fullscreen/RateGate(Clone)"));
 		Assert.False(RateWindow.rateWindow);
@@ -213,8 +210,7 @@ public class PopupTests {
 
 	[Fact]
 	public void RedDotGoesAfterTheFirstVisitAndStaysGoneAfterARestart() {
-		string prefs = Path.GetTempFileName();
-		File.Delete(prefs);
+		string prefs = App.NewPrefs();
 		string tools = "Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Tools";
 		App.Launch(prefs);
 		Assert.Equal("2", GameObject.Find(tools + "/RedDot/Count").GetComponent<UILabel>().text);
@@ -222,8 +218,7 @@ public class PopupTests {
 		App.Press(tools);
 		App.Press("Canvas/Fullscreen/ToolsMain(Clone)/Metronome");
 		Assert.Equal("1", GameObject.Find(tools + "/RedDot/Count").GetComponent<UILabel>().text);
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(1f);
+		App.Escape();
 		Assert.False(App.Shown("Canvas/Fullscreen/ToolsMain(Clone)/Metronome/RedDot"));
 		Assert.True(App.Shown("Canvas/Fullscreen/ToolsMain(Clone)/Library/RedDot"));
 		App.Press("Canvas/Fullscreen/ToolsMain(Clone)/Library");

@@ -16,8 +16,7 @@ public class ShopTests {
 		EngineHost.Platform = RuntimePlatform.WindowsPlayer;
 		EngineHost.InternetReachable = internet;
 		App.Launch();
-		EngineHost.PressButton("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Tools");
-		EngineHost.Run(1f);
+		App.Press("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Tools");
 		EngineHost.PressButton("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)/Shop");
 		EngineHost.Run(2f);
 		EngineHost.Platform = RuntimePlatform.Android;
@@ -51,8 +50,7 @@ public class ShopTests {
 		UnityEngine.Object.FindObjectOfType<AndroidEmptySettings>().ReadyForDisabling();
 		Assert.False(GameObject.Find("Canvas/Fullscreen/ShopSettings(Clone)").activeSelf);
 
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(1f);
+		App.Escape();
 		Assert.True(GameObject.Find("Canvas/Fullscreen/ToolsMain(Clone)").activeInHierarchy);
 		Assert.False(GameObject.Find(Shop.TrimEnd('/')).activeInHierarchy);
 	}

@@ -27,8 +27,7 @@ public class SongsTests {
 		Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
 		PlayerPrefs.SetInt("song_102", 2);
 		PlayerPrefs.SetInt("skill_900", 6);
-		EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
-		EngineHost.Run(1f);
+		App.Press("BottomMainMenu_Android(Clone)/Songs");
 
 		string[] titles = { "Lesson 1: First Chords", "Lesson 2: Strumming in Time", "Lesson 3: Fingerpicking Ballad" };
 		string[] levels = { "2", "7", "12" }, bands = { "Beginner", "Intermediate", "Advanced" };
@@ -69,10 +68,9 @@ public class SongsTests {
 	[Fact]
 	public void OfflineTheWarningShowsAndTheListKeepsItsPlaceholders() {
 		Start(null, NetworkReachability.NotReachable);
-		EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
-		EngineHost.Run(1f);
+		App.Press("BottomMainMenu_Android(Clone)/Songs");
 		Assert.True(App.Shown("Canvas/Popup/Warning(Clone)"));
-		Assert.Equal("No internet connection", GameObject.Find("Canvas/Popup/Warning(Clone)/Title").GetComponent<Text>().text);
+		Assert.Equal("No internet connection", App.TextOf("Canvas/Popup/Warning(Clone)/Title"));
 		Assert.True(Songs("Song1/Loading").activeSelf);
 		Assert.Equal("", Songs("Song1/Title").GetComponent<Text>().text);
 		Close();
@@ -81,10 +79,8 @@ public class SongsTests {
 	[Fact]
 	public void FirstPressPlaysTheVideoThenASongOpensUpToTheSceneLoadAndClosesBackToSongs() {
 		Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
-		EngineHost.PressButton("BottomMainMenu_Android(Clone)/Songs");
-		EngineHost.Run(1f);
-		EngineHost.PressButton("SongsMain(Clone)/Song1");
-		EngineHost.Run(1f);
+		App.Press("BottomMainMenu_Android(Clone)/Songs");
+		App.Press("SongsMain(Clone)/Song1");
 		Assert.Single(EngineHost.OpenedUrls);
 		Assert.EndsWith(".mp4", EngineHost.OpenedUrls[0]);
 		Assert.Empty(EngineHost.LoadedScenes);

@@ -24,11 +24,10 @@ public class StartTests {
 		App.Launch(prefs, false, false);
 		Assert.False(App.Shown("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)"));
 		Assert.True(App.Shown("Canvas/Popup/PermissionPopup(Clone)"));
-		Assert.Equal("Microphone access", GameObject.Find("Canvas/Popup/PermissionPopup(Clone)/Title").GetComponent<UnityEngine.UI.Text>().text);
+		Assert.Equal("Microphone access", App.TextOf("Canvas/Popup/PermissionPopup(Clone)/Title"));
 
 		int asked = NoodlePermissionGranter.Requests;
-		EngineHost.PressButton("Canvas/Popup/PermissionPopup(Clone)/OK");
-		EngineHost.Run(1f);
+		App.Press("Canvas/Popup/PermissionPopup(Clone)/OK");
 		Assert.Equal(asked + 1, NoodlePermissionGranter.Requests);
 		Assert.False(App.Shown("Canvas/Popup/PermissionPopup(Clone)"));
 	}
@@ -44,16 +43,14 @@ public class StartTests {
 
 		string[] order = { "Canvas/Popup/PermissionPopup(Clone)", "Canvas/Popup/Warning(Clone)", "Canvas/Popup/SavePopup(Clone)" };
 		for (int i = 0; i < order.Length; i++) {
-			EngineHost.PressKey(KeyCode.Escape);
-			EngineHost.Run(1f);
+			App.Escape();
 			Assert.False(App.Shown(order[i]));
 			for (int j = i + 1; j < order.Length; j++) {
 				Assert.True(App.Shown(order[j]));
 			}
 			Assert.False(EngineHost.Quit);
 		}
-		EngineHost.PressKey(KeyCode.Escape);
-		EngineHost.Run(1f);
+		App.Escape();
 		Assert.True(EngineHost.Quit);
 	}
 }
