@@ -19,9 +19,7 @@ public class StartTests {
 
 	[Fact]
 	public void RefusedPermissionShowsThePopupWhoseOkAsksAgain() {
-		string prefs = App.NewPrefs();
-		App.Launch(prefs, true, false);
-		App.Launch(prefs, false, false);
+		App.Launch(null, false);
 		Assert.False(App.Shown("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)"));
 		Assert.True(App.Shown("Canvas/Popup/PermissionPopup(Clone)"));
 		Assert.Equal("Microphone access", App.TextOf("Canvas/Popup/PermissionPopup(Clone)/Title"));
@@ -34,9 +32,7 @@ public class StartTests {
 
 	[Fact]
 	public void BackKeyClosesPopupsInOrderThenQuitsAtTheRoot() {
-		string prefs = App.NewPrefs();
-		App.Launch(prefs, true, false);
-		App.Launch(prefs, true, false);
+		App.Launch();
 		PopupsWindow.ShowWindow(true, "permissionAgainTitle", "permissionAgainText");
 		WarningPopup.ShowWarningWindow(true, "permissionAgainTitle", "permissionAgainText");
 		PermissionPopup.ShowPermissionWindow(true, "permissionAgainTitle", "permissionAgainText");
