@@ -13,7 +13,7 @@ public class MetricsTests {
 
 	[Fact]
 	public void CountersAcrossAnOnlineAndAnOfflineStart() {
-		string prefs = Path.GetTempFileName();
+		string prefs = App.NewPrefs();
 		File.WriteAllText(prefs, "string\tInternet\t0,8,1\n");
 
 		SongsTests.Start(prefs, NetworkReachability.ReachableViaLocalAreaNetwork);
@@ -36,7 +36,7 @@ public class MetricsTests {
 		List<float> parts = new List<float>();
 		foreach (float f in new[] { 82.4069f, 110f, 146.8324f, 195.9977f, 246.9417f, 329.6276f }) parts.AddRange(new[] { 0f, 1.5f, f, 2.5f });
 		string wav = TestWav.Use(parts.ToArray());
-		SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
+		App.Launch();
 		EngineHost.Run(4f);
 		Assert.True(Logged("analytics: TunedOneString"));
 		Assert.True(Logged("facebook: TunedOneString Instrument=Guitar Tuning=Standard"));
@@ -44,7 +44,6 @@ public class MetricsTests {
 		EngineHost.Run(20f);
 		Assert.True(Logged("analytics: TunedSuccess Instrument=Guitar"));
 		Assert.True(Logged("facebook: TunedSuccess Instrument=Guitar Tuning=Standard"));
-		SongsTests.Close();
 		EngineHost.MicrophoneWav = null;
 		File.Delete(wav);
 	}
@@ -52,12 +51,11 @@ public class MetricsTests {
 	[Fact]
 	public void InstallTrackingPostsToTheLocalServerThenOpensTheLink() {
 		using (TestServer server = new TestServer()) {
-			SongsTests.Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
+			App.Launch();
 			App.Press("BottomMainMenu_Android(Clone)/Songs");
 			App.Press("SongsMain(Clone)/SongsApp");
 			Assert.Contains("POST /guitartuna/install {\"identifier\":\"0000\", \"medium\":\"SONGS\"}", server.Seen);
 			Assert.Equal(new[] { "market://details?id=com.example.songsapp" }, EngineHost.OpenedUrls);
-			SongsTests.Close();
 		}
 	}
 }

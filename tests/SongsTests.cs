@@ -15,7 +15,6 @@ public class SongsTests {
 	public static void Close() {
 		PlayerPrefs.Save();
 		EngineHost.InternetReachable = NetworkReachability.ReachableViaLocalAreaNetwork;
-		EngineHost.HttpRedirect = null;
 	}
 
 	static GameObject Songs(string path) {
@@ -24,7 +23,7 @@ public class SongsTests {
 
 	[Fact]
 	public void SongsButtonShowsTheListWithLevelsAndSavedStars() {
-		Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
+		App.Launch();
 		PlayerPrefs.SetInt("song_102", 2);
 		PlayerPrefs.SetInt("skill_900", 6);
 		App.Press("BottomMainMenu_Android(Clone)/Songs");
@@ -47,7 +46,6 @@ public class SongsTests {
 		Assert.False(App.Shown("Canvas/Popup/Warning(Clone)"));
 		EngineHost.Run(8f);
 		Assert.True(App.Shown("Canvas/Popup/Warning(Clone)"));
-		Close();
 	}
 
 	[Theory]
@@ -78,7 +76,7 @@ public class SongsTests {
 
 	[Fact]
 	public void FirstPressPlaysTheVideoThenASongOpensUpToTheSceneLoadAndClosesBackToSongs() {
-		Start(null, NetworkReachability.ReachableViaLocalAreaNetwork);
+		App.Launch();
 		App.Press("BottomMainMenu_Android(Clone)/Songs");
 		App.Press("SongsMain(Clone)/Song1");
 		Assert.Single(EngineHost.OpenedUrls);
@@ -99,6 +97,5 @@ public class SongsTests {
 		Assert.True(App.Shown("Canvas/Fullscreen/SongsMain(Clone)"));
 		Assert.True(App.Shown("Canvas/Android_BottomMainMenu"));
 		Assert.False(App.Shown("Canvas/Background/LoadingSong(Clone)"));
-		Close();
 	}
 }
