@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -13,8 +12,6 @@ public class TunerScreenTests : IDisposable
 
 	public TunerScreenTests()
 	{
-		EngineHost.PrefsFile = null;
-		EngineHost.Reset();
 		TunerHistory.OnAllStringsTuned += AllTuned;
 		TunerHistory.OnTunerIsNotBusyToShowPopup += NotBusy;
 	}
@@ -70,10 +67,8 @@ public class TunerScreenTests : IDisposable
 	[Fact]
 	public void AllStringsTunedOnceEverySixAreInTuneThenTheTunedPopup()
 	{
-		var parts = new System.Collections.Generic.List<float>();
-		foreach (float f in OpenStrings) { parts.Add(f); parts.Add(2.5f); parts.Add(0f); parts.Add(1.5f); }
-		parts.Insert(0, 2f);
-		parts.Insert(0, 0f);
+		var parts = new System.Collections.Generic.List<float> { 0f, 2f };
+		foreach (float f in OpenStrings) parts.AddRange(new[] { f, 2.5f, 0f, 1.5f });
 		TestWav.Use(parts.ToArray());
 		OpenTunerScreen();
 		// A third session with pro accuracy: the shell's rule lets the tuned popup open.
