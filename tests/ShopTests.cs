@@ -41,13 +41,11 @@ public class ShopTests {
 		// Bought at the store, but signed with a key other than the app's: the check refuses it.
 		using (RSA rsa = RSA.Create(2048)) BillingService.SetBought("com.drasaren.guitartuna.proversion", Receipt, Sign(rsa, Receipt));
 		EngineHost.PressButton(Shop + "Settings");
-		UnityEngine.Object.FindObjectOfType<AndroidEmptySettings>().MakeItTransparent();
 		EngineHost.Run(1f);
 		EngineHost.PressButton("Canvas/Fullscreen/ShopSettings(Clone)/Root/Restore");
 		EngineHost.Run(1f);
 		Assert.Equal("No purchases to restore", App.TextOf(Shop + "LoadingText"));
 		Assert.False(SaveShop.proVersion);
-		UnityEngine.Object.FindObjectOfType<AndroidEmptySettings>().ReadyForDisabling();
 		Assert.False(GameObject.Find("Canvas/Fullscreen/ShopSettings(Clone)").activeSelf);
 
 		App.Escape();
