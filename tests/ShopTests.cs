@@ -40,10 +40,8 @@ public class ShopTests {
 
 		// Bought at the store, but signed with a key other than the app's: the check refuses it.
 		using (RSA rsa = RSA.Create(2048)) BillingService.SetBought("com.drasaren.guitartuna.proversion", Receipt, Sign(rsa, Receipt));
-		EngineHost.PressButton(Shop + "Settings");
-		EngineHost.Run(1f);
-		EngineHost.PressButton("Canvas/Fullscreen/ShopSettings(Clone)/Root/Restore");
-		EngineHost.Run(1f);
+		App.Press(Shop + "Settings");
+		App.Press("Canvas/Fullscreen/ShopSettings(Clone)/Root/Restore");
 		Assert.Equal("No purchases to restore", App.TextOf(Shop + "LoadingText"));
 		Assert.False(SaveShop.proVersion);
 		Assert.False(GameObject.Find("Canvas/Fullscreen/ShopSettings(Clone)").activeSelf);
