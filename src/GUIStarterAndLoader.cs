@@ -816,12 +816,12 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 	}
 
 	/// <summary>
-	/// Callbacks are ignored while currentMenu is None, so a grant that arrives at startup before
-	/// any screen is chosen does not build the menu twice.
+	/// Callbacks are ignored while currentMenu is None once the menu is built, so it is not built
+	/// twice; a later launch waits in None with the permission popup until the answer comes here.
 	/// </summary>
 	private void PermissionGranted(bool permission){
 		
-		if(currentMenu != GlobalState.MainScreens.None){
+		if(currentMenu != GlobalState.MainScreens.None || mainMenuAndroidTop_GO == null){
 
 			StartCoroutine(PermissionGrantedCoroutine(permission));
 		}
@@ -834,6 +834,7 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 		if(permission)
 		{
 
+			Instantiator (panel_Android_TopMainMenu.FindChild("Empty"), settingsAndroidEmptyPath, ref settingAndroidEmpty_GO);
 			Instantiator (panel_Android_TopMainMenu, topMainMenuAndroidMobilePath, ref mainMenuAndroidTop_GO);
 			Instantiator (panel_Android_BottomMainMenu, bottomMainMenuAndroidPath, ref mainMenuAndroidBottom_GO);
 		}

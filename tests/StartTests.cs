@@ -31,6 +31,19 @@ public class StartTests {
 	}
 
 	[Fact]
+	public void LaterLaunchGrantFromThePopupOpensTheMenusAndTuner() {
+		App.Launch(null, false);
+		NoodlePermissionGranter.HostAnswer = true;
+		App.Press("Canvas/Popup/PermissionPopup(Clone)/OK");
+		EngineHost.Run(2f);
+		Assert.True(App.Shown("Canvas/Android_BottomMainMenu/BottomMainMenu_Android(Clone)"));
+		Assert.True(App.Shown("Canvas/Fullscreen/TunerMain(Clone)"));
+
+		App.Press("Canvas/Android_TopMainMenu/TopMainMenu_Android(Clone)/Gear");
+		Assert.True(App.Shown("Canvas/Fullscreen/TunerSettings(Clone)"));
+	}
+
+	[Fact]
 	public void BackKeyClosesPopupsInOrderThenQuitsAtTheRoot() {
 		App.Launch();
 		PopupsWindow.ShowWindow(true, "permissionAgainTitle", "permissionAgainText");
