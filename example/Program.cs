@@ -2,7 +2,7 @@
 // the permission answer and a list of presses, and prints what a person would see change.
 //   dotnet run --project example -- [--wav file.wav] [--permission granted|refused|ask]
 //     [--offline] [--moves] [--prefs file] [--server http://127.0.0.1:port] [--seconds n]
-//     [press:<object path>] [key:<KeyCode>] [wait:<seconds>] ...   ("-" reads steps from stdin)
+//     [press:<object path>] [type:<field path>=<text>] [key:<KeyCode>] [wait:<seconds>] ...   ("-" reads steps from stdin)
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -48,6 +48,7 @@ public static class Program {
 			string arg = colon < 0 ? "" : step.Substring(colon + 1);
 			switch (verb) {
 			case "press": EngineHost.PressButton(arg); break;
+			case "type": EngineHost.TypeText(arg.Substring(0, arg.IndexOf('=')), arg.Substring(arg.IndexOf('=') + 1)); break;
 			case "key": EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), arg)); break;
 			case "wait": EngineHost.Run(float.Parse(arg, System.Globalization.CultureInfo.InvariantCulture)); continue;
 			default: Console.WriteLine("unknown step " + step); continue;

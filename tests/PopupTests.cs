@@ -34,7 +34,7 @@ public class PopupTests {
 		PopupsWindow.PopupsWindow_Callback<string> onSave = text => saved = text;
 		PopupsWindow.OnSave += onSave;
 		PopupsWindow.ShowWindow(true, "permissionAgainTitle");
-		GameObject.Find("Canvas/Popup/SavePopup(Clone)/InputField/Text").GetComponent<Text>().text = "My tuning";
+		EngineHost.TypeText("Canvas/Popup/SavePopup(Clone)/InputField", "My tuning");
 		App.Press("Canvas/Popup/SavePopup(Clone)/Save");
 		PopupsWindow.OnSave -= onSave;
 
@@ -107,7 +107,7 @@ public class PopupTests {
 			Assert.True(App.Shown(rate + "/Bad"));
 			Assert.False(App.Shown(rate + "/Good"));
 			Assert.Equal("You can type here", App.TextOf(rate + "/Bad/Feedback/Text"));
-			GameObject.Find(rate + "/Bad/Feedback/Text").GetComponent<Text>().text = "Needle \"jumps\"";
+			EngineHost.TypeText(rate + "/Bad/Feedback", "Needle \"jumps\"");
 			App.Press(rate + "/Bad/Submit");
 			string feedback = server.WaitFor("POST /tuner/feedback");
 
