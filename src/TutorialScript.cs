@@ -20,11 +20,34 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 	void Awake()
 	{
 		RegisterSingleton();
+		AutoButton.OnPressed_AutoButton += AutoPressed;
+		TuningsAndInstruments.OnTuningWasChanged += TuningChosen;
 	}
 	
 	void OnDestroy()
 	{
 		UnregisterSingleton();
+		AutoButton.OnPressed_AutoButton -= AutoPressed;
+		TuningsAndInstruments.OnTuningWasChanged -= TuningChosen;
+	}
+
+	// The tuner screen's opening: the first session's hint, the second's, then the pro popup.
+	void Start()
+	{
+		int session = GuitarTunaSettings.Instance.sessionCount;
+		Show(session == 1 ? Tutorial.FirstTime : session == 2 ? Tutorial.TuningAndInstrument : Tutorial.ProMode);
+	}
+
+	void AutoPressed()
+	{
+		Show(Tutorial.AutoMode);
+	}
+
+	// Each instrument case checks the tuning chosen; the first that fits shows, and blocks the rest.
+	void TuningChosen()
+	{
+		for (Tutorial t = Tutorial.AlternativeTuning; t <= Tutorial.Guitar12; t++)
+			Show(t);
 	}
 
 	/// <summary>

@@ -18,6 +18,7 @@ public static class App
 		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = permission;
 		EngineHost.Reset();
 		PermissionPopup.permissionActive = WarningPopup.warningActive = RateWindow.rateWindow = PromodePopup.popupActive = PopupsWindow.popupActive = false;
+		TutorialScript.tutorialState = TutorialScript.Tutorial.None;
 		if (later)
 		{
 			PlayerPrefs.SetInt("showCarosel", 1);

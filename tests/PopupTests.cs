@@ -43,16 +43,35 @@ public class PopupTests {
 	}
 
 	[Fact]
-	public void ProPopupOkTurnsOnProAccuracyAndExplainsIt() {
-		App.Launch();
-		PromodePopup.ShowWindow(true);
+	public void ProPopupOfferedInAThirdSessionAndItsOkTurnsOnProAccuracyAndExplainsIt() {
+		string prefs = App.NewPrefs();
+		App.Launch(prefs);
+		PlayerPrefs.SetInt("SessionCount", 2);
+		PlayerPrefs.Save();
+		App.Launch(prefs);
 		App.Press("Canvas/Popup/PromodeTutorial(Clone)/OK");
 
-		Assert.True(GuitarTunaSettings.Instance.proAccuracy);
-		Assert.Equal(1, PlayerPrefs.GetInt("ProAccuracy", 0));
 		Assert.False(App.Shown("Canvas/Popup/PromodeTutorial(Clone)"));
 		Assert.Equal("Pro accuracy", App.TextOf("Canvas/Popup/Warning(Clone)/Title"));
-		WarningPopup.ShowWarningWindow(false);
+		App.Launch(prefs);
+		Assert.True(GuitarTunaSettings.Instance.proAccuracy);
+		File.Delete(prefs);
+		EngineHost.PrefsFile = null;
+	}
+
+	[Fact]
+	public void AutoModeWarningShowsOnTheFirstPressOnlyAlsoAfterARestart() {
+		string prefs = App.NewPrefs();
+		App.Launch(prefs);
+		App.Press("TunerMain(Clone)/AutoButton");
+		Assert.Equal(Localization.Get("autoTutorial"), App.TextOf("Canvas/Popup/Warning(Clone)/Text"));
+		App.Press("Canvas/Popup/Warning(Clone)/OK");
+
+		App.Launch(prefs);
+		App.Press("TunerMain(Clone)/AutoButton");
+		Assert.False(App.Shown("Canvas/Popup/Warning(Clone)"));
+		File.Delete(prefs);
+		EngineHost.PrefsFile = null;
 	}
 
 	[Fact]
