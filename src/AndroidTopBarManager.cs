@@ -39,6 +39,8 @@ public class AndroidTopBarManager : MonoBehaviour
 		TunerSettings.OnChangeStatusOfTopBar += ChangeStatusOfBar;
 		CustomPackMenu.OnChangeStatusOfTopBar += ChangeStatusOfBar;
 		GamesCustomWindow.OnChangeStatusOfTopBar += ChangeStatusOfBar;
+		SetsCustomWindow.OnChangeStatusOfTopBar += ChangeStatusOfBar;
+		YSTuned.OnChangeStatusOfTopBar += ChangeStatusOfBar;
 
 	}
 
@@ -55,6 +57,8 @@ public class AndroidTopBarManager : MonoBehaviour
 		TunerSettings.OnChangeStatusOfTopBar -= ChangeStatusOfBar;
 		CustomPackMenu.OnChangeStatusOfTopBar -= ChangeStatusOfBar;
 		GamesCustomWindow.OnChangeStatusOfTopBar -= ChangeStatusOfBar;
+		SetsCustomWindow.OnChangeStatusOfTopBar -= ChangeStatusOfBar;
+		YSTuned.OnChangeStatusOfTopBar -= ChangeStatusOfBar;
 	}
 
 	/// <summary>

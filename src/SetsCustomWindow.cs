@@ -6,8 +6,10 @@ using UnityEngine;
 public class SetsCustomWindow : MonoBehaviour {
 
 	public delegate void SetsCustomWindow_Callback();
+	public delegate void SetsCustomWindow_Callback<S, T>(S parameter1, T parameter2);
 
 	public static event SetsCustomWindow_Callback OnCloseSettings;
+	public static event SetsCustomWindow_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 
 	private CanvasGroup rootCanvasGroup;
 
@@ -35,6 +37,11 @@ public class SetsCustomWindow : MonoBehaviour {
 
 	public void DeleteSet(int index) {
 		GUIStarterAndLoader.Instance.GetCustomMiniGameGO().GetComponent<CustomPackMenu>().OnDeleteSet(index);
+		// The custom screen is current again, as after Escape: the shell then hides these sets on close.
+		GUIStarterAndLoader.currentSecondaryMenu = GlobalState.SecondaryScreens.Games_Custom;
+		if (OnChangeStatusOfTopBar != null) {
+			OnChangeStatusOfTopBar("chooseChords", GlobalState.AndroidTopBarIcon.Gear);
+		}
 		if (OnCloseSettings != null) {
 			OnCloseSettings();
 		}

@@ -7,7 +7,10 @@ public class YSTuned : MonoBehaviour {
 
 	public delegate void YSTuned_Callback<T>(T parameter);
 
+	public delegate void YSTuned_Callback<S, T>(S parameter1, T parameter2);
+
 	public static event YSTuned_Callback<GlobalState.MainScreens> OnOpenScreen;
+	public static event YSTuned_Callback<string, GlobalState.AndroidTopBarIcon> OnChangeStatusOfTopBar;
 
 	/// <summary>
 	/// Going to the songs marks the popup as answered, so it is not offered again.
@@ -19,6 +22,9 @@ public class YSTuned : MonoBehaviour {
 
 		gameObject.SetActive(false);
 
+		// The top bar as the bottom menu's Songs button sends it: no title, no icons.
+		if (OnChangeStatusOfTopBar != null)
+			OnChangeStatusOfTopBar(string.Empty, GlobalState.AndroidTopBarIcon.None);
 		if (OnOpenScreen != null)
 			OnOpenScreen(GlobalState.MainScreens.Songs);
 	}

@@ -67,6 +67,16 @@ public class CustomPackTests
 	}
 
 	[Fact]
+	public void DeleteClosesTheSetsAndTheCustomScreenIsCurrentAgain()
+	{
+		Open();
+		SavedSet("Delete0");
+		Assert.False(App.Shown("Canvas/Fullscreen/GamesCustomLoadSettings(Clone)"));
+		Assert.Equal(GlobalState.SecondaryScreens.Games_Custom, GUIStarterAndLoader.currentSecondaryMenu);
+		Assert.Equal("Choose chords", App.TextOf("TopMainMenu_Android(Clone)/BackAndTitle/Title"));
+	}
+
+	[Fact]
 	public void ThreeChordsShowTheTooFewWarning()
 	{
 		Open();
