@@ -51,7 +51,10 @@ public static class MainScene {
 
 	private static Transform Panel(GameObject parent, string name) {
 		GameObject panel = new GameObject(name);
-		panel.AddComponent<RectTransform>();
+		RectTransform rect = panel.AddComponent<RectTransform>();
+		rect.anchorMin = Vector2.zero;
+		rect.anchorMax = Vector2.one;
+		rect.sizeDelta = Vector2.zero;
 		panel.transform.SetParent(parent.transform);
 		return panel.transform;
 	}

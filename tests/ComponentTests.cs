@@ -236,7 +236,7 @@ public class ComponentTests {
 
 		RectTransform root = Rect(Settings + "Root");
 		float top = Rect(Top + "TopBar").position.y, bottom = Rect(Bottom + "BottomBar").position.y;
-		Assert.Equal(350f, top, 3);
+		Assert.Equal(Edge(Rect(Top.TrimEnd('/')), 0), top, 3);
 		Assert.Equal(Rect(Top + "TopBar").position, Rect(Settings + "TopBar").position);
 		Assert.Equal(top, Edge(root, 1), 3);
 		Assert.Equal(bottom, Edge(root, 0), 3);
@@ -272,6 +272,24 @@ public class ComponentTests {
 		Assert.False(GameObject.Find(first + "Mute/Root/Slider/iOS").activeSelf);
 		Assert.Equal(1f, GameObject.Find(first.TrimEnd('/')).GetComponent<CanvasGroup>().alpha);
 		Assert.Equal(1f, GameObject.Find(Settings + "Root/iOS").GetComponent<CanvasGroup>().alpha);
+	}
+
+	static float SliderScale(int width, int height, float dpi) {
+		SetScreen(width, height, dpi);
+		App.Launch();
+		App.Press(Top + "Gear");
+		return Rect(Settings + "Root/FirstScreen/Mute/Root/Slider").localScale.x;
+	}
+
+	// The canvas is the screen in dp, so the top bar's icon columns, and the rows' sliders, follow its width.
+	[Fact]
+	public void SettingsRowsFollowTheScreenWidthInDp() {
+		try {
+			float phone = SliderScale(1080, 1920, 420f), tablet = SliderScale(1536, 2048, 264f);
+			Assert.Equal((1536 / 1.65f) / (1080 / 2.625f), tablet / phone, 3);
+		} finally {
+			DefaultScreen();
+		}
 	}
 
 	[Fact]

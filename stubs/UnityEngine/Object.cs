@@ -214,7 +214,14 @@ namespace UnityEngine
 		}
 		public Rect rect
 		{
-			get { var ps = ParentSize(); var s = new Vector2(sizeDelta.x + (anchorMax.x - anchorMin.x) * ps.x, sizeDelta.y + (anchorMax.y - anchorMin.y) * ps.y); return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y); }
+			get
+			{
+				var ps = ParentSize(); var s = new Vector2(sizeDelta.x + (anchorMax.x - anchorMin.x) * ps.x, sizeDelta.y + (anchorMax.y - anchorMin.y) * ps.y);
+				// A root canvas is the screen over its scale factor, as the engine sizes it.
+				var c = parentT is RectTransform ? null : GetComponent<Canvas>();
+				if (c != null) s = ps / c.scaleFactor;
+				return new Rect(-pivot.x * s.x, -pivot.y * s.y, s.x, s.y);
+			}
 		}
 		public Vector2 offsetMin
 		{
