@@ -169,7 +169,8 @@ public class TuningsAndInstruments : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sends the current tuning to each tuner that is there and has not had it yet.
+	/// Sends the current tuning to each tuner that is there and has not had it yet, with the note
+	/// range its strings need.
 	/// </summary>
 	void SendToNewTuners() {
 		TunerHistory history = GetComponent<TunerHistory>();
@@ -178,15 +179,21 @@ public class TuningsAndInstruments : MonoBehaviour {
 		bool toMicrophone = !sentToMicrophone && microphone != null && !microphone.isTunerObjectNull();
 		if (!toScreen && !toMicrophone) return;
 		float[] frequencies = new float[current.frequencies.Length];
+		int lowest = int.MaxValue, highest = int.MinValue;
 		for (int i = 0; i < frequencies.Length; i++) {
 			frequencies[i] = current.frequencies[i] * SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz / 440f;
+			int midi = Mathf.RoundToInt(12f * Mathf.Log(frequencies[i] / 440f, 2f)) + 69;
+			lowest = Mathf.Min(lowest, midi);
+			highest = Mathf.Max(highest, midi);
 		}
 		if (toScreen) {
 			history.tunerObject.setTuning(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+			history.tunerObject.welObject.SetTunerNoteRange(lowest, highest);
 			sentToScreen = true;
 		}
 		if (toMicrophone) {
 			microphone.SetTuningNotes(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+			microphone.SetTuningMinAndMaxNote(lowest, highest);
 			sentToMicrophone = true;
 		}
 	}
