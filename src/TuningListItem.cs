@@ -3,7 +3,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// One tuning in the settings lists. Pressing it makes the tuning current and closes the settings;
-/// an item marked toShop opens the shop instead.
+/// an item marked toShop, whose tuning's pack is not bought, opens the shop instead.
 /// </summary>
 public class TuningListItem : MonoBehaviour {
 
@@ -24,6 +24,7 @@ public class TuningListItem : MonoBehaviour {
 
 	public void Set(string A) {
 		tuningName = A;
+		toShop = TuningsAndInstruments.Instance.Locked(tuningName);
 		if (text != null && tuningName.Length > 4) text.text = Localization.Get(tuningName.Substring(4));
 		ShowCustomNotes();
 	}

@@ -31,6 +31,7 @@ public class TuningsAndInstruments : MonoBehaviour {
 		public string[] notes;
 		public int[] octaves;
 		public float[] frequencies;
+		public string pack;
 	}
 
 	List<Tuning> tunings = new List<Tuning>();
@@ -60,7 +61,7 @@ public class TuningsAndInstruments : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// One line per tuning: instrument|name|note octave frequency, ... (string 0 first).
+	/// One line per tuning: instrument|name|note octave frequency, ... (string 0 first)|pack.
 	/// </summary>
 	void Load() {
 		TextAsset data = Resources.Load<TextAsset>("Tunings");
@@ -71,6 +72,7 @@ public class TuningsAndInstruments : MonoBehaviour {
 			Tuning tuning = new Tuning();
 			tuning.instrument = (Instrument)System.Enum.Parse(typeof(Instrument), parts[0]);
 			tuning.name = parts[1];
+			tuning.pack = parts[3];
 			tuning.notes = new string[strings.Length];
 			tuning.octaves = new int[strings.Length];
 			tuning.frequencies = new float[strings.Length];
@@ -124,6 +126,16 @@ public class TuningsAndInstruments : MonoBehaviour {
 		for (int i = 0; i < custom.notes.Length; i++) saved += (i > 0 ? "," : string.Empty) + CustomNote(i);
 		PlayerPrefs.SetString("CustomTuning", saved);
 		if (current == custom) SendToTuner();
+	}
+
+	/// <summary>
+	/// A tuning is locked while its pack (a SaveShop flag; "free" for none) is not bought, unless all
+	/// tunings or the pro version are.
+	/// </summary>
+	public bool Locked(string name) {
+		Tuning tuning = Find(name);
+		if (tuning == null || tuning.pack == "free" || SaveShop.guitarCustomOpen || SaveShop.proVersion) return false;
+		return !(bool)typeof(SaveShop).GetField(tuning.pack).GetValue(null);
 	}
 
 	public string NoteName(string name, int stringId) {

@@ -63,19 +63,32 @@ public class TunerSettingsTests
 		Assert.False(GameObject.Find(Root + "FirstScreen/Calibrate/Reset").activeSelf);
 	}
 
-	[Fact]
-	public void ChosenTuningReachesTheTunerAndTheTuningName()
+	static void PressDropD()
 	{
-		// The lowest string of Drop D, D2.
-		TestWav.Use(73.42f, 6f);
-		OpenSettings();
-
 		EngineHost.PressButton(Root + "FirstScreen/Tunings");
 		EngineHost.Run(0.5f);
 		EngineHost.PressButton(Root + "SecondScreen/Tunings/Instruments");
 		EngineHost.Run(0.5f);
 		EngineHost.PressButton(Root + "ThirdScreen/Instruments/GuitarDropD");
 		EngineHost.Run(2.5f);
+	}
+
+	[Fact]
+	public void PaidTuningOpensTheShopUntilBoughtThenReachesTheTunerAndTheTuningName()
+	{
+		// The lowest string of Drop D, D2.
+		TestWav.Use(73.42f, 12f);
+		OpenSettings();
+		PressDropD();
+		Assert.True(App.Shown("Canvas/Fullscreen/ShopMainScroll(Clone)"));
+		Assert.Equal("Standard", App.TextOf("TunerMain(Clone)/TuningName"));
+
+		// What the shop sets once a purchase of the power tunings passes its signature check.
+		SaveShop.bundle1Open = true;
+		App.Escape();
+		App.Press("TopMainMenu_Android(Clone)/Gear");
+		PressDropD();
+		SaveShop.bundle1Open = false;
 
 		Assert.Equal("Drop D", App.TextOf("TunerMain(Clone)/TuningName"));
 		Assert.Equal("T001DropD", PlayerPrefs.GetString("T0"));
