@@ -31,6 +31,7 @@ public class TuningsAndInstruments : MonoBehaviour {
 		public string[] notes;
 		public int[] octaves;
 		public float[] frequencies;
+		public string pack;
 	}
 
 	List<Tuning> tunings = new List<Tuning>();
@@ -60,7 +61,7 @@ public class TuningsAndInstruments : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// One line per tuning: instrument|name|note octave frequency, ... (string 0 first).
+	/// One line per tuning: instrument|name|note octave frequency, ... (string 0 first)|pack.
 	/// </summary>
 	void Load() {
 		TextAsset data = Resources.Load<TextAsset>("Tunings");
@@ -71,6 +72,7 @@ public class TuningsAndInstruments : MonoBehaviour {
 			Tuning tuning = new Tuning();
 			tuning.instrument = (Instrument)System.Enum.Parse(typeof(Instrument), parts[0]);
 			tuning.name = parts[1];
+			tuning.pack = parts[3];
 			tuning.notes = new string[strings.Length];
 			tuning.octaves = new int[strings.Length];
 			tuning.frequencies = new float[strings.Length];
@@ -126,6 +128,16 @@ public class TuningsAndInstruments : MonoBehaviour {
 		if (current == custom) SendToTuner();
 	}
 
+	/// <summary>
+	/// A tuning is locked while its pack (a SaveShop flag; "free" for none) is not bought, unless all
+	/// tunings or the pro version are.
+	/// </summary>
+	public bool Locked(string name) {
+		Tuning tuning = Find(name);
+		if (tuning == null || tuning.pack == "free" || SaveShop.guitarCustomOpen || SaveShop.proVersion) return false;
+		return !(bool)typeof(SaveShop).GetField(tuning.pack).GetValue(null);
+	}
+
 	public string NoteName(string name, int stringId) {
 		Tuning tuning = Find(name);
 		return tuning.notes[stringId] + tuning.octaves[stringId];
@@ -169,7 +181,8 @@ public class TuningsAndInstruments : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Sends the current tuning to each tuner that is there and has not had it yet.
+	/// Sends the current tuning to each tuner that is there and has not had it yet, with the note
+	/// range its strings need.
 	/// </summary>
 	void SendToNewTuners() {
 		TunerHistory history = GetComponent<TunerHistory>();
@@ -178,15 +191,21 @@ public class TuningsAndInstruments : MonoBehaviour {
 		bool toMicrophone = !sentToMicrophone && microphone != null && !microphone.isTunerObjectNull();
 		if (!toScreen && !toMicrophone) return;
 		float[] frequencies = new float[current.frequencies.Length];
+		int lowest = int.MaxValue, highest = int.MinValue;
 		for (int i = 0; i < frequencies.Length; i++) {
 			frequencies[i] = current.frequencies[i] * SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz / 440f;
+			int midi = Mathf.RoundToInt(12f * Mathf.Log(frequencies[i] / 440f, 2f)) + 69;
+			lowest = Mathf.Min(lowest, midi);
+			highest = Mathf.Max(highest, midi);
 		}
 		if (toScreen) {
 			history.tunerObject.setTuning(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+			history.tunerObject.welObject.SetTunerNoteRange(lowest, highest);
 			sentToScreen = true;
 		}
 		if (toMicrophone) {
 			microphone.SetTuningNotes(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+			microphone.SetTuningMinAndMaxNote(lowest, highest);
 			sentToMicrophone = true;
 		}
 	}
