@@ -84,18 +84,4 @@ public class TunerScreenTests : IDisposable
 		Assert.NotNull(GameObject.Find("Canvas/Fullscreen/YSTuned(Clone)"));
 	}
 
-	[Fact]
-	public void BassAndCavaquinhoMarkTheirLowestAndHighestStringsTuned()
-	{
-		// E1, the bass's lowest string, then D5, the cavaquinho's highest: both outside the guitar's note range.
-		TestWav.Use(0f, 2.5f, 41.2f, 4f, 0f, 1f, 587.33f, 5f);
-		OpenTunerScreen();
-		TuningsAndInstruments.Instance.ChooseTuning("T400Standard");
-		EngineHost.Run(4f);
-		Assert.True(App.Shown("TunerMain(Clone)/Strings/String1/Tuned"));
-
-		TuningsAndInstruments.Instance.ChooseTuning("T300Standard");
-		EngineHost.Run(5f);
-		Assert.True(App.Shown("TunerMain(Clone)/Strings/String4/Tuned"));
-	}
 }

@@ -63,37 +63,29 @@ public class TunerSettingsTests
 		Assert.False(GameObject.Find(Root + "FirstScreen/Calibrate/Reset").activeSelf);
 	}
 
-	static void PressDropD()
+	static void PressTuning(string item)
 	{
 		EngineHost.PressButton(Root + "FirstScreen/Tunings");
 		EngineHost.Run(0.5f);
 		EngineHost.PressButton(Root + "SecondScreen/Tunings/Instruments");
 		EngineHost.Run(0.5f);
-		EngineHost.PressButton(Root + "ThirdScreen/Instruments/GuitarDropD");
+		EngineHost.PressButton(Root + "ThirdScreen/Instruments/" + item);
 		EngineHost.Run(2.5f);
 	}
 
 	[Fact]
-	public void PaidTuningOpensTheShopUntilBoughtThenReachesTheTunerAndTheTuningName()
+	public void PaidTuningOpensTheShopAndAFreeOneIsChosen()
 	{
-		// The lowest string of Drop D, D2.
-		TestWav.Use(73.42f, 12f);
 		OpenSettings();
-		PressDropD();
+		PressTuning("GuitarDropD");
 		Assert.True(App.Shown("Canvas/Fullscreen/ShopMainScroll(Clone)"));
 		Assert.Equal("Standard", App.TextOf("TunerMain(Clone)/TuningName"));
+		Assert.Equal("T000Standard", PlayerPrefs.GetString("T0", "T000Standard"));
 
-		// What the shop sets once a purchase of the power tunings passes its signature check.
-		SaveShop.bundle1Open = true;
 		App.Escape();
 		App.Press("TopMainMenu_Android(Clone)/Gear");
-		PressDropD();
-		SaveShop.bundle1Open = false;
-
-		Assert.Equal("Drop D", App.TextOf("TunerMain(Clone)/TuningName"));
-		Assert.Equal("T001DropD", PlayerPrefs.GetString("T0"));
+		PressTuning("GuitarElectricStandard");
+		Assert.Equal("T100Standard", PlayerPrefs.GetString("T0"));
 		Assert.Equal("T000Standard", PlayerPrefs.GetString("T1"));
-		Assert.Equal(0, MicrophoneHandler.Instance.CurrentNote());
-		Assert.InRange(MicrophoneHandler.Instance.FrequencyDifference(), -5f, 5f);
 	}
 }

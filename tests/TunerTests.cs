@@ -76,6 +76,19 @@ public class TunerTests
 	}
 
 	[Fact]
+	public void BassLowStringReadsOnItsStringWithinTheTuningsNoteRange()
+	{
+		// E1 lies below the tuner's default range: the bass tuning's range (E1 28 to G2 43) lets it read.
+		EngineHost.Reset();
+		Tuner tuner = NewTuner();
+		tuner.setTuning(new float[] { 41.2f, 55f, 73.42f, 98f }, new string[] { "E", "A", "D", "G" }, new int[] { 1, 1, 2, 2 });
+		tuner.welObject.SetTunerNoteRange(28, 43);
+		Feed(tuner, 41.2f, 2f);
+		Assert.Equal(0, tuner.getActiveModeId());
+		Assert.InRange(tuner.getSmoothedCents(), -5f, 5f);
+	}
+
+	[Fact]
 	public void UnsupportedModeLogsTheTunerWarning()
 	{
 		EngineHost.Reset();
