@@ -24,8 +24,8 @@ public static class TestWav
 	}
 
 	/// <summary>
-	/// Each part is (frequency, seconds); frequency 0 is a quiet room. The file becomes the
-	/// stand-in's microphone.
+	/// Each part is (frequency, seconds); frequency 0 is a quiet room, below 0 digital silence.
+	/// The file becomes the stand-in's microphone.
 	/// </summary>
 	public static string Use(params float[] parts)
 	{
@@ -35,7 +35,7 @@ public static class TestWav
 		{
 			for (int n = 0; n < (int)(parts[p + 1] * Rate); n++)
 			{
-				samples.Add((short)((Tone(parts[p], n) + (noise.NextDouble() - 0.5) * 0.01) * 32000));
+				samples.Add((short)((Tone(parts[p], n) + (noise.NextDouble() - 0.5) * (parts[p] < 0f ? 0 : 0.01)) * 32000));
 			}
 		}
 		string wav = Path.GetTempFileName();

@@ -47,6 +47,20 @@ public class TunerScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void SilenceAfterANoteClearsTheDisplay()
+	{
+		TestWav.Use(110f, 3f, -1f, 5f);
+		TunerGUI gui = OpenTunerScreen();
+		EngineHost.Run(1f);
+		Assert.Equal("A", gui.letterDisplay.text);
+		EngineHost.Run(3f);
+
+		Assert.Equal(string.Empty, gui.letterDisplay.text);
+		Assert.Equal(" ", gui.needleCents.text);
+		Assert.Equal(0f, gui.needleTransform.localPosition.x, 1);
+	}
+
+	[Fact]
 	public void WrongStringPinsTheNeedleOnItsSide()
 	{
 		// Auto off fixes the tuner on the low E string; a G played instead is a wrong string,

@@ -138,9 +138,6 @@ namespace Drasaren.WelEvaluator
             float retCents;
             if( welObject != null ) {
                 welObject.AddTunerSamples( inSamples, inOffs, out res, out retPitch, out retCents );
-                // retCents is the frame's peakiness. Constant input (silence) or a frame with no
-                // salience (peakiness NaN) carries no pitch.
-                res = res && !welObject.IsInputConstant() && retCents > 0f;
             } else {
                 Debug.LogError( "Error in handleTunerInputAudio: welObject == null." );
                 return;

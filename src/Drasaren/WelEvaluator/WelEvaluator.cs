@@ -1741,10 +1741,10 @@ namespace Drasaren.WelEvaluator
 					maxIndex = h;
 				}
 			}
-			pitch = tunerFrequencies[maxIndex];
-			// Peakiness is the peak's distance above the mean in units of RMS. A flat salience
-			// with RMS zero would divide by zero.
-			peakiness = (tunerSalience[maxIndex] - mean) / rms;
+			// Peakiness is the peak's distance above the mean in units of RMS. A silent frame has
+			// no salience, so no peakiness and no pitch (NaN, which the tuner never takes as steady).
+			pitch = rms > 0f ? tunerFrequencies[maxIndex] : float.NaN;
+			peakiness = rms > 0f ? (tunerSalience[maxIndex] - mean) / rms : 0f;
 			if (maxIndex > 0 && maxIndex < tunerFrequencies.Length - 1)
 			{
 				// parabolic interpolation of the peak
@@ -1772,6 +1772,10 @@ namespace Drasaren.WelEvaluator
 		/// </summary>
 		private float ComputeTunerPeriodicity(float pitch)
 		{
+			if (float.IsNaN(pitch))
+			{
+				return 0f;
+			}
 			int period = Mathf.RoundToInt(sampleRate / pitch);
 			int length = tunerFrameSize - period - 1;
 			float aperiodicity = 1f;
