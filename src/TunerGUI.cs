@@ -25,6 +25,18 @@ public class TunerGUI : MonoBehaviour
 	public GameObject arrowSharp;
 
 	/// <summary>
+	/// Shows a string and a peg for each string of the tuning.
+	/// </summary>
+	public void ShowStrings(int count)
+	{
+		for (int i = 0; i < stringButtons.Length; i++)
+		{
+			stringButtons[i].gameObject.SetActive(i < count);
+			pegResizer[i].gameObject.SetActive(i < count);
+		}
+	}
+
+	/// <summary>
 	/// -1 shows the arrow of a note below the target, 1 the arrow of a note above it.
 	/// </summary>
 	public void ActivateArrow(int direction)

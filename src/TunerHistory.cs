@@ -101,9 +101,16 @@ public class TunerHistory : MonoBehaviour
         SetAutoMode( !tunerGUI.autoMode );
     }
 
+    // A string pressed on the screen fixes the tuner on it; the AUTO button brings auto mode back.
+    public void StringPressed( int stringId )
+    {
+        notePressed = stringId;
+        SetAutoMode( false );
+    }
+
     // Auto mode follows whichever string is heard (notePressed -1). Leaving it fixes the tuner on
-    // the string heard last.
-    void SetAutoMode( bool auto )
+    // the pressed string, else on the string heard last.
+    public void SetAutoMode( bool auto )
     {
         tunerGUI.autoMode = auto;
         if ( auto )

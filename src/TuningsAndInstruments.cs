@@ -183,6 +183,9 @@ public class TuningsAndInstruments : MonoBehaviour {
 		}
 		if (toScreen) {
 			history.tunerObject.setTuning(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
+			// setTuning leaves the tuner chromatic: a fixed string the tuning has stays fixed.
+			history.SetAutoMode(history.notePressed < 0 || history.notePressed >= frequencies.Length);
+			history.tunerGUI.ShowStrings(frequencies.Length);
 			sentToScreen = true;
 		}
 		if (toMicrophone) {

@@ -61,6 +61,23 @@ public class TunerScreenTests : IDisposable
 	}
 
 	[Fact]
+	public void PressingAStringFixesTheTunerOnIt()
+	{
+		// String4 is the G string: a G is in tune on it, and an A played then is a wrong string.
+		TestWav.Use(0f, 2f, 195.9977f, 3f, 110f, 3f);
+		TunerGUI gui = OpenTunerScreen();
+		App.Press("TunerMain(Clone)/Strings/String4");
+		Assert.True(GameObject.Find("TunerMain(Clone)/AutoButton/Off").activeSelf);
+		EngineHost.Run(2f);
+		Assert.True(App.Shown("TunerMain(Clone)/Strings/String4/Tuned"));
+		EngineHost.Run(3f);
+
+		Assert.Equal(-290f, gui.needleTransform.localPosition.x, 1);
+		App.Press("TunerMain(Clone)/AutoButton");
+		Assert.True(gui.autoMode);
+	}
+
+	[Fact]
 	public void WrongStringPinsTheNeedleOnItsSide()
 	{
 		// Auto off fixes the tuner on the low E string; a G played instead is a wrong string,
