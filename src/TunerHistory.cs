@@ -655,6 +655,8 @@ public class TunerHistory : MonoBehaviour
                 }
                 else
                 {
+                    tunerGUI.needleCents.gameObject.SetActive( true );
+                    tunerGUI.beginerGO.SetActive( false );
                     if ( currentCents >= 0 )
                     {
                         tunerGUI.needleCents.text = "+" + ( currentCents );
