@@ -112,8 +112,11 @@ public class TuningsAndInstruments : MonoBehaviour {
 	}
 
 	public int CustomNote(int stringId) {
-		Tuning custom = Find(CustomGuitarTuningName);
-		return Mathf.RoundToInt(12f * Mathf.Log(custom.frequencies[stringId] / 440f, 2f)) + 69;
+		return Midi(Find(CustomGuitarTuningName).frequencies[stringId]);
+	}
+
+	static int Midi(float frequency) {
+		return Mathf.RoundToInt(12f * Mathf.Log(frequency / 440f, 2f)) + 69;
 	}
 
 	/// <summary>
@@ -194,9 +197,8 @@ public class TuningsAndInstruments : MonoBehaviour {
 		int lowest = int.MaxValue, highest = int.MinValue;
 		for (int i = 0; i < frequencies.Length; i++) {
 			frequencies[i] = current.frequencies[i] * SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz / 440f;
-			int midi = Mathf.RoundToInt(12f * Mathf.Log(frequencies[i] / 440f, 2f)) + 69;
-			lowest = Mathf.Min(lowest, midi);
-			highest = Mathf.Max(highest, midi);
+			lowest = Mathf.Min(lowest, Midi(frequencies[i]));
+			highest = Mathf.Max(highest, Midi(frequencies[i]));
 		}
 		if (toScreen) {
 			history.tunerObject.setTuning(frequencies, (string[])current.notes.Clone(), (int[])current.octaves.Clone());
