@@ -115,12 +115,13 @@ public class ChordEvent : Entity
             if(fretted > 1)
                 break;
         }
+        if(fretted == 1)
+            actionsStr = O.Utils.formatNumber(frets[0] >= 0 ? 4 : -1);
 
         for (int i = 1; i < 6; i++)
         {
             fretsStr += "," + O.Utils.formatNumber((int)frets[i]);
-            // Index 0 is written from actions[0] before the loop, so the single-string rule of 4
-            // or -1 applies only to strings 1 to 5.
+            // Index 0 is written before the loop, with the same single-string rule of 4 or -1.
             actionsStr += "," + O.Utils.formatNumber(fretted == 1 ? (frets[i] >= 0 ? 4 : -1) : (int) actions[i]);
             fingersStr += "," + O.Utils.formatNumber((int)fingers[i]);
             dynamicsStr += "," + O.Utils.formatNumber((int)dynamics[i]);

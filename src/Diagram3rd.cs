@@ -623,8 +623,8 @@ public class Diagram3rd : MonoBehaviour, Diagrams.Diagram
 		{
 			fretGO.SetActive(true);
 			fretNumber.text = string.Empty + fretStarting;
-			topBarFull.SetActive(true);
-			topBarEmpty.SetActive(false);
+			topBarFull.SetActive(false);
+			topBarEmpty.SetActive(true);
 		}
 		// Muted strings next to played ones get half-width colliders that are shifted away from
 		// the played neighbour, so a swipe that stops short is not caught by them. Muted strings
@@ -711,11 +711,11 @@ public class Diagram3rd : MonoBehaviour, Diagrams.Diagram
 			{
 				if (TunerGUI.rightHand)
 				{
-					tempVector = new Vector3(180, 0, 0);
+					tempVector = new Vector3(220, 0, 0);
 				}
 				else
 				{
-					tempVector = new Vector3(-180, 0, 0);
+					tempVector = new Vector3(-220, 0, 0);
 				}
 			}
 			else

@@ -106,6 +106,8 @@ public class Diagram4th : MonoBehaviour, Diagrams.Diagram, Diagrams.GuitarSignal
     resizer.Default(); transChanger.Default();
    }
    
+   // A muted string's line shrunk by HighLightString gets its height back for the next chord.
+   if(verticalsInitialHeight >= 0) verticals[i].height = verticalsInitialHeight;
    int value = presentChord.strings[i];
    if(value == -1) {
     topLabels[i].text = "X";

@@ -116,6 +116,7 @@ public class Diagram5th : MonoBehaviour, Diagrams.Diagram, Diagrams.GuitarSignal
    // Hides every dot and clears the top marks; ShowDots fills them in once the delay passes.
    dotsGO[i].SetActive(false);
    topLabels[i].text = " "; verticals[i].color = Color.white;
+   if(verticalsInitialHeight >= 0) verticals[i].height = verticalsInitialHeight;
   }
   
   bool bFret = presentChord.fret == 0 ? false : true;

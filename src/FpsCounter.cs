@@ -6,11 +6,12 @@ using UnityEngine.UI;
 /// </summary>
 public class FpsCounter : MonoBehaviour
 {
+	public  float updateInterval = 0.5f; // Seconds between updates of the shown FPS
 	private float accum   = 0; // FPS accumulated over the interval
 	private int   frames  = 0; // Frames drawn over the interval
 	/// <summary>
-	/// timeleft starts at 0 and is never reset, so after the first frame fpsFormat is recomputed
-	/// every frame as the running average since start.
+	/// timeleft starts at 0, so the first frame shows its FPS; each shown value then starts a new
+	/// interval.
 	/// </summary>
 	private float timeleft; 		 // Left time for current interval
 	private string fpsFormat;
@@ -34,6 +35,9 @@ public class FpsCounter : MonoBehaviour
 		{
 			float fps = accum/frames;
 			fpsFormat = string.Format ("{0:0} FPS", fps);
+			timeleft = updateInterval;
+			accum = 0;
+			frames = 0;
 		}
 		
 		fpsText.text	= fpsFormat;

@@ -1268,7 +1268,7 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 	
 	/// <summary>
 	/// Polls every 0.1 s by starting a fresh copy of itself until the gameplay reports it has
-	/// stopped loading. If the network is down, it stops quietly and the loading overlay stays
+	/// stopped loading. While the network is down it keeps polling, and the loading overlay stays
 	/// active.
 	/// </summary>
 	private IEnumerator DownloadingSong() {
@@ -1276,6 +1276,7 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 		yield return new WaitForSeconds(0.1f);
 
 		if(!NetworkState.IsConnected()){
+			StartCoroutine(DownloadingSong());
 			yield break;
 		}
 		YSMainGamePlay ysGamePlay = songs3D_GO.GetComponent<YSMainGamePlay>();

@@ -19,9 +19,9 @@ public class HotSpotChecker : MonoBehaviour
 	private static int skillTestRedDots;
 	
 	/// <summary>
-	/// Values from 0 to 5 index gameRedDots. Values of -10 or below mean "no own flag, just
-	/// refresh". Game6 maps to 6, which is past the array length of 6, so it never reaches the
-	/// array.
+	/// Values from 0 to 5 index gameRedDots. Values of -10 or below, other than SkillTest's, mean
+	/// "no own flag, just refresh". Game6 maps to 6, which is past the array length of 6, so it
+	/// never reaches the array.
 	/// </summary>
 	public static int Converter(RedDots dotsEnum)
 	{
@@ -59,8 +59,7 @@ public class HotSpotChecker : MonoBehaviour
 		gameRedDots[Converter(RedDots.Game5)] = PlayerPrefs.GetInt("Game5Click", 0);
 		gameRedDots[Converter(RedDots.Game7)] = PlayerPrefs.GetInt("Game7Click", 0);
 		
-		// SkillTest is not loaded here, so its flag starts at 0 on every launch until it is
-		// pressed again.
+		skillTestRedDots = PlayerPrefs.GetInt("SkillTestClick", 0);
 		privarenRedDots = PlayerPrefs.GetInt("PrivarenClick", 0);
 		
 		toolsRedDots = new int[2];
@@ -86,9 +85,9 @@ public class HotSpotChecker : MonoBehaviour
 	
 	private void RecalculateEvent(RedDots hotspot)
 	{
-		// Group ids and ids that map to -10 or below only refresh the badge, without storing a
-		// visit.
-		if(hotspot == RedDots.Games || hotspot == RedDots.Tools || Converter(hotspot) <= -10)
+		// Group ids and ids that map to -10 or below (but SkillTest) only refresh the badge,
+		// without storing a visit.
+		if(hotspot == RedDots.Games || hotspot == RedDots.Tools || (Converter(hotspot) <= -10 && hotspot != RedDots.SkillTest))
 		{
 			ChangeNumber();
 		}

@@ -188,6 +188,7 @@ public class MainMenuButton_Android : MonoBehaviour
 		if(deactivated)
 			return;
 
+		text.color = new Color32(255, 255, 255, 255);
 		image.color = new Color32(255, 255, 255, 255);
 		buttonAnimation.Play("AndroidMainMenuDeactivate");
 

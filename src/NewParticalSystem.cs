@@ -53,10 +53,10 @@ public class NewParticalSystem : MonoBehaviour
 
 			pi = go.GetComponent<NewParticalSystemItem>();
 
-			// Next's upper bound is exclusive, so x falls in [-xStartingSpeed, xStartingSpeed -
+			// Next's upper bound is exclusive, so x falls in [-|xStartingSpeed|, |xStartingSpeed| -
 			// 1]; a speed of 0 gives 0.
-			x = r.Next(-1 * xStartingSpeed, xStartingSpeed);
-			y = r.Next(-1 * yStartingSpeed, yStartingSpeed);
+			x = r.Next(-1 * Mathf.Abs(xStartingSpeed), Mathf.Abs(xStartingSpeed));
+			y = r.Next(-1 * Mathf.Abs(yStartingSpeed), Mathf.Abs(yStartingSpeed));
 			// Lifetime is picked in 0.01 s steps: with min 0.1 and max 1 there are 90 steps,
 			// giving 0.10 to 0.99 s.
 			life = r.Next(0, (int)(lifeSecondsMax * 100 - lifeSecondsMin * 100)) * 0.01f + lifeSecondsMin;

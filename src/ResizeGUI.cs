@@ -197,9 +197,7 @@ public class ResizeGUI : MonoBehaviour
         if (type != Type.No)
         {
             currentScale = mTransform.localScale;
-            // Position is read from the parent, not this transform, and a parent must exist or
-            // this throws.
-            currentPosition = mTransform.parent.localPosition;
+            currentPosition = mTransform.localPosition;
             switch (type)
             {
                 case Type.FullScreen:                                              // dostosowuje obraz do jednego z szerokosci lub wyskolosci, rozciaga ekran
@@ -216,6 +214,7 @@ public class ResizeGUI : MonoBehaviour
                     {
                         type = Type.Normal;
                         Resize();
+                        return;
 
                     }
                     else
@@ -257,9 +256,9 @@ public class ResizeGUI : MonoBehaviour
                     }
                     break;
             }
-            // Keeps the parent's position as the same fraction of the screen: a parent at x=512 of
-            // 1024 gives percentX 2, so on a 2048-wide screen x becomes 1024. A parent coordinate
-            // of zero divides to infinity.
+            // Keeps the position as the same fraction of the screen: x=512 of 1024 gives percentX
+            // 2, so on a 2048-wide screen x becomes 1024. A coordinate of zero divides to infinity
+            // and stays zero.
             percentX = (float)defaultScreenWidth / currentPosition.x * 1;
             percentY = (float)defaultScreenHeight / currentPosition.y * 1;
             mTransform.localPosition = new Vector3((float)currentScreenWidth / percentX, (float)currentScreenHeight / percentY, mTransform.localPosition.z);
@@ -277,8 +276,8 @@ public class ResizeGUI : MonoBehaviour
             while (parentOfParent.name != "Anchor")
             {
                 parentOfParent = parentOfParent.parent;
-                localScaleX = localScaleX / parentOfParent.localScale.x;
-                localScaleY = localScaleY / parentOfParent.localScale.y;
+                localScaleX = localScaleX * parentOfParent.localScale.x;
+                localScaleY = localScaleY * parentOfParent.localScale.y;
             }
 
             switch (moveFrom)
@@ -293,12 +292,10 @@ public class ResizeGUI : MonoBehaviour
                     mTransform.localPosition = new Vector3(mTransform.localPosition.x, (((float)Screen.height * (-0.5f)) / localScaleY) + ((pixels * deltaScreenHeight) / localScaleY), mTransform.localPosition.z);
                     break;
                 case From.Right:
-                    // The half-width term divides by the Y scale while the offset divides by the X
-                    // scale.
-                    mTransform.localPosition = new Vector3((((float)Screen.width * 0.5f) / localScaleY) - ((pixels * deltaScreenWidth) / localScaleX), mTransform.localPosition.y, mTransform.localPosition.z);
+                    mTransform.localPosition = new Vector3((((float)Screen.width * 0.5f) / localScaleX) - ((pixels * deltaScreenWidth) / localScaleX), mTransform.localPosition.y, mTransform.localPosition.z);
                     break;
                 case From.Left:
-                    mTransform.localPosition = new Vector3((((float)Screen.width * (-0.5f)) / localScaleY) + ((pixels * deltaScreenWidth) / localScaleX), mTransform.localPosition.y, mTransform.localPosition.z);
+                    mTransform.localPosition = new Vector3((((float)Screen.width * (-0.5f)) / localScaleX) + ((pixels * deltaScreenWidth) / localScaleX), mTransform.localPosition.y, mTransform.localPosition.z);
                     break;
             }
         }

@@ -70,6 +70,8 @@ public abstract class SnappingScrollView<TView> : MonoBehaviour, IBeginDragHandl
     }
     
     protected virtual void UpdateItems() {
+        // A page past the end of a shrunk list moves back to the last page.
+        CurrentPage = Mathf.Min(CurrentPage, Mathf.Max(ItemCount - 1, 0));
         // A single item is centered in the content, because no paging is possible.
         if (ItemCount == 1) { 
             // Center the only rect

@@ -56,7 +56,12 @@ public class ChordEventTests
 		note.actions[2] = ActionType.downStrum;
 		Section printed = new Section();
 		note.serialize(printed);
-		Assert.Equal("0,-1,4,-1,-1,-1", printed["RH"]);
+		Assert.Equal("-1,-1,4,-1,-1,-1", printed["RH"]);
+
+		ChordEvent first = new ChordEvent();
+		first.frets[0] = 3;
+		first.serialize(printed);
+		Assert.Equal("4,-1,-1,-1,-1,-1", printed["RH"]);
 	}
 
 	[Fact]

@@ -149,7 +149,7 @@ public class ComponentTests {
 	public void ResizeGuiScalesEachModeForPhoneAndTablet() {
 		EngineHost.Reset();
 		GameObject anchor = new GameObject("Anchor");
-		anchor.transform.localPosition = new Vector3(256, 192, 0);
+		anchor.transform.localPosition = new Vector3(100, 50, 0);
 		try {
 			DefaultScreen();
 			Transform squareX = Resized(anchor.transform, ResizeGUI.Type.Square, ResizeGUI.Relatively.X, false);
@@ -160,6 +160,7 @@ public class ComponentTests {
 
 			SetScreen(2048, 1536, 264f);
 			Transform normal = Resized(anchor.transform, ResizeGUI.Type.Normal, ResizeGUI.Relatively.Both, true);
+			normal.localPosition = new Vector3(256, 192, 0);
 			Transform full = Resized(anchor.transform, ResizeGUI.Type.FullScreen, ResizeGUI.Relatively.No, true);
 			EngineHost.Run(0.5f);
 			AssertScale(new Vector3(4f, 4f, 2f), normal);

@@ -30,6 +30,8 @@ public class NavigationTests
 		Assert.False(App.Shown("Canvas/Fullscreen/TunerMain(Clone)"));
 		Assert.Equal(new Color(128 / 255f, 201 / 255f, 0, 1), GameObject.Find(Bottom + "Tools/Icon").GetComponent<Image>().color);
 		Assert.Equal(Color.white, GameObject.Find(Bottom + "Tuner/Icon").GetComponent<Image>().color);
+		App.Press(Bottom + "Tuner");
+		Assert.Equal(Color.white, GameObject.Find(Bottom + "Tools/Text").GetComponent<Text>().color);
 	}
 
 	[Fact]

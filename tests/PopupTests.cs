@@ -173,6 +173,14 @@ public class PopupTests {
 		scroll.OnScroll(new PointerEventData(null) { scrollDelta = new Vector2(-2, 0) });
 		Assert.Equal(2, scroll.CurrentPage);
 		Assert.Contains("anim " + intro + "/Scroll/Content/Page3: Slide3", EngineHost.Trace);
+
+		// The last page's child is hidden: the page list shrinks and the view goes back a page.
+		scroll.NavigateToPage(3);
+		GameObject.Find(intro + "/Scroll/Content/Page4").SetActive(false);
+		scroll.Refresh();
+		EngineHost.Run(1f);
+		Assert.Equal(2, scroll.CurrentPage);
+		Assert.DoesNotContain(EngineHost.Trace, line => line.StartsWith("error:"));
 	}
 
 	[Fact]

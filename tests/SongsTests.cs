@@ -98,4 +98,25 @@ public class SongsTests {
 		Assert.True(App.Shown("Canvas/Android_BottomMainMenu"));
 		Assert.False(App.Shown("Canvas/Background/LoadingSong(Clone)"));
 	}
+
+	[Fact]
+	public void TheLoadingScreenWaitsThroughABriefOfflineMomentUntilTheSongHasLoaded() {
+		App.Launch();
+		App.Press("BottomMainMenu_Android(Clone)/Songs");
+		App.Press("SongsMain(Clone)/Song1");
+		// The gameplay scene is not written: its tagged object, still loading, stands in for it.
+		GameObject scene = new GameObject("YsMainGamePlay") { tag = "GamePlay" };
+		YSMainGamePlay gamePlay = scene.AddComponent<YSMainGamePlay>();
+		gamePlay.loadingSong = true;
+		EngineHost.PressButton("SongsMain(Clone)/Song1");
+		EngineHost.Run(3f);
+		Assert.True(App.Shown("Canvas/Background/LoadingSong(Clone)"));
+
+		EngineHost.InternetReachable = NetworkReachability.NotReachable;
+		EngineHost.Run(0.2f);
+		EngineHost.InternetReachable = NetworkReachability.ReachableViaLocalAreaNetwork;
+		gamePlay.loadingSong = false;
+		EngineHost.Run(0.5f);
+		Assert.False(App.Shown("Canvas/Background/LoadingSong(Clone)"));
+	}
 }

@@ -1714,7 +1714,7 @@ namespace Drasaren.WelEvaluator
 			int playbackMode = -1;
 			tunerSalienceAnalyzer.Compute(tunerSalience, tunerFrameBuffer, tunerFrameSize, null, tunerFrequencies, salienceMode, playbackMode, 0);
 			frameDatas[currentFrameIndex].energy = tunerSalienceAnalyzer.frameEnergy;
-			frameDatas[currentFrameIndex].peak = tunerSalienceAnalyzer.frameEnergy;
+			frameDatas[currentFrameIndex].peak = tunerSalienceAnalyzer.peakSalience;
 			tunerLevels[tunerLevelIndex] = tunerSalienceAnalyzer.frameEnergy;
 			float mean = 0f;
 			float rms = 0f;
@@ -3778,7 +3778,7 @@ namespace Drasaren.WelEvaluator
 				int searchStart = 0;
 				for (int c = 0; c != noteCount; c++)
 				{
-					float bestDifference = 22000f;
+					float bestDifference = Mathf.Abs(noteFrequencies[c] - salienceFrequencies[searchStart]);
 					float frequency = noteFrequencies[c];
 					int bin = searchStart;
 					// Bins rise in frequency and notes are in ascending order, so each search
