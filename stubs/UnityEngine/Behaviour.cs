@@ -106,10 +106,10 @@ namespace UnityEngine
 
 	static partial class Lifecycle
 	{
-		static Dictionary<string, MethodInfo> cache = new Dictionary<string, MethodInfo>();
+		static Dictionary<(Type, string), MethodInfo> cache = new Dictionary<(Type, string), MethodInfo>();
 		internal static MethodInfo Find(Type t, string name)
 		{
-			var key = t.FullName + ":" + name;
+			var key = (t, name);
 			MethodInfo m;
 			if (cache.TryGetValue(key, out m)) return m;
 			for (var b = t; b != null && m == null; b = b.BaseType)

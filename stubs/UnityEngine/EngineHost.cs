@@ -81,11 +81,19 @@ namespace UnityEngine
 			for (int i = 0, n = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime)); i < n && !Quit; i++) Step();
 		}
 
-		public static bool PressButton(string path)
+		// The interactable T at path, or null with a "<verb> <path>: ..." line saying why not.
+		internal static T Interactable<T>(string verb, string path, string what) where T : Selectable
 		{
 			var g = FindPath(path, false);
-			var b = g == null ? null : g.GetComponent<Button>();
-			if (b == null || !b.IsInteractable()) { Log("press " + path + ": " + (g == null ? "not found" : "no active button")); return false; }
+			var c = g == null ? null : g.GetComponent<T>();
+			if (c == null || !c.IsInteractable()) { Log(verb + " " + path + ": " + (g == null ? "not found" : "no active " + what)); return null; }
+			return c;
+		}
+
+		public static bool PressButton(string path)
+		{
+			var b = Interactable<Button>("press", path, "button");
+			if (b == null) return false;
 			Log("press " + path);
 			b.onClick.Invoke();
 			return true;

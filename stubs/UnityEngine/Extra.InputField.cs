@@ -22,9 +22,8 @@ namespace UnityEngine
 	{
 		public static bool TypeText(string path, string text)
 		{
-			var g = FindPath(path, false);
-			var f = g == null ? null : g.GetComponent<InputField>();
-			if (f == null || !f.IsInteractable()) { Log("type " + path + ": " + (g == null ? "not found" : "no active field")); return false; }
+			var f = Interactable<InputField>("type", path, "field");
+			if (f == null) return false;
 			f.text = text;
 			return true;
 		}

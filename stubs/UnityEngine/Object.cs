@@ -158,13 +158,18 @@ namespace UnityEngine
 			var before = go.activeInHierarchy; var wasRoot = parentT == null;
 			Vector3 wp = position; Quaternion wr = rotation; Vector3 ws = lossyScale;
 			if (parentT != null) parentT.children.Remove(this); else EngineHost.roots.Remove(go);
-			parentT = p;
-			if (p != null) { p.children.Add(this); if (p.go.template) foreach (var g in go.Subtree(true)) g.template = true; }
-			else if (!go.template) EngineHost.roots.Add(go);
+			if (p != null) Link(p);
+			else { parentT = null; if (!go.template) EngineHost.roots.Add(go); }
 			if (worldPositionStays) { position = wp; rotation = wr; var ps = p == null ? Vector3.one : p.lossyScale; localScale = new Vector3(Div(ws.x, ps.x), Div(ws.y, ps.y), Div(ws.z, ps.z)); }
 			if (before != go.activeInHierarchy) Lifecycle.HierarchyChanged(go, !before);
 			// A new object placed in the scene is shown.
 			if (wasRoot && p != null && go.InScene && go.activeInHierarchy && EngineHost.frameStarted) EngineHost.Log("show " + EngineHost.PathOf(this));
+		}
+		// Hangs this transform under p; under a prefab's template the subtree is template too.
+		internal void Link(Transform p)
+		{
+			parentT = p; p.children.Add(this);
+			if (p.go.template) foreach (var g in go.Subtree(true)) g.template = true;
 		}
 		static float Div(float a, float b) { return b == 0 ? a : a / b; }
 		public Transform root { get { var t = this; while (t.parentT != null) t = t.parentT; return t; } }

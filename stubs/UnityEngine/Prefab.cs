@@ -83,7 +83,7 @@ namespace UnityEngine
 			foreach (var kv in map.ToArray()) if (kv.Key is Component && !(kv.Key is Transform)) CopyFields(kv.Key, kv.Value, map);
 			foreach (var kv in map) if (kv.Key is Component && ((Component)kv.Key).sceneRefs != null) Prefab.ResolveSceneRefs((Component)kv.Key, (Component)kv.Value);
 			root.name = src.name + "(Clone)";
-			if (parent != null) { root.tr.parentT = parent; parent.children.Add(root.tr); if (parent.go.template) foreach (var g in root.Subtree(true)) g.template = true; }
+			if (parent != null) root.tr.Link(parent);
 			else EngineHost.roots.Add(root);
 			if (place != null) place(root.tr);
 			else if (parent != null && worldPositionStays) root.tr.position = src.tr.position;
@@ -111,11 +111,7 @@ namespace UnityEngine
 				if (c is Behaviour) ((Behaviour)n).on = ((Behaviour)c).on;
 				map[c] = n;
 			}
-			foreach (var ch in src.tr.children)
-			{
-				var cg = Build(ch.go, map);
-				cg.tr.parentT = g.tr; g.tr.children.Add(cg.tr);
-			}
+			foreach (var ch in src.tr.children) Build(ch.go, map).tr.Link(g.tr);
 			return g;
 		}
 
@@ -199,7 +195,7 @@ namespace UnityEngine
 				else
 				{
 					if (depth < 1 || depth > stack.Count) throw new FormatException(file + ":" + (n + 1) + ": bad indentation");
-					g.tr.parentT = stack[depth - 1].tr; stack[depth - 1].tr.children.Add(g.tr);
+					g.tr.Link(stack[depth - 1].tr);
 				}
 				stack.RemoveRange(Math.Min(depth, stack.Count), stack.Count - Math.Min(depth, stack.Count));
 				stack.Add(g);
