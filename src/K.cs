@@ -4,6 +4,5 @@
 /// </summary>
 public static class K {
 	public const float TransitionDelay = 0.2f;
-	public const float buttonClickDelay = 0.1f;
 	public const float waitForClosingAndroidSettings = 0.3f;
 }

@@ -72,7 +72,7 @@ public class MainSongs : MonoBehaviour {
 	}
 
 	private IEnumerator SongPressedCoroutine(int index){
-		yield return new WaitForSeconds (K.buttonClickDelay);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 		
 		if(songDataManager == null)
 			yield break;
@@ -103,7 +103,7 @@ public class MainSongs : MonoBehaviour {
 	}
 
 	private IEnumerator YSPressedCoroutine () {
-		yield return new WaitForSeconds (K.buttonClickDelay);
+		yield return new WaitForSeconds (Constants.BUTTON_WAIT_TIME);
 		FlurryStuff.Instance.SendToFlurry("SongsButtonClicked"); 
 		Analytics analytics = new Analytics ();
 		if (DeviceTypeUtils.isAndroid()) {
