@@ -111,10 +111,7 @@ namespace Drasaren.WelEvaluator
 			{
 				// Chords are symbolic: their parameter type is minus their string count.
 				chordTypeId = -activeStringCount;
-				sbyte[] alternatives = null;
-				int alternativeCount;
-				ChordType baseType;
-				SymbolicChordProcessing.GetAlternativeFrets(frets, openStringNotes, 5, ref alternatives, out alternativeCount, out chordInfo, out baseType);
+				chordInfo = SymbolicChordProcessing.DetectChordType(frets, openStringNotes);
 			}
 			else
 			{

@@ -42,9 +42,23 @@ namespace Drasaren.WelEvaluator
 				}
 			}
 
+			detectedType = DetectChordType(frets, openStringNotes);
+			baseType = detectedType;
+			if (detectedType == ChordType.sixth || detectedType == ChordType.seventh || detectedType == ChordType.majSeventh
+				|| detectedType == ChordType.addTwo || detectedType == ChordType.sevenAddEleventh)
+			{
+				baseType = ChordType.major;
+			}
+		}
+
+		/// <summary>
+		/// Names the chord that the played strings' pitch classes make.
+		/// </summary>
+		public static ChordType DetectChordType(sbyte[] frets, sbyte[] openStringNotes)
+		{
 			int pitchClasses = 0;
 			int playedCount = 0;
-			for (int s = 0; s < stringCount; s++)
+			for (int s = 0; s < frets.Length; s++)
 			{
 				if (frets[s] != -1)
 				{
@@ -52,13 +66,7 @@ namespace Drasaren.WelEvaluator
 					playedCount++;
 				}
 			}
-			detectedType = DetectType(pitchClasses, playedCount);
-			baseType = detectedType;
-			if (detectedType == ChordType.sixth || detectedType == ChordType.seventh || detectedType == ChordType.majSeventh
-				|| detectedType == ChordType.addTwo || detectedType == ChordType.sevenAddEleventh)
-			{
-				baseType = ChordType.major;
-			}
+			return DetectType(pitchClasses, playedCount);
 		}
 
 		static ChordType DetectType(int pitchClasses, int playedCount)
