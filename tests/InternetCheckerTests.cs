@@ -4,10 +4,10 @@ using Xunit;
 // Job 15: the connectivity check (InternetChecker asks a web page three seconds after it starts).
 public class InternetCheckerTests
 {
-	static void RunChecker(NetworkReachability reachability)
+	static void RunChecker(NetworkReachability reachability, bool before = false)
 	{
 		EngineHost.InternetReachable = reachability;
-		InternetChecker.isConnection = false;
+		InternetChecker.isConnection = before;
 		new GameObject("Checker").AddComponent<InternetChecker>();
 		EngineHost.Run(3.5f);
 		EngineHost.InternetReachable = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -30,9 +30,7 @@ public class InternetCheckerTests
 	{
 		EngineHost.Reset();
 		EngineHost.HttpRedirect = null;
-		InternetChecker.isConnection = true;
-		new GameObject("Checker").AddComponent<InternetChecker>();
-		EngineHost.Run(3.5f);
+		RunChecker(NetworkReachability.ReachableViaLocalAreaNetwork, true);
 		Assert.False(InternetChecker.isConnection);
 	}
 

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using Drasaren.WelEvaluator;
 using UnityEngine;
 using Xunit;
@@ -10,6 +9,7 @@ public class TunerTests
 
 	static Tuner NewTuner()
 	{
+		EngineHost.Reset();
 		Tuner tuner = new Tuner();
 		tuner.welObject = new WelEvaluator(rate, 0.1f, 0f, 1f, true);
 		return tuner;
@@ -46,7 +46,6 @@ public class TunerTests
 	[Fact]
 	public void SilenceGivesNoNote()
 	{
-		EngineHost.Reset();
 		Tuner tuner = NewTuner();
 		Feed(tuner, 0f, 1f);
 		Assert.False(tuner.isInNote());
@@ -56,7 +55,6 @@ public class TunerTests
 	[Fact]
 	public void LockedStringIsReleasedForAnotherSteadyString()
 	{
-		EngineHost.Reset();
 		Tuner tuner = NewTuner();
 		Feed(tuner, 110f, 1f);
 		Assert.Equal(1, tuner.getActiveModeId());
@@ -67,7 +65,6 @@ public class TunerTests
 	[Fact]
 	public void FixedStringModeNamesTheWrongString()
 	{
-		EngineHost.Reset();
 		Tuner tuner = NewTuner();
 		tuner.setModeFollowNormalChromatic(1);
 		Feed(tuner, 196f, 1f);
@@ -79,7 +76,6 @@ public class TunerTests
 	public void BassLowStringReadsOnItsStringWithinTheTuningsNoteRange()
 	{
 		// E1 lies below the tuner's default range: the bass tuning's range (E1 28 to G2 43) lets it read.
-		EngineHost.Reset();
 		Tuner tuner = NewTuner();
 		tuner.setTuning(new float[] { 41.2f, 55f, 73.42f, 98f }, new string[] { "E", "A", "D", "G" }, new int[] { 1, 1, 2, 2 });
 		tuner.welObject.SetTunerNoteRange(28, 43);
@@ -91,7 +87,6 @@ public class TunerTests
 	[Fact]
 	public void UnsupportedModeLogsTheTunerWarning()
 	{
-		EngineHost.Reset();
 		NewTuner().setModeFollowNormalChromatic(6);
 		Assert.Contains("warning: TUNER MODE 6 NOT SUPPORTED", EngineHost.Trace);
 	}
@@ -99,7 +94,6 @@ public class TunerTests
 	[Fact]
 	public void InTuneRatioFillsOnlyWithinSevenCents()
 	{
-		EngineHost.Reset();
 		Tuner tuner = NewTuner();
 		Feed(tuner, 112f, 1.5f);
 		Assert.Equal(0f, tuner.getSensitivityRatio());
