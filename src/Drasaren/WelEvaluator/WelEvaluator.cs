@@ -148,7 +148,7 @@ namespace Drasaren.WelEvaluator
 		/// <summary>
 		/// Upper bounds (seconds) of the timing deviation histogram bins.
 		/// </summary>
-		public float[] noteAccuracyThresholds = new float[] { -0.09f, -0.07f, -0.05f, -0.03f, -0.01f, 0.01f, 0.03f, 0.05f, 0.07f, 0.09f };
+		public float[] timingDeviationBinBounds = new float[] { -0.09f, -0.07f, -0.05f, -0.03f, -0.01f, 0.01f, 0.03f, 0.05f, 0.07f, 0.09f };
 
 		private int framesSinceHit = 9999;
 		private int minFramesBetweenHits = 12;
@@ -242,7 +242,7 @@ namespace Drasaren.WelEvaluator
 			}
 			tunerHopSize = tunerFrameSize / 2;
 
-			timingDeviationHistogram = new int[noteAccuracyThresholds.Length + 1];
+			timingDeviationHistogram = new int[timingDeviationBinBounds.Length + 1];
 			for (int i = 0; i < timingDeviationHistogram.Length; i++)
 			{
 				timingDeviationHistogram[i] = 0;
@@ -364,8 +364,8 @@ namespace Drasaren.WelEvaluator
 			{
 				delayCorrelation[i] = 0f;
 			}
-			int playbackEnvelopeLength = Mathf.CeilToInt((float)playbackBuffer.Length / (float)envelopeHopSize);
-			int micEnvelopeLength = Mathf.CeilToInt((float)micBuffer.Length / (float)envelopeHopSize);
+			int playbackEnvelopeLength = Mathf.CeilToInt((float)playbackBuffer.Length / envelopeHopSize);
+			int micEnvelopeLength = Mathf.CeilToInt((float)micBuffer.Length / envelopeHopSize);
 			playbackEnvelope = new float[playbackEnvelopeLength];
 			for (int i = 0; i < playbackEnvelope.Length; i++)
 			{
@@ -453,25 +453,25 @@ namespace Drasaren.WelEvaluator
 			// The range runs from one below the lowest open string to 20 above the highest. It is
 			// always widened to include 39 to 78, and to include the highest event note plus one.
 			// Example: standard tuning gives 39 to 84.
-			int minNoteOffset = min - 1;
-			int maxNoteOffset = max + 20;
+			int lowestNote = min - 1;
+			int highestNote = max + 20;
 
-			if (minNoteOffset > lowestGuitarNote)
+			if (lowestNote > lowestGuitarNote)
 			{
-				minNoteOffset = lowestGuitarNote;
+				lowestNote = lowestGuitarNote;
 			}
 
-			if (maxNoteOffset < 78)
+			if (highestNote < 78)
 			{
-				maxNoteOffset = 78;
+				highestNote = 78;
 			}
 
-			if (maxNoteOffset < highestEventNote + 1)
+			if (highestNote < highestEventNote + 1)
 			{
-				maxNoteOffset = highestEventNote + 1;
+				highestNote = highestEventNote + 1;
 			}
 
-			SetNoteRange(minNoteOffset, maxNoteOffset);
+			SetNoteRange(lowestNote, highestNote);
 		}
 
 		public sbyte[] GetOpenStringNotes()
@@ -798,7 +798,7 @@ namespace Drasaren.WelEvaluator
 			// the circular buffer. Example: with 600 unread samples, window 294 and hop 147, this
 			// gives 1 + floor(306 / 147) = 3 new values. The result is zero or negative when fewer
 			// than one window's worth of samples is waiting.
-			int newValueCount = 1 + Mathf.FloorToInt((float)((writeIndex - readIndex + buffer.Length) % buffer.Length - envelopeWindowSize) / (float)envelopeHopSize);
+			int newValueCount = 1 + Mathf.FloorToInt((float)((writeIndex - readIndex + buffer.Length) % buffer.Length - envelopeWindowSize) / envelopeHopSize);
 			if (newValueCount > 0)
 			{
 				// The envelope is a sliding history. Old values shift toward index 0 and new ones
@@ -1038,7 +1038,7 @@ namespace Drasaren.WelEvaluator
 				{
 					playbackEnergy += playbackEnvelope[v] * playbackEnvelope[v];
 				}
-				playbackEnergy *= (float)delayCorrelationLength / (float)(playbackEnvelope.Length - start);
+				playbackEnergy *= (float)delayCorrelationLength / (playbackEnvelope.Length - start);
 				// The norm is averaged with the same weights as the correlation, so reliability is
 				// a ratio of like-averaged quantities.
 				delayCorrelationNorm = 0.99f * delayCorrelationNorm + 0.00999999f * Mathf.Sqrt(micEnergy * playbackEnergy);
@@ -1147,7 +1147,7 @@ namespace Drasaren.WelEvaluator
 		public Dictionary<string, string> GetDeviceInfo(string mic)
 		{
 			Dictionary<string, string> info = new Dictionary<string, string>();
-			info["deviceType"] = string.Concat(string.Empty, SystemInfo.deviceType);
+			info["deviceType"] = string.Empty + SystemInfo.deviceType;
 			info["operatingSystem"] = string.Empty + SystemInfo.operatingSystem;
 			info["mic"] = mic;
 			info["outputSampleRate"] = string.Empty + AudioSettings.outputSampleRate;
@@ -1225,7 +1225,7 @@ namespace Drasaren.WelEvaluator
 				{
 					accuracy = 0f;
 				}
-				else if (accuracy >= 100f)
+				else if (accuracy >= MaxPercentage)
 				{
 					accuracy = 99f;
 				}
@@ -1262,7 +1262,7 @@ namespace Drasaren.WelEvaluator
 				timingDeviationHistogram[k] = 0;
 			}
 
-			deviceInfo["deviceType"] = string.Concat(string.Empty, SystemInfo.deviceType);
+			deviceInfo["deviceType"] = string.Empty + SystemInfo.deviceType;
 			deviceInfo["mics"] = mics;
 			deviceInfo["outputSampleRate"] = string.Empty + AudioSettings.outputSampleRate;
 			deviceInfo["micSampleRate"] = string.Empty + sampleRate;
@@ -1521,9 +1521,9 @@ namespace Drasaren.WelEvaluator
 			int v = 0;
 			while (v < valueCount)
 			{
-				int limit = 0;
+				int lineValueCount = 0;
 				string line = string.Empty;
-				for (; limit < valuesPerLine && v < valueCount; ++limit, ++v)
+				for (; lineValueCount < valuesPerLine && v < valueCount; ++lineValueCount, ++v)
 				{
 					if (floatData != null)
 					{
@@ -2141,41 +2141,41 @@ namespace Drasaren.WelEvaluator
 			int guitarBinStart = (lowestGuitarNote - minMidiNote) * 7;
 			int maxBin = 0;
 			float maxValue = 0f;
-			for (int z = 0; z < guitarBinStart; z++)
+			for (int bin = 0; bin < guitarBinStart; bin++)
 			{
-				if (maxValue < salience[z])
+				if (maxValue < salience[bin])
 				{
-					maxValue = salience[z];
-					maxBin = z;
+					maxValue = salience[bin];
+					maxBin = bin;
 				}
-				frameDatas[currentFrameIndex].salience[z] = salience[z];
+				frameDatas[currentFrameIndex].salience[bin] = salience[bin];
 			}
 			float guitarSum = 0f;
 			float guitarMax = 0f;
 			int guitarMaxBin = 0;
-			for (int av = guitarBinStart; av < guitarBinCount + guitarBinStart; av++)
+			for (int bin = guitarBinStart; bin < guitarBinCount + guitarBinStart; bin++)
 			{
-				guitarSum += salience[av];
-				if (guitarMax < salience[av])
+				guitarSum += salience[bin];
+				if (guitarMax < salience[bin])
 				{
-					guitarMax = salience[av];
-					guitarMaxBin = av;
+					guitarMax = salience[bin];
+					guitarMaxBin = bin;
 				}
-				frameDatas[currentFrameIndex].salience[av] = salience[av];
+				frameDatas[currentFrameIndex].salience[bin] = salience[bin];
 			}
 			if (maxValue < guitarMax)
 			{
 				maxValue = guitarMax;
 				maxBin = guitarMaxBin;
 			}
-			for (int bi = guitarBinCount + guitarBinStart; bi < salienceBinCount; bi++)
+			for (int bin = guitarBinCount + guitarBinStart; bin < salienceBinCount; bin++)
 			{
-				if (maxValue < salience[bi])
+				if (maxValue < salience[bin])
 				{
-					maxValue = salience[bi];
-					maxBin = bi;
+					maxValue = salience[bin];
+					maxBin = bin;
 				}
-				frameDatas[currentFrameIndex].salience[bi] = salience[bi];
+				frameDatas[currentFrameIndex].salience[bin] = salience[bin];
 			}
 			guitarSum /= guitarBinCount;
 			// Keeps later divisions by maxSalience finite when a frame is silent.
@@ -2189,34 +2189,34 @@ namespace Drasaren.WelEvaluator
 
 			int lowBin, highBin;
 			float maxIncrease = 0f;
-			for (int dc = 0; dc < salienceBinCount; dc++)
+			for (int bin = 0; bin < salienceBinCount; bin++)
 			{
-				lowBin = dc - peakSearchRadius;
+				lowBin = bin - peakSearchRadius;
 				if (lowBin < 0)
 				{
 					lowBin = 0;
 				}
-				highBin = dc + peakSearchRadius;
+				highBin = bin + peakSearchRadius;
 				if (highBin > salienceBinCount - 1)
 				{
 					highBin = salienceBinCount - 1;
 				}
 				float currentMax = 0f;
 				float previousMax = 0f;
-				for (int ev = lowBin; ev <= highBin; ev++)
+				for (int neighborBin = lowBin; neighborBin <= highBin; neighborBin++)
 				{
-					if (currentMax < salience[ev])
+					if (currentMax < salience[neighborBin])
 					{
-						currentMax = salience[ev];
+						currentMax = salience[neighborBin];
 					}
-					if (previousMax < previousSalience[ev])
+					if (previousMax < previousSalience[neighborBin])
 					{
-						previousMax = previousSalience[ev];
+						previousMax = previousSalience[neighborBin];
 					}
 				}
 				// Per-bin increase compares the local maximum within peakSearchRadius against the
 				// stored previous frame, so small pitch drifts do not count as new onsets.
-				frameDatas[currentFrameIndex].salienceIncrease[dc] = currentMax - previousMax;
+				frameDatas[currentFrameIndex].salienceIncrease[bin] = currentMax - previousMax;
 				if (maxIncrease < currentMax - previousMax)
 				{
 					maxIncrease = currentMax - previousMax;
@@ -2232,13 +2232,13 @@ namespace Drasaren.WelEvaluator
 			}
 
 			int historyOffset;
-			for (int go = 0; go < diffStep - 1; go++)
+			for (int slot = 0; slot < diffStep - 1; slot++)
 			{
 				Debug.Log("should not be here when using diffStep=1");
-				historyOffset = go * salienceBinCount;
-				for (int id = 0; id != salienceBinCount; id++)
+				historyOffset = slot * salienceBinCount;
+				for (int bin = 0; bin != salienceBinCount; bin++)
 				{
-					previousSalience[id + historyOffset] = previousSalience[id + historyOffset + salienceBinCount];
+					previousSalience[bin + historyOffset] = previousSalience[bin + historyOffset + salienceBinCount];
 				}
 			}
 			// With diffStep 1 this copies the current salience straight into previousSalience for
@@ -2320,7 +2320,7 @@ namespace Drasaren.WelEvaluator
 						// Each deviation goes into the first bin whose upper bound exceeds it.
 						// Anything 0.09 s or later goes into the last bin. Example: a hit 0.02 s
 						// late falls in bin 6, the one bounded by 0.03.
-						if (bin == timingDeviationHistogram.Length - 1 || deviation < noteAccuracyThresholds[bin])
+						if (bin == timingDeviationHistogram.Length - 1 || deviation < timingDeviationBinBounds[bin])
 						{
 							timingDeviationHistogram[bin]++;
 							counted = true;
@@ -2555,7 +2555,7 @@ namespace Drasaren.WelEvaluator
 			if (onsetStrength >= minOnsetStrength && brightnessRatio >= minBrightnessRatio && noteContrast >= minNoteContrast && clarity > minClarity && !rejectOnset)
 			{
 				exerciseEvents[eventIndex].hitTime = frameDatas[onsetFrame].time;
-				exerciseEvents[eventIndex].accuracy = 100f;
+				exerciseEvents[eventIndex].accuracy = MaxPercentage;
 				exerciseEvents[eventIndex].onsetStrength = onsetStrength;
 				framesSinceHit = 0;
 				exerciseEvents[eventIndex].mistakeInfo = 0;
@@ -2650,7 +2650,7 @@ namespace Drasaren.WelEvaluator
 			bool rejectOnset = mode == EvaluationMode.waitForNote && framesSinceHit < minFramesBetweenHits;
 			if (exerciseEvents[eventIndex].expressions[stringIndex].accuracy >= noteAccuratePercentageThreshold && !rejectOnset)
 			{
-				exerciseEvents[eventIndex].accuracy = 100f;
+				exerciseEvents[eventIndex].accuracy = MaxPercentage;
 				framesSinceHit = 0;
 				exerciseEvents[eventIndex].mistakeInfo = 0;
 			}
@@ -2835,9 +2835,9 @@ namespace Drasaren.WelEvaluator
 			{
 				score = 0f;
 			}
-			if (score > 100f)
+			if (score > MaxPercentage)
 			{
-				score = 100f;
+				score = MaxPercentage;
 			}
 			float onsetValue = frameDatas[onsetFrame].noteSalienceDiff[note - minMidiNote] / micLevel;
 			float onsetRatioValue = frameDatas[onsetFrame].noteSalienceDiff[note - minMidiNote] / frameDatas[onsetFrame].maxSalienceIncrease;
@@ -3265,9 +3265,9 @@ namespace Drasaren.WelEvaluator
 					{
 						stringScore = 0f;
 					}
-					if (stringScore > 100f)
+					if (stringScore > MaxPercentage)
 					{
-						stringScore = 100f;
+						stringScore = MaxPercentage;
 					}
 					stringAccuracyBuffer[s] = stringScore;
 				}
@@ -3334,9 +3334,9 @@ namespace Drasaren.WelEvaluator
 				{
 					totalScore = 0f;
 				}
-				if (totalScore > 100f)
+				if (totalScore > MaxPercentage)
 				{
-					totalScore = 100f;
+					totalScore = MaxPercentage;
 				}
 			}
 
@@ -3503,7 +3503,7 @@ namespace Drasaren.WelEvaluator
 					}
 					else
 					{
-						Debug.LogWarning(string.Concat(new object[] { "Unknown expression type ", exerciseEvents[eventIndex].expressions[s].type, " (isBend==", exerciseEvents[eventIndex].expressions[s].IsBend(), ") or activeStringCount=", exerciseEvents[eventIndex].activeStringCount, " > 1. Not evaluating at all." }));
+						Debug.LogWarning("Unknown expression type " + exerciseEvents[eventIndex].expressions[s].type + " (isBend==" + exerciseEvents[eventIndex].expressions[s].IsBend() + ") or activeStringCount=" + exerciseEvents[eventIndex].activeStringCount + " > 1. Not evaluating at all.");
 					}
 				}
 			}
