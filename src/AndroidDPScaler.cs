@@ -1,5 +1,5 @@
 /// <summary>
-/// Applies dpTablet to one edge or axis of this RectTransform, and only when H.B() is true. The
+/// Applies dpTablet to one edge or axis of this RectTransform, and only when ScreenSizeUtils.IsTablet() is true. The
 /// other component of the changed vector is kept.
 /// </summary>
 public class AndroidDPScaler : UnityEngine.MonoBehaviour
@@ -19,8 +19,8 @@ public class AndroidDPScaler : UnityEngine.MonoBehaviour
     private void Start()
     {
         int dp;
-        // When H.B() is false the layout stays as authored and dpTablet is ignored.
-        if (H.B())
+        // When ScreenSizeUtils.IsTablet() is false the layout stays as authored and dpTablet is ignored.
+        if (ScreenSizeUtils.IsTablet())
             dp = dpTablet;
         else
             return;

@@ -16,7 +16,7 @@ public class DrasarenDSP : MonoBehaviour
 	/// <summary>
 	/// The one front end, made on its own object on first use.
 	/// </summary>
-	public static DrasarenDSP q
+	public static DrasarenDSP Instance
 	{
 		get
 		{
@@ -33,7 +33,7 @@ public class DrasarenDSP : MonoBehaviour
 	/// <summary>
 	/// Starts recording and builds the tuner, the first time only.
 	/// </summary>
-	public void A()
+	public void StartTuner()
 	{
 		if (tuner != null)
 		{
@@ -48,15 +48,15 @@ public class DrasarenDSP : MonoBehaviour
 	/// <summary>
 	/// The audio processor that holds the tuner.
 	/// </summary>
-	public DrasarenDSP D()
+	public DrasarenDSP GetAudioProcessor()
 	{
 		return this;
 	}
 
 	/// <summary>
-	/// The tuner, null until A() has run.
+	/// The tuner, null until StartTuner() has run.
 	/// </summary>
-	public Tuner E()
+	public Tuner GetTuner()
 	{
 		return tuner;
 	}

@@ -27,7 +27,7 @@ public class GuitarTunaInitializer : MonoBehaviour
 		// If the microphone permission is already held, audio starts at once; otherwise it waits
 		// for the permission callback.
 		if (NoodlePermissionGranter.CheckPermission(NoodlePermissionGranter.NoodleAndroidPermission.RECORD_AUDIO))
-			DrasarenDSP.q.A();
+			DrasarenDSP.Instance.StartTuner();
 	}
 	
 	void OnDestroy()
@@ -35,9 +35,9 @@ public class GuitarTunaInitializer : MonoBehaviour
 		NoodlePermissionGranter.RequestCallback	-= PermissionGranted;
 	}
 	
-	void PermissionGranted(bool A)
+	void PermissionGranted(bool permission)
 	{
-		StartCoroutine(PermissionGrantedCoroutine(A));
+		StartCoroutine(PermissionGrantedCoroutine(permission));
 	}
 
 	IEnumerator PermissionGrantedCoroutine(bool permission)
@@ -46,7 +46,7 @@ public class GuitarTunaInitializer : MonoBehaviour
 		yield return new WaitForSeconds(0.5f);
 		if (permission)
 		{
-			DrasarenDSP.q.A();
+			DrasarenDSP.Instance.StartTuner();
 		}
 	}
 }

@@ -61,7 +61,7 @@ public class IntroMain : MonoBehaviour
 			element.preferredWidth = distance;
 		horizontalLayoutGroup.enabled = true;
 
-		if(I.C())
+		if(PlatformChecks.MicrophonePermissionNeeded())
 		{
 			allowDescription.text = Localization.Get("slide4_allowText");
 			allowButtonText.text = Localization.Get("slide4_allowButton");
@@ -160,7 +160,7 @@ public class IntroMain : MonoBehaviour
 
 		Analytics e = new Analytics();
 
-		if(I.B())
+		if(PlatformChecks.IsAndroid())
 			e.SendTrackingInfo(this, "market://details?id=com.appvendor.musicapp", AnalyticsName.INTRO.ToString());
 		else
 			e.SendTrackingInfo(this, "http://www.appvendor.example", AnalyticsName.INTRO.ToString());

@@ -115,11 +115,11 @@ public class LibrarySettings : MonoBehaviour
 		sliderFingering_Android.value = (sliderFingering_Android.value == 1) ? 0 : 1;
 	}
 	
-	void SaveFingering(int A)
+	void SaveFingering(int sliderValue)
 	{
-		GuitarTunaSettings.Instance.showColorInfo = (A == 1);
+		GuitarTunaSettings.Instance.showColorInfo = (sliderValue == 1);
 		// Stored as 0 or 1 under "FingeringCL".
-		PlayerPrefs.SetInt("FingeringCL", A);
+		PlayerPrefs.SetInt("FingeringCL", sliderValue);
 	}
 	
 	public void ChangedRotation()
@@ -135,11 +135,11 @@ public class LibrarySettings : MonoBehaviour
 		sliderRotate_Android.value = (sliderRotate_Android.value == 1) ? 0 : 1;
 	}
 	
-	void SaveRotation(int A)
+	void SaveRotation(int sliderValue)
 	{
-		GuitarTunaSettings.Instance.privarenRotation = (A == 1);
+		GuitarTunaSettings.Instance.privarenRotation = (sliderValue == 1);
 		// Stored as 0 or 1 under "RotateDiagCL".
-		PlayerPrefs.SetInt("RotateDiagCL", A);
+		PlayerPrefs.SetInt("RotateDiagCL", sliderValue);
 	}
 	
 	public void PressedGuitar()
@@ -150,7 +150,7 @@ public class LibrarySettings : MonoBehaviour
 	IEnumerator PressedGuitarCoroutine() 
 	{		 
 		// Waits so the panel can finish closing before the top bar and instrument change.
-		yield return new WaitForSeconds(K.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
+		yield return new WaitForSeconds(SettingsDelays.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
 		
 		// The top bar is restored before the instrument event, and OnCloseSettings fires last.
 		if (OnChangeStatusOfTopBar != null)
@@ -172,7 +172,7 @@ public class LibrarySettings : MonoBehaviour
 	
 	IEnumerator PressedUkuleleCoroutine() 
 	{
-		yield return new WaitForSeconds(K.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
+		yield return new WaitForSeconds(SettingsDelays.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
 
 		if (OnChangeStatusOfTopBar != null)
 			OnChangeStatusOfTopBar("libraryTitle", GlobalState.AndroidTopBarIcon.Gear | GlobalState.AndroidTopBarIcon.FlatSharp);

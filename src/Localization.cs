@@ -33,7 +33,7 @@ public static class Localization {
 		return (key != null && texts.TryGetValue(key, out value)) ? value : key;
 	}
 
-	public static string G(this string key) {
+	public static string Localize(this string key) {
 		return Get(key);
 	}
 }

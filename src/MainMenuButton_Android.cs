@@ -29,16 +29,16 @@ public class MainMenuButton_Android : MonoBehaviour
 
 	void Awake () 
 	{
-		// Songs is shown only when I.B() is true and Shop only when it is false; other buttons
+		// Songs is shown only when PlatformChecks.IsAndroid() is true and Shop only when it is false; other buttons
 		// keep their scene state.
 		if(buttonName == GlobalState.MainScreens.Songs)
 		{
-			if(!I.B())
+			if(!PlatformChecks.IsAndroid())
 				gameObject.SetActive(false);
 		}
 		else if(buttonName == GlobalState.MainScreens.Shop)
 		{
-			if(!I.B())
+			if(!PlatformChecks.IsAndroid())
 				gameObject.SetActive(true);
 			else
 				gameObject.SetActive(false);

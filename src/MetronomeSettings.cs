@@ -67,15 +67,15 @@ public class MetronomeSettings : MonoBehaviour
 		androidAnimation.Play("AnimateSettings_Android");
 	}
 	
-	public void Pressed(int A)
+	public void Pressed(int key)
 	{
-		StartCoroutine(PressedCoroutine(A));
+		StartCoroutine(PressedCoroutine(key));
 	}
 	
-	IEnumerator PressedCoroutine(int A) 
+	IEnumerator PressedCoroutine(int key) 
 	{
 		// The close path does not wait, unlike the selection path.
-		if (A < 0)
+		if (key < 0)
 		{
 			if (OnCloseSettings != null)
 				OnCloseSettings();
@@ -84,11 +84,11 @@ public class MetronomeSettings : MonoBehaviour
 		{
 			// Delay lets the panel close before the top bar and key are updated; the selection
 			// event fires before OnCloseSettings.
-			yield return new WaitForSeconds(K.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
+			yield return new WaitForSeconds(SettingsDelays.waitForClosingAndroidSettings); // Android Native Turn "OFF" 
 			if (OnChangeStatusOfTopBar != null)
 				OnChangeStatusOfTopBar("metronomeTitle", GlobalState.AndroidTopBarIcon.ThreeDots);
 			if (OnMetronomeSettingsPressed != null)
-				OnMetronomeSettingsPressed(A);
+				OnMetronomeSettingsPressed(key);
 			if (OnCloseSettings != null)
 				OnCloseSettings();
 		}

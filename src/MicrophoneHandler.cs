@@ -22,7 +22,7 @@ public class MicrophoneHandler : SingletonBehaviour<MicrophoneHandler> {
 		// Fetched again on each frame until it is available, so calls made before that throw
 		// NullReferenceException.
 		if(tunerObject == null)
-			tunerObject = DrasarenDSP.q.D().E();
+			tunerObject = DrasarenDSP.Instance.GetAudioProcessor().GetTuner();
 	}
 
 	public bool isTunerObjectNull(){

@@ -4,8 +4,8 @@ using System.Collections;
 
 public class PermissionPopup : MonoBehaviour {
 	
-	public delegate void PopupsWindow_Callback ();
-	public static event PopupsWindow_Callback OnOk;
+	public delegate void PermissionPopup_Callback ();
+	public static event PermissionPopup_Callback OnOk;
 	
 	public static bool permissionActive;
 	
@@ -52,8 +52,8 @@ public class PermissionPopup : MonoBehaviour {
 		
 
 		if (show) {
-			permissionTransform.Find ("Title").GetComponent<Text> ().text = title.G ();
-			permissionTransform.Find ("Text").GetComponent<Text> ().text = text.G ();
+			permissionTransform.Find ("Title").GetComponent<Text> ().text = title.Localize ();
+			permissionTransform.Find ("Text").GetComponent<Text> ().text = text.Localize ();
 
 			// The settings button is shown only when the system will no longer show the request
 			// dialog, so the user can grant the permission by hand.

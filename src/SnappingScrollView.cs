@@ -198,7 +198,7 @@ public abstract class SnappingScrollView<TView> : MonoBehaviour, IBeginDragHandl
         float position = GetTargetPositionX();
         
         float x = ScrollRect.content.anchoredPosition.x; 
-        float newX = L.D(x, position);
+        float newX = ScrollSnap.Step(x, position);
 
         ScrollRect.content.anchoredPosition = new Vector2(newX, ScrollRect.content.anchoredPosition.y);
     }

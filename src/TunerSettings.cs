@@ -171,8 +171,8 @@ public class TunerSettings : MonoBehaviour
 	/// </summary>
 	private void ChangeTuningName()
 	{
-		string string0 = GuitarTunaSettings.GetString("T0", TuningsAndInstruments.DefaultGuitarTuning);
-		nameTuning.text = Localization.Get("tuningName") + " " + Localization.Get(string0.Substring(4, string0.Length-4));
+		string tuningName = GuitarTunaSettings.GetString("T0", TuningsAndInstruments.DefaultGuitarTuning);
+		nameTuning.text = Localization.Get("tuningName") + " " + Localization.Get(tuningName.Substring(4, tuningName.Length-4));
 	}
 
 	/// <summary>
@@ -229,12 +229,12 @@ public class TunerSettings : MonoBehaviour
 		}
 	}
 	
-	private void SaveHand(int A)
+	private void SaveHand(int sliderValue)
 	{
 		// Slider 1 means left hand, so the stored RightHand value is the inverse: slider 1 stores
 		// 0.
-		SingletonBehaviour<GuitarTunaSettings>.Instance.rightHand = (A == 1) ? false : true;
-		PlayerPrefs.SetInt("RightHand", (A == 1) ? 0 : 1);
+		SingletonBehaviour<GuitarTunaSettings>.Instance.rightHand = (sliderValue == 1) ? false : true;
+		PlayerPrefs.SetInt("RightHand", (sliderValue == 1) ? 0 : 1);
 	}
 	#endregion HAND
 
@@ -249,10 +249,10 @@ public class TunerSettings : MonoBehaviour
 		SaveMute((int)sliderMute_Android.value);
 	}
 	
-	private void SaveMute(int A)
+	private void SaveMute(int sliderValue)
 	{
-		SingletonBehaviour<GuitarTunaSettings>.Instance.muteSound = (A == 1);
-		PlayerPrefs.SetInt("MuteTuner", A);
+		SingletonBehaviour<GuitarTunaSettings>.Instance.muteSound = (sliderValue == 1);
+		PlayerPrefs.SetInt("MuteTuner", sliderValue);
 	}
 	#endregion MUTE
 
@@ -267,10 +267,10 @@ public class TunerSettings : MonoBehaviour
 		SaveNotification((int)sliderNotification_Android.value);
 	}
 
-	private void SaveNotification(int A)
+	private void SaveNotification(int sliderValue)
 	{
-		SingletonBehaviour<GuitarTunaSettings>.Instance.notification = (A == 1);
-		PlayerPrefs.SetInt("Notification", A);
+		SingletonBehaviour<GuitarTunaSettings>.Instance.notification = (sliderValue == 1);
+		PlayerPrefs.SetInt("Notification", sliderValue);
 	}
 	#endregion NOTIFICATION
 
@@ -298,10 +298,10 @@ public class TunerSettings : MonoBehaviour
 		}
 	}
 
-	private void SaveAccuracy(int A)
+	private void SaveAccuracy(int sliderValue)
 	{
-		SingletonBehaviour<GuitarTunaSettings>.Instance.proAccuracy = (A == 1);
-		PlayerPrefs.SetInt("ProAccuracy", A);
+		SingletonBehaviour<GuitarTunaSettings>.Instance.proAccuracy = (sliderValue == 1);
+		PlayerPrefs.SetInt("ProAccuracy", sliderValue);
 	}
 
 	/// <summary>
@@ -334,10 +334,10 @@ public class TunerSettings : MonoBehaviour
 	/// <summary>
 	/// A headstock choice closes the whole settings screen after notifying listeners.
 	/// </summary>
-	private void ChangeGuitar(bool A)
+	private void ChangeGuitar(bool acoustic)
 	{
-		PlayerPrefs.SetInt("AcousticGuitar", (A) ? 1 : 0);
-		SingletonBehaviour<GuitarTunaSettings>.Instance.acousticHeadstock = A;
+		PlayerPrefs.SetInt("AcousticGuitar", (acoustic) ? 1 : 0);
+		SingletonBehaviour<GuitarTunaSettings>.Instance.acousticHeadstock = acoustic;
 		if(OnChangeHead != null)
 		{
 			OnChangeHead();
@@ -393,12 +393,12 @@ public class TunerSettings : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The reset waits K.TransitionDelay first, presumably so the button's press feedback can play
+	/// The reset waits SettingsDelays.TransitionDelay first, presumably so the button's press feedback can play
 	/// before the button is hidden.
 	/// </summary>
 	IEnumerator CalibrateResetCoroutine()
 	{
-		yield return new WaitForSeconds(K.TransitionDelay);
+		yield return new WaitForSeconds(SettingsDelays.TransitionDelay);
 		SingletonBehaviour<GuitarTunaSettings>.Instance.calibrateHz = 440;
 		SetCalibrateText();	
 	}
@@ -406,15 +406,15 @@ public class TunerSettings : MonoBehaviour
 
 	#region CONVENTION
 	/// <summary>
-	/// A is the Convention value; it also indexes conventions. The old marker is turned off before
+	/// convention is the Convention value; it also indexes conventions. The old marker is turned off before
 	/// conventionLanguage is overwritten, since that field is what locates it.
 	/// </summary>
-	public void ConventionPressed(int A)
+	public void ConventionPressed(int convention)
 	{
 		conventions[(int)SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage].SetActive(false);
-		conventions[A].SetActive(true);
-		PlayerPrefs.SetInt("NamingConvention", A);
-		SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage = (Drasaren.WelEvaluator.Tuner.Convention)A;
+		conventions[convention].SetActive(true);
+		PlayerPrefs.SetInt("NamingConvention", convention);
+		SingletonBehaviour<GuitarTunaSettings>.Instance.conventionLanguage = (Drasaren.WelEvaluator.Tuner.Convention)convention;
 		if(OnChangeConvention != null) OnChangeConvention();
 		StartCoroutine(ClosePressed());
 	}
@@ -425,15 +425,15 @@ public class TunerSettings : MonoBehaviour
 	{
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("YS_Settings_Pressed");
 
-		var openURL = new Analytics();
+		var analytics = new Analytics();
 
 		if(DeviceTypeUtils.isAndroid())
 		{
-			openURL.SendTrackingInfo(this, "market://details?id=com.example.musictrainer", AnalyticsName.SETTINGS.ToString());
+			analytics.SendTrackingInfo(this, "market://details?id=com.example.musictrainer", AnalyticsName.SETTINGS.ToString());
 		}
 		else
 		{
-			openURL.SendTrackingInfo(this, "http://www.musictrainer.example", AnalyticsName.SETTINGS.ToString());
+			analytics.SendTrackingInfo(this, "http://www.musictrainer.example", AnalyticsName.SETTINGS.ToString());
 		}
 	}
 	#endregion PRIVAREN
@@ -442,9 +442,9 @@ public class TunerSettings : MonoBehaviour
 	/// The top-bar title is set right away, but the top bar is shown and currentSecondaryMenu is
 	/// updated only after 0.1 s. A back press within that window is handled as the previous screen.
 	/// </summary>
-	IEnumerator ChangeSettings(GlobalState.SecondaryScreens A)
+	IEnumerator ChangeSettings(GlobalState.SecondaryScreens screen)
 	{
-		switch(A)
+		switch(screen)
 		{
 		case GlobalState.SecondaryScreens.Tuner_Settings_FirstScreen:
 			if(OnChangeStatusOfTopBar != null)
@@ -471,7 +471,7 @@ public class TunerSettings : MonoBehaviour
 
 		if(OnShowTopBar != null)
 			OnShowTopBar();
-		GUIStarterAndLoader.currentSecondaryMenu = A;
+		GUIStarterAndLoader.currentSecondaryMenu = screen;
 	}
 
 	#region TUNINGS
@@ -486,7 +486,7 @@ public class TunerSettings : MonoBehaviour
 	/// </summary>
 	IEnumerator ToTunings()
 	{
-		yield return new WaitForSeconds(K.TransitionDelay);
+		yield return new WaitForSeconds(SettingsDelays.TransitionDelay);
 		
 		tuningCanvas.SetActive(true);
 		headCanvas.SetActive(false);
@@ -504,7 +504,7 @@ public class TunerSettings : MonoBehaviour
 	
 	IEnumerator ToHeadstock()
 	{
-		yield return new WaitForSeconds(K.TransitionDelay);
+		yield return new WaitForSeconds(SettingsDelays.TransitionDelay);
 		
 		headCanvas.SetActive(true);
 		tuningCanvas.SetActive(false);
@@ -524,7 +524,7 @@ public class TunerSettings : MonoBehaviour
 		if(OnShowTopBar != null)
 			OnShowTopBar();
 		
-		yield return new WaitForSeconds(K.TransitionDelay);
+		yield return new WaitForSeconds(SettingsDelays.TransitionDelay);
 
 		if(OnChangeStatusOfTopBar != null)
 			OnChangeStatusOfTopBar(string.Empty, GlobalState.AndroidTopBarIcon.Gear);
@@ -582,7 +582,7 @@ public class TunerSettings : MonoBehaviour
 	
 	IEnumerator ToConvention()
 	{
-		yield return new WaitForSeconds(K.TransitionDelay);
+		yield return new WaitForSeconds(SettingsDelays.TransitionDelay);
 		
 		conventionCanvas.SetActive(true);
 		tuningCanvas.SetActive(false);

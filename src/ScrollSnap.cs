@@ -1,12 +1,12 @@
 using UnityEngine;
 
-public static class L {
+public static class ScrollSnap {
 	private const float SnapSpeed = 10f;
 
 	/// <summary>
 	/// One snapping step from cur towards target.
 	/// </summary>
-	public static float D(float cur, float target) {
+	public static float Step(float cur, float target) {
 		return Mathf.Lerp(cur, target, Mathf.Clamp01(SnapSpeed * Time.deltaTime));
 	}
 }

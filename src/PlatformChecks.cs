@@ -1,17 +1,17 @@
 using UnityEngine;
 
-public static class I {
+public static class PlatformChecks {
 	/// <summary>
 	/// True on Android, where store links use market://.
 	/// </summary>
-	public static bool B() {
+	public static bool IsAndroid() {
 		return DeviceTypeUtils.isAndroid();
 	}
 
 	/// <summary>
 	/// True while the microphone permission still has to be asked for.
 	/// </summary>
-	public static bool C() {
+	public static bool MicrophonePermissionNeeded() {
 		return !NoodlePermissionGranter.CheckPermission(NoodlePermissionGranter.NoodleAndroidPermission.RECORD_AUDIO);
 	}
 }
