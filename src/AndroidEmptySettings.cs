@@ -5,11 +5,11 @@ public class AndroidEmptySettings : UnityEngine.MonoBehaviour
 {
     public UnityEngine.Animation mainAnimation;
     
-    public delegate void ToolsMenu_Callback();
+    public delegate void AndroidEmptySettings_Callback();
     
-    public static event ToolsMenu_Callback OnEveryThingReady;
+    public static event AndroidEmptySettings_Callback OnEveryThingReady;
     
-    public static event ToolsMenu_Callback OnReadyForDisabling;
+    public static event AndroidEmptySettings_Callback OnReadyForDisabling;
     
     /// <summary>
     /// The events are static, so OnDestroy must unsubscribe. Otherwise a destroyed instance would

@@ -71,8 +71,8 @@ public class GUIChooser : SingletonBehaviour<GUIChooser> {
 	private ToolType pressedTool = ToolType.None;
 
 	// Distance between tools
-	public float d1;
-	public float d2 = 1f;
+	public float scoreWeightOffset;
+	public float scoreWeightScale = 1f;
 	
 	// Voice var
 	private bool voiceTuner;
@@ -116,7 +116,7 @@ public class GUIChooser : SingletonBehaviour<GUIChooser> {
 				root.ShowCustomWindow(2);
 			} else if (tunerGO != null && tunerGO.activeSelf && TunerGUI.tutorialState != 0 && root != null) {
 				root.ButtonClicked(ButtonScript.Button.TutorialCloseButton);
-			} else if (tunerGO != null && tunerGO.activeSelf && RateWindow.rateWindow && tunerGO.transform.Find("Menu/Rate(Clone)") != null) {
+			} else if (tunerGO != null && tunerGO.activeSelf && RateWindow.rateWindowActive && tunerGO.transform.Find("Menu/Rate(Clone)") != null) {
 				tunerGO.transform.Find("Menu/Rate(Clone)").GetComponent<RateWindow>().ClosePressed();
 			} else if (metronomeGO != null && metronomeGO.activeSelf && metro != null && metro.keyActive) {
 				metro.CloseWindow();

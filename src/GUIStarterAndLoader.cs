@@ -55,8 +55,8 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 
 	#region Variables
 	
-	public float d1;
-	public float d2 = 1;
+	public float scoreWeightOffset;
+	public float scoreWeightScale = 1;
 
 	private const string resources_backgroundPath = "PrefabsUGUI/Background/";
 	private const string defaultBackgroundPath = "PrefabsUGUI/Background/DefaultBackground";
@@ -348,7 +348,7 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 			if(OnEscapePressed_Warning != null){
 				OnEscapePressed_Warning.Invoke();
 			}
-		} else if (RateWindow.rateWindow) {
+		} else if (RateWindow.rateWindowActive) {
 			if(OnEscapePressed_Rate != null){
 				OnEscapePressed_Rate.Invoke();
 			}
@@ -547,12 +547,12 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 	private IEnumerator ShopScript(){
 		
 		yield return new WaitForSeconds(5);
-		GameObject shopScript1 = null;
+		GameObject shopChecker = null;
 		if(shopScript == null){
-			shopScript1 = Instantiate(Resources.Load("Prefabs/ShopChecker"), Vector3.zero, Quaternion.identity) as GameObject;
+			shopChecker = Instantiate(Resources.Load("Prefabs/ShopChecker"), Vector3.zero, Quaternion.identity) as GameObject;
 		}
-		if(shopScript == null && shopScript1 != null){
-			shopScript = shopScript1.GetComponent<ShopWindow>();
+		if(shopScript == null && shopChecker != null){
+			shopScript = shopChecker.GetComponent<ShopWindow>();
 		}
 	}
 	#endregion
@@ -757,7 +757,7 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 			}
 		}else{
 			GameObject go = Resources.Load(prefabPath) as GameObject;
-			goToInstantiate = Instantiate(go) as GameObject;
+			goToInstantiate = Instantiate(go);
 			goToInstantiate.transform.SetParent(panelToInstantiate);
 
 			((RectTransform)goToInstantiate.transform).anchoredPosition3D = ((RectTransform)go.transform).anchoredPosition3D;
@@ -765,7 +765,7 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 			((RectTransform)goToInstantiate.transform).offsetMax = ((RectTransform)go.transform).offsetMax;
 			((RectTransform)goToInstantiate.transform).offsetMin = ((RectTransform)go.transform).offsetMin;
 
-			((RectTransform)goToInstantiate.transform).localScale = Vector3.one;
+			goToInstantiate.transform.localScale = Vector3.one;
 			
 			if(goToInstantiate.activeSelf != activeOrNotActive){
 				goToInstantiate.SetActive(activeOrNotActive);
@@ -945,12 +945,12 @@ public class GUIStarterAndLoader : SingletonBehaviour<GUIStarterAndLoader>{
 	}
 	private void ShopPressed(){
 
-		GameObject shopScript1 = null;
+		GameObject shopChecker = null;
 		if(shopScript == null){
-			shopScript1 = Instantiate(Resources.Load("Prefabs/ShopChecker"), Vector3.zero, Quaternion.identity) as GameObject;
+			shopChecker = Instantiate(Resources.Load("Prefabs/ShopChecker"), Vector3.zero, Quaternion.identity) as GameObject;
 		}
-		if(shopScript == null && shopScript1 != null){
-			shopScript = shopScript1.GetComponent<ShopWindow>();
+		if(shopScript == null && shopChecker != null){
+			shopScript = shopChecker.GetComponent<ShopWindow>();
 		}
 
 		Instantiator (panel_Fullscreen, shopMainScrollPath, ref shopMain_GO);

@@ -18,9 +18,9 @@ public class MetronomeKeyItem : MonoBehaviour
 		MetronomeSettings.OnMetronomeSettingsPressed -= Activate;
 	}
 
-	void Activate(int A)
+	void Activate(int key)
 	{
-		if (A == order)
+		if (key == order)
 		{
 			tick.SetActive(true);
 		}

@@ -8,7 +8,7 @@ public class RateWindow : MonoBehaviour
 	/// <summary>
 	/// Static flag marking that the rating dialog is open.
 	/// </summary>
-	public static bool rateWindow;
+	public static bool rateWindowActive;
 	public GameObject rateFirst;
 	public GameObject rateBad;
 	public GameObject rateGood;
@@ -30,14 +30,14 @@ public class RateWindow : MonoBehaviour
 	private void Start()
 	{
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("RateWindow", "Show", "Show");
-		rateWindow = true;
+		rateWindowActive = true;
 		rateFirst.SetActive(true);
 	}
 	
 	public void ClosePressed()
 	{
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("RateWindow", "PressedBad", "Close " + starsPressed);
-		rateWindow = false; rateBad.transform.parent.gameObject.SetActive(false);
+		rateWindowActive = false; rateBad.transform.parent.gameObject.SetActive(false);
 	}
 	
 	public void SubmitPressed()
@@ -49,7 +49,7 @@ public class RateWindow : MonoBehaviour
 		
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("RateWindow", "PressedBad", "Submit " + starsPressed);
 		SendReportToServer(textFeedback.text, textEmail.text);
-		rateWindow = false;
+		rateWindowActive = false;
 		rateBad.SetActive(false);rateBad.transform.parent.Find("Shadow").gameObject.SetActive(false);
 		
 		WarningPopup.ShowWarningWindow(true, " ", "RateThanksText");
@@ -58,19 +58,19 @@ public class RateWindow : MonoBehaviour
 	public void LaterPressed()
 	{
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("RateWindow", "PressedGood", "Later " + starsPressed);
-		rateWindow = false; rateGood.transform.parent.gameObject.SetActive(false);
+		rateWindowActive = false; rateGood.transform.parent.gameObject.SetActive(false);
 	}
 	
 	public void RatePressed()
 	{
 		rateGood.transform.parent.gameObject.SetActive(false);
-		rateWindow = false;
+		rateWindowActive = false;
 		
 		PlayerPrefs.SetInt("Rated", 1);
 		PlayerPrefs.Save();
 		
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("RateWindow", "PressedGood", "Rate " + starsPressed);
-		rateWindow = false;
+		rateWindowActive = false;
 		rateGood.SetActive(false);
 		rateGood.transform.parent.Find("Shadow").gameObject.SetActive(false);
 		Application.OpenURL("market://details?id=com.example.guitartuna");
@@ -126,10 +126,9 @@ public class RateWindow : MonoBehaviour
 		// Skips an empty field or one still showing its placeholder text.
 		if(!string.IsNullOrEmpty(text) && text != Localization.Get("YouCanTypeHere"))
 		{
-			string sendText = text;
 			// If the email field still shows its placeholder, "No email" is sent instead.
 			string sendEmail = (email == Localization.Get("RateEmail")) ? "No email" : email;
-			Send(sendText, sendEmail);
+			Send(text, sendEmail);
 		}
 	}
 	
@@ -154,7 +153,7 @@ public class RateWindow : MonoBehaviour
 		
 		if(!SaveShop.guitarCustomOpen && !SaveShop.proVersion)
 		{
-			string[] string_ = {
+			string[] tuningPurchases = {
 			string.Empty,
 			(SaveShop.bundle1Open) 		? "Power Tunings, " 			   : string.Empty,
 			(SaveShop.bundle2Open) 		? "Open Tunings, " 				   : string.Empty,
@@ -170,7 +169,7 @@ public class RateWindow : MonoBehaviour
 			(SaveShop.mandolin1Open) 	? "Mandolin Tunings, " 			   : string.Empty
 			};
 			
-			subpurchasesString = string.Concat(string_);
+			subpurchasesString = string.Concat(tuningPurchases);
 			
 			// Fewer than 10 characters means nothing was added, since the shortest entry, "7th
 			// Chords, ", is 12 long.
@@ -186,7 +185,7 @@ public class RateWindow : MonoBehaviour
 		
 		if(!SaveShop.chordsAllOpen && !SaveShop.proVersion)
 		{
-			string[] string_ = {
+			string[] chordPurchases = {
 			string.Empty,
 			(SaveShop.openChordsOpen)      ? "Open Chords, " : string.Empty,
 			(SaveShop.powerChordsOpen)     ? "Power Chords, " : string.Empty,
@@ -195,7 +194,7 @@ public class RateWindow : MonoBehaviour
 			(SaveShop.eShapeChordsOpen)       ? "E Shape Chords, " : string.Empty
 			};
 			
-			subpurchasesString = string.Concat(string_);
+			subpurchasesString = string.Concat(chordPurchases);
 			
 			if(subpurchasesString.Length < 10)
 			{

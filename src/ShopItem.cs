@@ -15,11 +15,11 @@ public class ShopItem : MonoBehaviour
 	/// <summary>
 	/// The object is named after the product ID, which ShopWindowScroll.DisablePriceForItem matches.
 	/// </summary>
-	public void Set(string A)
+	public void Set(string productId)
 	{
-		id = A;
-		gameObject.name = A;
-		Product product = SingletonBehaviour<GUIStarterAndLoader>.Instance.shopScript.GetProduct(A);
+		id = productId;
+		gameObject.name = productId;
+		Product product = SingletonBehaviour<GUIStarterAndLoader>.Instance.shopScript.GetProduct(productId);
 		title.text = product.title;
 		price.text = product.price;
 	}

@@ -49,18 +49,18 @@ public class ShopWindow : MonoBehaviour {
 			ShowProducts();
 	}
 
-	void ProductsListed(Product[] A) {
+	void ProductsListed(Product[] listedProducts) {
 		products = new Dictionary<string, Product>();
-		listed = new string[A.Length];
-		for (int i = 0; i < A.Length; i++) {
-			products[A[i].productId] = A[i];
-			listed[i] = A[i].productId;
+		listed = new string[listedProducts.Length];
+		for (int i = 0; i < listedProducts.Length; i++) {
+			products[listedProducts[i].productId] = listedProducts[i];
+			listed[i] = listedProducts[i].productId;
 		}
 		if (scroll != null && scroll.gameObject.activeInHierarchy) ShowProducts();
 	}
 
-	void ProductsFailed(string A) {
-		Debug.Log("Shop: " + A);
+	void ProductsFailed(string error) {
+		Debug.Log("Shop: " + error);
 	}
 
 	void ShowProducts() {
@@ -68,17 +68,17 @@ public class ShopWindow : MonoBehaviour {
 		scroll.LoadingText(false);
 	}
 
-	public Product GetProduct(string A) {
-		return products[A];
+	public Product GetProduct(string productId) {
+		return products[productId];
 	}
 
-	public void Buy(string A) {
+	public void Buy(string productId) {
 		shopText = null;
-		BillingService.Purchase(A, Purchased, PurchaseFailed);
+		BillingService.Purchase(productId, Purchased, PurchaseFailed);
 	}
 
-	void PurchaseFailed(string A) {
-		shopText = A;
+	void PurchaseFailed(string error) {
+		shopText = error;
 		scroll.LoadingText(true);
 	}
 
@@ -120,8 +120,8 @@ public class ShopWindow : MonoBehaviour {
 		}
 	}
 
-	void Open(string A) {
-		switch (Array.IndexOf(productIds, A)) {
+	void Open(string productId) {
+		switch (Array.IndexOf(productIds, productId)) {
 		case 0: SaveShop.proVersion = true; break;
 		case 1: SaveShop.chordsAllOpen = true; break;
 		case 2: SaveShop.openChordsOpen = true; break;
@@ -143,6 +143,6 @@ public class ShopWindow : MonoBehaviour {
 		case 18: SaveShop.otherInstr1Open = true; break;
 		case 19: SaveShop.mandolin1Open = true; break;
 		}
-		if (scroll != null) scroll.DisablePriceForItem(A);
+		if (scroll != null) scroll.DisablePriceForItem(productId);
 	}
 }

@@ -46,13 +46,13 @@ public class ShopWindowScroll : MonoBehaviour
     /// Copies anchors and offsets from the prefab, because parenting a fresh instance does not keep
     /// its layout; scale is forced to one.
     /// </summary>
-    GameObject Instantiator(GameObject A, Transform B)
+    GameObject Instantiator(GameObject prefab, Transform parent)
     {
-        GameObject newObject = (GameObject)Instantiate(A);
-        newObject.transform.SetParent(B);
+        GameObject newObject = Instantiate(prefab);
+        newObject.transform.SetParent(parent);
 
         RectTransform r_newObj = (RectTransform)newObject.transform;
-        RectTransform r_item = (RectTransform)A.transform;
+        RectTransform r_item = (RectTransform)prefab.transform;
 
         r_newObj.anchoredPosition3D = r_item.anchoredPosition3D;
         r_newObj.offsetMax = r_item.offsetMax;
@@ -67,7 +67,7 @@ public class ShopWindowScroll : MonoBehaviour
     /// Only instances that carry a ShopItem are tracked; others stay in the list view but never get
     /// their price hidden.
     /// </summary>
-    void SetupItem(string A)
+    void SetupItem(string productId)
     {
         child = Instantiator(shopItem, scrollContent.transform);
 
@@ -77,7 +77,7 @@ public class ShopWindowScroll : MonoBehaviour
 
             if (item != null)
             {
-                item.Set(A);
+                item.Set(productId);
                 shopItemList.Add(item);
             }
         }
@@ -87,7 +87,7 @@ public class ShopWindowScroll : MonoBehaviour
     /// <summary>
     /// Builds the list once; later calls do nothing, even with different IDs.
     /// </summary>
-    public void Set(string[] A)
+    public void Set(string[] productIds)
     {
         // Order: popular header, then pro version, custom bundle and all chords (each at most
         // once), then other header, then the remaining IDs in input order.
@@ -95,29 +95,29 @@ public class ShopWindowScroll : MonoBehaviour
         {
             Instantiator(shopItem_MostPopular, scrollContent.transform);
 
-            for (int i = 0; i < A.Length; i++)
+            for (int i = 0; i < productIds.Length; i++)
             {
-                if (A[i] == "com.drasaren.guitartuna.proversion")
+                if (productIds[i] == "com.drasaren.guitartuna.proversion")
                 {
-                    SetupItem(A[i]);
+                    SetupItem(productIds[i]);
                     break;
                 }
             }
 
-            for (int i = 0; i < A.Length; i++)
+            for (int i = 0; i < productIds.Length; i++)
             {
-                if (A[i] == "com.drasaren.guitartuna.custombundle")
+                if (productIds[i] == "com.drasaren.guitartuna.custombundle")
                 {
-                    SetupItem(A[i]);
+                    SetupItem(productIds[i]);
                     break;
                 }
             }
 
-            for (int i = 0; i < A.Length; i++)
+            for (int i = 0; i < productIds.Length; i++)
             {
-                if (A[i] == "com.drasaren.guitartuna.chordsall")
+                if (productIds[i] == "com.drasaren.guitartuna.chordsall")
                 {
-                    SetupItem(A[i]);
+                    SetupItem(productIds[i]);
                     break;
                 }
             }
@@ -126,21 +126,21 @@ public class ShopWindowScroll : MonoBehaviour
 
             // Anything already listed, any ID containing "chords", and the five excluded
             // instruments are skipped here.
-            for (int i = 0; i < A.Length; i++)
+            for (int i = 0; i < productIds.Length; i++)
             {
-                if (A[i] == "com.drasaren.guitartuna.chordsopen" || A[i] == "com.drasaren.guitartuna.chordspower")
+                if (productIds[i] == "com.drasaren.guitartuna.chordsopen" || productIds[i] == "com.drasaren.guitartuna.chordspower")
                     continue;
 
-                if (A[i] == "com.drasaren.guitartuna.chordsall" || A[i] == "com.drasaren.guitartuna.custombundle" || A[i] == "com.drasaren.guitartuna.proversion")
+                if (productIds[i] == "com.drasaren.guitartuna.chordsall" || productIds[i] == "com.drasaren.guitartuna.custombundle" || productIds[i] == "com.drasaren.guitartuna.proversion")
                     continue;
 
-                if (A[i].Contains("chords"))
+                if (productIds[i].Contains("chords"))
                     continue;
 
-                if (A[i] == "com.drasaren.guitartuna.balalaika" || A[i] == "com.drasaren.guitartuna.banjo" || A[i] == "com.drasaren.guitartuna.mandolin" || A[i] == "com.drasaren.guitartuna.guitar7" || A[i] == "com.drasaren.guitartuna.guitar12")
+                if (productIds[i] == "com.drasaren.guitartuna.balalaika" || productIds[i] == "com.drasaren.guitartuna.banjo" || productIds[i] == "com.drasaren.guitartuna.mandolin" || productIds[i] == "com.drasaren.guitartuna.guitar7" || productIds[i] == "com.drasaren.guitartuna.guitar12")
                     continue;
 
-                SetupItem(A[i]);
+                SetupItem(productIds[i]);
             }
 
             shopInited = true;
@@ -159,15 +159,15 @@ public class ShopWindowScroll : MonoBehaviour
     }
 
     //  Disabling purchase price for item by product ID
-    public void DisablePriceForItem(string A)
+    public void DisablePriceForItem(string productId)
     {
         for (int i = 0; i < shopItemList.Count; i++)
         {
-            if (A == "com.drasaren.guitartuna.proversion")
+            if (productId == "com.drasaren.guitartuna.proversion")
             {
                 shopItemList[i].DisablePrice();
             }
-            else if (A == "com.drasaren.guitartuna.chordsall")
+            else if (productId == "com.drasaren.guitartuna.chordsall")
             {
                 // Matches on the GameObject name, so this relies on ShopItem.Set naming the object
                 // after its ID.
@@ -176,7 +176,7 @@ public class ShopWindowScroll : MonoBehaviour
                     shopItemList[i].DisablePrice();
                 }
             }
-            else if (A == "com.drasaren.guitartuna.custombundle")
+            else if (productId == "com.drasaren.guitartuna.custombundle")
             {
                 if (!shopItemList[i].transform.name.Contains("chords") && shopItemList[i].transform.name != "com.drasaren.guitartuna.proversion")
                 {
@@ -185,7 +185,7 @@ public class ShopWindowScroll : MonoBehaviour
             }
             else
             {
-                if (shopItemList[i].transform.name == A)
+                if (shopItemList[i].transform.name == productId)
                 {
                     shopItemList[i].DisablePrice();
                 }
@@ -194,12 +194,12 @@ public class ShopWindowScroll : MonoBehaviour
     }
 
     /// <summary>
-    /// With A true the message shows no internet when offline, otherwise ShopWindow.shopText or the
+    /// With show true the message shows no internet when offline, otherwise ShopWindow.shopText or the
     /// default loading text; false clears it.
     /// </summary>
-    public void LoadingText(bool A)
+    public void LoadingText(bool show)
     {
-        if (A)
+        if (show)
         {
             if (Application.internetReachability != NetworkReachability.NotReachable)
             {

@@ -188,7 +188,7 @@ public class TunerHistory : MonoBehaviour
                     micRecorder = go.AddComponent<Drasaren.Microphone.MicSignalFeeder>();
                     micRecorder.InitializeMicSignalFeeder();
                     tunerObject = new Drasaren.WelEvaluator.Tuner();
-                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
+                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                     SignalSinkAdd();
                     if ( !micRecorder.IsMicrophoneActiveAndRecording() )
                         micRecorder.StartAudioSignalCapture();
@@ -225,7 +225,7 @@ public class TunerHistory : MonoBehaviour
                         micRecorderOld = go.AddComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
                         micRecorderOld.InitializeMicSignalFeeder();
                         tunerObject = new Drasaren.WelEvaluator.Tuner();
-                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
+                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                         // This path registers the sink directly, because SignalSinkAdd only
                         // handles the newer feeder.
                         micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.handleTunerInputAudio ), "TunerAnalyser" );
@@ -266,7 +266,7 @@ public class TunerHistory : MonoBehaviour
                     micRecorderOld = go.AddComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
                     micRecorderOld.InitializeMicSignalFeeder();
                     tunerObject = new Drasaren.WelEvaluator.Tuner();
-                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
+                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                     micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.handleTunerInputAudio ), "TunerAnalyser" ); 
                     if ( !micRecorderOld.IsMicrophoneActiveAndRecording() )
                         micRecorderOld.StartAudioSignalCapture();
@@ -299,7 +299,7 @@ public class TunerHistory : MonoBehaviour
                         micRecorder = go.AddComponent<Drasaren.Microphone.MicSignalFeeder>();
                         micRecorder.InitializeMicSignalFeeder();
                         tunerObject = new Drasaren.WelEvaluator.Tuner();
-                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.d1, SingletonBehaviour<GUIStarterAndLoader>.Instance.d2, false );
+                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                         SignalSinkAdd();
                         if ( !micRecorder.IsMicrophoneActiveAndRecording() )
                             micRecorder.StartAudioSignalCapture();

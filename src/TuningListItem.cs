@@ -22,8 +22,8 @@ public class TuningListItem : MonoBehaviour {
 		Set(tuningName);
 	}
 
-	public void Set(string A) {
-		tuningName = A;
+	public void Set(string tuning) {
+		tuningName = tuning;
 		toShop = TuningsAndInstruments.Instance.Locked(tuningName);
 		if (text != null && tuningName.Length > 4) text.text = Localization.Get(tuningName.Substring(4));
 		ShowCustomNotes();
@@ -38,13 +38,13 @@ public class TuningListItem : MonoBehaviour {
 		if (OnCloseSettings != null) OnCloseSettings();
 	}
 
-	public void CustomNoteUp(int A) {
-		TuningsAndInstruments.Instance.ChangeCustomNote(A, 1);
+	public void CustomNoteUp(int stringId) {
+		TuningsAndInstruments.Instance.ChangeCustomNote(stringId, 1);
 		ShowCustomNotes();
 	}
 
-	public void CustomNoteDown(int A) {
-		TuningsAndInstruments.Instance.ChangeCustomNote(A, -1);
+	public void CustomNoteDown(int stringId) {
+		TuningsAndInstruments.Instance.ChangeCustomNote(stringId, -1);
 		ShowCustomNotes();
 	}
 

@@ -24,8 +24,8 @@ public class TuningNameButton : MonoBehaviour
 	/// <summary>
 	/// Receives each new tuning name and shows it as the button label.
 	/// </summary>
-	void ChangeName(string A)
+	void ChangeName(string tuningName)
 	{
-		text.text = A;
+		text.text = tuningName;
 	}
 }

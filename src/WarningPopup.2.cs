@@ -17,32 +17,32 @@ public class WarningPopup : MonoBehaviour
 		GUIStarterAndLoader.OnEscapePressed_Warning -= ClosePopup;
 	}
 	/// <summary>
-	/// A shows or hides; B and C are localization keys for title and body.
+	/// show shows or hides; title and text are localization keys for title and body.
 	/// </summary>
-	public static void ShowWarningWindow(bool A, string B="", string C="")
+	public static void ShowWarningWindow(bool show, string title="", string text="")
 	{
-		ShowWarningWindow_Default (A, B, C);
+		ShowWarningWindow_Default (show, title, text);
 	}
-	static void ShowWarningWindow_Default(bool A, string B="", string C="")
+	static void ShowWarningWindow_Default(bool show, string title="", string text="")
 	{
 		// Set before touching the window so other input is already blocked.
-		warningActive = A; // set it first that we can't click anything else
+		warningActive = show; // set it first that we can't click anything else
 
 		// Looks up the popup by path once and caches it in a static field.
 		if (warningTransform == null)
 				{
 					warningTransform = GameObject.Find("Canvas/Popup/Warning(Clone)").transform;
-					warningTransform.gameObject.SetActive(A);
+					warningTransform.gameObject.SetActive(show);
 				}
 		else
 				{
-					warningTransform.gameObject.SetActive(A);
+					warningTransform.gameObject.SetActive(show);
 				}
 
-		if (A)
+		if (show)
 				{
-					warningTransform.Find("Title").GetComponent<Text>().text = global::Localization.Get(B);
-					warningTransform.Find("Text").GetComponent<Text>().text = global::Localization.Get(C);
+					warningTransform.Find("Title").GetComponent<Text>().text = global::Localization.Get(title);
+					warningTransform.Find("Text").GetComponent<Text>().text = global::Localization.Get(text);
 				}
 	}
 	public void ClosePopup()

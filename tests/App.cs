@@ -17,7 +17,7 @@ public static class App
 		EngineHost.PrefsFile = prefs;
 		NoodlePermissionGranter.Granted = NoodlePermissionGranter.HostAnswer = permission;
 		EngineHost.Reset();
-		PermissionPopup.permissionActive = WarningPopup.warningActive = RateWindow.rateWindow = PromodePopup.popupActive = PopupsWindow.popupActive = false;
+		PermissionPopup.permissionActive = WarningPopup.warningActive = RateWindow.rateWindowActive = PromodePopup.popupActive = PopupsWindow.popupActive = false;
 		TutorialScript.tutorialState = TutorialScript.Tutorial.None;
 		if (later)
 		{

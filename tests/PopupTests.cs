@@ -95,14 +95,14 @@ public class PopupTests {
 		App.Launch();
 		ShellShows("ShowRateWindow");
 		string rate = "Canvas/Fullscreen/RateGate(Clone)";
-		Assert.True(RateWindow.rateWindow);
+		Assert.True(RateWindow.rateWindowActive);
 		App.Press(rate + "/First/Smile5");
 		Assert.True(App.Shown(rate + "/Good"));
 		App.Press(rate + "/Good/Rate");
 
 		Assert.Contains("market://details?id=com.example.guitartuna", EngineHost.OpenedUrls);
 		Assert.Equal(1, PlayerPrefs.GetInt("Rated", 0));
-		Assert.False(RateWindow.rateWindow);
+		Assert.False(RateWindow.rateWindowActive);
 	}
 
 	[Fact]
@@ -112,7 +112,7 @@ public class PopupTests {
 		App.Escape();
 
 		Assert.False(App.Shown("Canvas/Fullscreen/RateGate(Clone)"));
-		Assert.False(RateWindow.rateWindow);
+		Assert.False(RateWindow.rateWindowActive);
 		Assert.False(EngineHost.Quit);
 	}
 
