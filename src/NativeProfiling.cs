@@ -11,7 +11,7 @@ public class NativeProfiling {
     /// Registers begin/end callbacks with the native DSP library. Both delegates are held in static
     /// fields so the pointers stay valid for as long as native code may call them.
     /// </summary>
-    [DllImport("PrivarenDSP", EntryPoint = "ProfilerSetFunctions")]
+    [DllImport(Drasaren.FFT.DllConfig.dllName, EntryPoint = "ProfilerSetFunctions")]
     [System.Reflection.Obfuscation(Exclude = true)]
 	private static extern void ProfilerSetFunctions(IntPtr begin, IntPtr end);
 

@@ -188,11 +188,11 @@ public class TunerHistory : MonoBehaviour
                     micRecorder = go.AddComponent<Drasaren.Microphone.MicSignalFeeder>();
                     micRecorder.InitializeMicSignalFeeder();
                     tunerObject = new Drasaren.WelEvaluator.Tuner();
-                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
+                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetSampleRate(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                     SignalSinkAdd();
                     if ( !micRecorder.IsMicrophoneActiveAndRecording() )
                         micRecorder.StartAudioSignalCapture();
-                    tunerObject.setModeFollowNormalChromatic( -1 );
+                    tunerObject.setModeFollowNormalChromatic( Drasaren.WelEvaluator.Tuner.TUNER_MODE_NORMAL_CHROMATIC );
                     MicrophoneRecordingKicker mrk = go.AddComponent<MicrophoneRecordingKicker>();
                     mrk.mic = ( micRecorder );
 
@@ -216,22 +216,22 @@ public class TunerHistory : MonoBehaviour
                         {
                             Destroy( mrk );
                         }
-                        Drasaren.Microphone.MicSignalFeeder mrk3 = go.GetComponent<Drasaren.Microphone.MicSignalFeeder>();
-                        if ( mrk3 != null )
+                        Drasaren.Microphone.MicSignalFeeder feeder = go.GetComponent<Drasaren.Microphone.MicSignalFeeder>();
+                        if ( feeder != null )
                         {
-                            Destroy( mrk3 );
+                            Destroy( feeder );
                         }
                         micRecorder = null;
                         micRecorderOld = go.AddComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
                         micRecorderOld.InitializeMicSignalFeeder();
                         tunerObject = new Drasaren.WelEvaluator.Tuner();
-                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
+                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetSampleRate(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                         // This path registers the sink directly, because SignalSinkAdd only
                         // handles the newer feeder.
                         micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.handleTunerInputAudio ), "TunerAnalyser" );
                         if ( !micRecorderOld.IsMicrophoneActiveAndRecording() )
                             micRecorderOld.StartAudioSignalCapture();
-                        tunerObject.setModeFollowNormalChromatic( -1 );
+                        tunerObject.setModeFollowNormalChromatic( Drasaren.WelEvaluator.Tuner.TUNER_MODE_NORMAL_CHROMATIC );
                         MicrophoneRecordingKickerOld mrk2 = go.AddComponent<MicrophoneRecordingKickerOld>();
                         mrk2.mic = ( micRecorderOld );
 
@@ -266,11 +266,11 @@ public class TunerHistory : MonoBehaviour
                     micRecorderOld = go.AddComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
                     micRecorderOld.InitializeMicSignalFeeder();
                     tunerObject = new Drasaren.WelEvaluator.Tuner();
-                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
+                    tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorderOld.GetSampleRate(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                     micRecorderOld.AddAudioSignalSink( new Drasaren.MicrophoneOld.MicSignalFeederOld.AudioSignalSink( tunerObject.handleTunerInputAudio ), "TunerAnalyser" ); 
                     if ( !micRecorderOld.IsMicrophoneActiveAndRecording() )
                         micRecorderOld.StartAudioSignalCapture();
-                    tunerObject.setModeFollowNormalChromatic( -1 );
+                    tunerObject.setModeFollowNormalChromatic( Drasaren.WelEvaluator.Tuner.TUNER_MODE_NORMAL_CHROMATIC );
                     MicrophoneRecordingKickerOld mrk = go.AddComponent<MicrophoneRecordingKickerOld>();
                     mrk.mic = ( micRecorderOld );
 
@@ -290,20 +290,20 @@ public class TunerHistory : MonoBehaviour
                         {
                             Destroy( mrk );
                         }
-                        Drasaren.MicrophoneOld.MicSignalFeederOld mrk3 = go.GetComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
-                        if ( mrk3 != null )
+                        Drasaren.MicrophoneOld.MicSignalFeederOld feeder = go.GetComponent<Drasaren.MicrophoneOld.MicSignalFeederOld>();
+                        if ( feeder != null )
                         {
-                            Destroy( mrk3 );
+                            Destroy( feeder );
                         }
                         micRecorderOld = null;
                         micRecorder = go.AddComponent<Drasaren.Microphone.MicSignalFeeder>();
                         micRecorder.InitializeMicSignalFeeder();
                         tunerObject = new Drasaren.WelEvaluator.Tuner();
-                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetProcessorConfiguration(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
+                        tunerObject.welObject = new Drasaren.WelEvaluator.WelEvaluator( micRecorder.GetSampleRate(), 0.1f, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightOffset, SingletonBehaviour<GUIStarterAndLoader>.Instance.scoreWeightScale, false );
                         SignalSinkAdd();
                         if ( !micRecorder.IsMicrophoneActiveAndRecording() )
                             micRecorder.StartAudioSignalCapture();
-                        tunerObject.setModeFollowNormalChromatic( -1 );
+                        tunerObject.setModeFollowNormalChromatic( Drasaren.WelEvaluator.Tuner.TUNER_MODE_NORMAL_CHROMATIC );
                         MicrophoneRecordingKicker mrk2 = go.AddComponent<MicrophoneRecordingKicker>();
                         mrk2.mic = ( micRecorder );
 

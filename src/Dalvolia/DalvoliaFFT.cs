@@ -32,7 +32,7 @@ namespace Dalvolia
             for (int m = 1; n > m; m <<= 1)
             {
                 int m2 = 2 * m;
-                float th = s * 3.1415926535897931f / m;
+                float th = s * Mathf.PI / m;
                 float wr = 1f, wi = 0f;
                 // Each k step turns the twiddle by th, so every stage needs only one Cos/Sin pair.
                 // Rounding then builds up over the m steps of the stage.
@@ -64,8 +64,8 @@ namespace Dalvolia
         }
 
         // twiddle factor tables
-        private float[] A_;
-        private float[] B_;
+        private float[] cosTable;
+        private float[] sinTable;
         private int fftk_;
         private int fftSign_;
 
@@ -100,7 +100,7 @@ namespace Dalvolia
             // The tables are rebuilt only when they are too short. Stages are stored smallest
             // first, so a table built for a larger size begins with exactly the entries a smaller
             // size needs.
-            if ((A_ == null) || (A_.Length < m)) CreateTables(m); // cache computations
+            if ((cosTable == null) || (cosTable.Length < m)) CreateTables(m); // cache computations
             float s = forward ? FFTSign : -FFTSign; //1 if (forward) else -1
             int nn = 1;
             int count = 0;
@@ -114,10 +114,10 @@ namespace Dalvolia
                 for (int j = 0; j < nn; j += 2)
                 {
                     // complex multiply A + iB by s(W + iX)
-                    float a = A_[count];
+                    float a = cosTable[count];
                     // The tables hold the positive angle, and the direction is applied here
                     // through s.
-                    float b = s * B_[count];
+                    float b = s * sinTable[count];
                     count++;
                     for (int i = j; i < n; i += nn2)
                     {
@@ -303,8 +303,8 @@ namespace Dalvolia
         private void CreateTables(int size)
         {
             // size entries are allocated, and size - 1 of them get filled.
-            A_ = new float[size];
-            B_ = new float[size];
+            cosTable = new float[size];
+            sinTable = new float[size];
 
             int n = size;
             int nn = 1;
@@ -313,7 +313,7 @@ namespace Dalvolia
             for (; n > nn; )
             {
                 int nn2 = nn << 1;
-                float theta = 3.1415926535897931f / nn;
+                float theta = Mathf.PI / nn;
                 float h1r = 1f;
                 float h1i = 0f;
                 float s2 = Mathf.Sin(theta);
@@ -324,8 +324,8 @@ namespace Dalvolia
 
                 for (int j = 0; j < nn2; j += 2)
                 {
-                    A_[count] = h1r;
-                    B_[count++] = h1i;
+                    cosTable[count] = h1r;
+                    sinTable[count++] = h1i;
 
                     float t = h1r;
                     h1r = h1r * s3 - h1i * s2 + h1r;

@@ -20,7 +20,7 @@ namespace Drasaren.Microphone
 			capture = new MicSignalCapture();
 		}
 
-		public float GetProcessorConfiguration()
+		public float GetSampleRate()
 		{
 			return capture.sampleRate;
 		}

@@ -19,7 +19,7 @@ namespace Drasaren.MicrophoneOld
 			capture = new MicSignalCapture();
 		}
 
-		public float GetProcessorConfiguration()
+		public float GetSampleRate()
 		{
 			return capture.sampleRate;
 		}

@@ -14,13 +14,13 @@ namespace Drasaren.VectorToolsAPI
 
         #region native functions
 
-        [DllImport("PrivarenDSP", EntryPoint = "vDSP_polar_Drasaren"), Obfuscation(Exclude = true)]
+        [DllImport(Drasaren.FFT.DllConfig.dllName, EntryPoint = "vDSP_polar_Drasaren"), Obfuscation(Exclude = true)]
         public static extern void vDSP_polar_Drasaren([MarshalAs(UnmanagedType.LPArray)]float[] input, int offset_input, int stride_input, [MarshalAs(UnmanagedType.LPArray)]float[] output, int offset_output, int stride_output, int numElementsToProcess);
 
-        [DllImport("PrivarenDSP", EntryPoint = "vDSP_rect_Drasaren"), Obfuscation(Exclude = true)]
+        [DllImport(Drasaren.FFT.DllConfig.dllName, EntryPoint = "vDSP_rect_Drasaren"), Obfuscation(Exclude = true)]
         public static extern void vDSP_rect_Drasaren([MarshalAs(UnmanagedType.LPArray)]float[] input, int offset_input, int stride_input, [MarshalAs(UnmanagedType.LPArray)]float[] output, int offset_output, int stride_output, int numElementsToProcess);
 
-        [DllImport("PrivarenDSP", EntryPoint = "vDSP_vadd_Drasaren"), Obfuscation(Exclude = true)]
+        [DllImport(Drasaren.FFT.DllConfig.dllName, EntryPoint = "vDSP_vadd_Drasaren"), Obfuscation(Exclude = true)]
         public static extern void vDSP_vadd_Drasaren([MarshalAs(UnmanagedType.LPArray)]float[] input1, int offset_intput1, int stride_input1, [MarshalAs(UnmanagedType.LPArray)]float[] input2, int offset_intput2, int stride_input2, [MarshalAs(UnmanagedType.LPArray)]float[] output, int offset_output, int stride_output, int numElementsToProcess);
 
         #endregion
@@ -76,13 +76,12 @@ namespace Drasaren.VectorToolsAPI
                 array[i] *= constant;
         }
 
-        public static float vDSP_svesq_Drasaren(float[] inputBuffer, int offset, int numElementsToAdd)
+        public static float vDSP_svesq_Drasaren(float[] inputBuffer, int offset, int end)
         {
             float rval = 0.0f;
             int i;
-            // numElementsToAdd acts as an exclusive end index, not a count, and must not be below
-            // offset. vDSP_sve passes it that way.
-            for (i = offset; i != numElementsToAdd; i++)
+            // end is exclusive and must not be below offset. vDSP_sve passes it that way.
+            for (i = offset; i != end; i++)
             {
                 rval += inputBuffer[i] * inputBuffer[i];
             }
@@ -120,8 +119,7 @@ namespace Drasaren.VectorToolsAPI
                 int toEnd = end - index;
                 // Each chunk stops at the ring end and then continues from 0. With end 8, index 6
                 // and count 4, it sums 6, 7, 0, 1. Index must lie in [0, end].
-                int u = toEnd < count ? toEnd : count;
-                int length = u;
+                int length = toEnd < count ? toEnd : count;
                 int next = length + index;
 
                 sum += vDSP_svesq_Drasaren(input, index, next);

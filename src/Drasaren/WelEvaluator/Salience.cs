@@ -51,7 +51,7 @@ namespace Drasaren.WelEvaluator
 			window = new float[frameSize];
 			for (int i = 0; i < frameSize; i++)
 			{
-				window[i] = 0.54f - 0.46f * Mathf.Cos(6.2831855f * i / (frameSize - 1));
+				window[i] = 0.54f - 0.46f * Mathf.Cos(2f * Mathf.PI * i / (frameSize - 1));
 			}
 			spectrum = new float[zeroPadding * frameSize];
 			magnitudes = new float[spectrum.Length / 2];

@@ -65,7 +65,7 @@ namespace Drasaren.WelEvaluator
         private float centsLinear = 0f;
         private float centsSmoothed = 0f;
         private int   modeAct = 0;
-        private float centsLinearDiff = 0f;
+        private float previousPitch = 0f;
 
         public Tuner()
         {
@@ -101,7 +101,7 @@ namespace Drasaren.WelEvaluator
                 || (modeId >= 0 && modeId < getTuningNoteCount()) ) {
                 currMode = modeId;
                 modeAct = 0;
-                centsSmoothedForTuningMode = 0f;
+                smoothedFrequencyForTuningMode = 0f;
                 lastStringId = modeId;
                 inNote = false;
             } else {
@@ -110,7 +110,7 @@ namespace Drasaren.WelEvaluator
             // A fixed string seeds the frequency smoother with its target, so the first cents
             // reading starts near 0 instead of climbing up from 0 Hz.
             if( modeId >= 0 && modeId < getTuningNoteCount() ) {
-                centsSmoothedForTuningMode = tuningNoteFrequencies[modeId];
+                smoothedFrequencyForTuningMode = tuningNoteFrequencies[modeId];
             }
             _init();
         }
@@ -128,16 +128,16 @@ namespace Drasaren.WelEvaluator
         /// Only mono input is analysed correctly. Other channel counts are logged but still
         /// processed, and the pitch result is discarded when res comes back false.
         /// </summary>
-        public void handleTunerInputAudio( float [] inSamples, int inOffs, int inNumChannels, double inDspTime ) {
+        public void handleTunerInputAudio( float [] inSamples, int inNumSamples, int inNumChannels, double inDspTime ) {
             if( inNumChannels != 1 ) {
                 Debug.LogError( "Error in handleTunerInputAudio: numChannels != 1. TODO: implement handling this." );
             }
 
             bool res = false;
             float retPitch;
-            float retCents;
+            float retPeakiness;
             if( welObject != null ) {
-                welObject.AddTunerSamples( inSamples, inOffs, out res, out retPitch, out retCents );
+                welObject.AddTunerSamples( inSamples, inNumSamples, out res, out retPitch, out retPeakiness );
             } else {
                 Debug.LogError( "Error in handleTunerInputAudio: welObject == null." );
                 return;
@@ -147,7 +147,7 @@ namespace Drasaren.WelEvaluator
                 return;
             }
 
-            _process_frequency( retPitch, retCents );
+            _process_frequency( retPitch, retPeakiness );
         }
 
         //************ TUNER LOGIC BELOW *****************************
@@ -266,14 +266,14 @@ namespace Drasaren.WelEvaluator
 
         //adapted freqMeter:
         private bool pitchToTunedNow = false;
-        private float centsSmoothedForTuningMode = 0f;
+        private float smoothedFrequencyForTuningMode = 0f;
         private float humanReachedSensitivityRatioNormalized = 0f;
 
         private void _handleTuningMode( float pitch, float noteFrequency ) {
             // 0.75 + ADAPT_TIME_COEFF (0.25) sum to 1, so this is a moving average of frequency in
-            // Hz despite the field name. Cents are then taken from the averaged frequency.
-            centsSmoothedForTuningMode = 0.75f * centsSmoothedForTuningMode + ADAPT_TIME_COEFF * pitch;
-            centsLinear = LogTwoBasedDecimalCentsPositive( centsSmoothedForTuningMode, noteFrequency );
+            // Hz. Cents are then taken from the averaged frequency.
+            smoothedFrequencyForTuningMode = 0.75f * smoothedFrequencyForTuningMode + ADAPT_TIME_COEFF * pitch;
+            centsLinear = LogTwoBasedDecimalCentsPositive( smoothedFrequencyForTuningMode, noteFrequency );
         }
 
         public bool nowWithinTunablePitchRange() {
@@ -285,17 +285,17 @@ namespace Drasaren.WelEvaluator
             return nextMode;
         }
 
-        private void _process_frequency( float pitch, float modePitch ) {
+        private void _process_frequency( float pitch, float peakiness ) {
             // Nearest string is picked by absolute Hz distance, not by interval. On a tie the
             // lower index wins, because only a strictly smaller distance replaces it.
-            float minDistance = Mathf.Abs( tuningNoteFrequencies[ 0 ] - pitch );
-            float currDistance = minDistance;
+            float distance = Mathf.Abs( tuningNoteFrequencies[ 0 ] - pitch );
+            float minDistance = distance;
             int closestModeIndex = 0;
             for( int i = 1; i < getTuningNoteCount(); i ++ ) {
-                minDistance = Mathf.Abs( tuningNoteFrequencies[ i ] - pitch );
-                if( minDistance < currDistance ) {
+                distance = Mathf.Abs( tuningNoteFrequencies[ i ] - pitch );
+                if( distance < minDistance ) {
                     closestModeIndex = i;
-                    currDistance = minDistance;
+                    minDistance = distance;
                 }
             }
 
@@ -314,16 +314,16 @@ namespace Drasaren.WelEvaluator
             // Relative frame-to-frame pitch jump. For example, 110 to 116 Hz gives 6/116.1 ≈
             // 0.052, which is under 0.06 and so counts as steady. The +0.1 keeps a 0 Hz pitch from
             // dividing by zero.
-            float centsLinearDiffForModes = Mathf.Abs( pitch - centsLinearDiff ) / (pitch + 0.1f);
-            centsLinearDiff = pitch;
+            float centsLinearDiffForModes = Mathf.Abs( pitch - previousPitch ) / (pitch + 0.1f);
+            previousPitch = pitch;
             bool centsLinearDiffGood = centsLinearDiffForModes < 0.06f;
 
             // In a fixed-string mode, another string is only suggested through nextMode when the
             // pitch is steady and more than 5 semitones from the current string. For example, 196
             // Hz against 110 Hz is about 10 semitones. Analysis itself stays on currMode.
             if( currMode >= 0 ) {
-                minDistance = Mathf.Abs( tuningNoteFrequencies[ currMode ] - pitch );
-                currDistance = minDistance;
+                distance = Mathf.Abs( tuningNoteFrequencies[ currMode ] - pitch );
+                minDistance = distance;
                 if( closestModeIndex != currMode
                         && centsLinearDiffGood // glide prevention
                         && 12 * LOG_TWO_COEFF
@@ -364,7 +364,7 @@ namespace Drasaren.WelEvaluator
                     // at the target, so cents start near 0.
                     noteSensitivity = HIGH_QUALITY_NOTE_THRESHOLD_VALUE_MODE;
                     modeAct = 0;
-                    centsSmoothedForTuningMode = noteFrequency;
+                    smoothedFrequencyForTuningMode = noteFrequency;
                     _handleTuningMode( pitch, noteFrequency );
                 }
             } else {
@@ -378,7 +378,7 @@ namespace Drasaren.WelEvaluator
         private void _process_modeActivityChecker() {
             // modeAct stays within 0..17. inNote turns off below 2 and on above 4. Values 2 to 4
             // keep the previous state, which stops the flag from flickering.
-            modeAct = Mathf.Clamp( modeAct, 0, MAX_SAMPLES_FOR_MODE_ACTIVITY );
+            modeAct = Mathf.Clamp( modeAct, MIN_SAMPLES_FOR_MODE_ACTIVITY, MAX_SAMPLES_FOR_MODE_ACTIVITY );
             if( modeAct < MIN_SAMPLES_FOR_MODE_ACTIVITY_FOR_ANALYSIS ) {
                 inNote = false;
                 noteSensitivity = HIGH_QUALITY_NOTE_THRESHOLD_VALUE_MODE;
@@ -447,7 +447,7 @@ namespace Drasaren.WelEvaluator
         public float frequencyFromSemitonesAtoA(float y){
             // Semitones use the MIDI numbering, where 69 is A4 at basePitch. For example, y = 57
             // gives 220 Hz.
-            return (float)(basePitch * Mathf.Pow( 2, (y - 69f) / 12f));
+            return basePitch * Mathf.Pow( 2, (y - 69f) / 12f);
         }
         public float semitonesAtoAFromFrequency(float x) {
             // Inverse of frequencyFromSemitonesAtoA. For example, 440 Hz gives 69. x must be
@@ -516,9 +516,7 @@ namespace Drasaren.WelEvaluator
 
         public static int getOctave4ForNoteIdx( int noteIndex ) {
             // MIDI octave numbering. For example, note 60 gives 4 (C4) and note 69 gives 4 (A4).
-            int noteIndexOctave = (noteIndex / 12) - 1;
-
-            return noteIndexOctave;
+            return (noteIndex / 12) - 1;
         }
 
         //************************************
@@ -541,8 +539,8 @@ namespace Drasaren.WelEvaluator
         void _handleTuningMode_Wrapper( float pitch, float noteFrequency ) {
             _handleTuningMode( pitch, noteFrequency );
         }
-        void _process_frequency_Wrapper( float pitch, float modePitch ) {
-            _process_frequency( pitch, modePitch );
+        void _process_frequency_Wrapper( float pitch, float peakiness ) {
+            _process_frequency( pitch, peakiness );
         }
         void _process_modeActivityChecker_Wrapper() {
             _process_modeActivityChecker();

@@ -278,7 +278,7 @@ namespace Drasaren.WelEvaluator
 			float[] window = new float[frameSize];
 			for (int i = 0; i < frameSize; i++)
 			{
-				window[i] = 0.54f - 0.46f * Mathf.Cos(6.2831855f * i / (frameSize - 1));
+				window[i] = 0.54f - 0.46f * Mathf.Cos(2f * Mathf.PI * i / (frameSize - 1));
 			}
 			salienceAnalyzer.SetWindow(window);
 
@@ -379,7 +379,7 @@ namespace Drasaren.WelEvaluator
 			envelopeWindow = new float[envelopeWindowSize];
 			for (int i = 0; i < envelopeWindowSize; i++)
 			{
-				envelopeWindow[i] = 0.54f - 0.46f * Mathf.Cos(6.2831855f * i / (envelopeWindowSize - 1));
+				envelopeWindow[i] = 0.54f - 0.46f * Mathf.Cos(2f * Mathf.PI * i / (envelopeWindowSize - 1));
 			}
 			reportStartIndex = 0;
 		}
