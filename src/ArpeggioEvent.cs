@@ -1,7 +1,7 @@
 using UnityEngine;
 using Drasaren.WelEvaluator;
-using O = Drasaren;
-using T = Drasaren.DetailedParserTree;
+using Drasaren;
+using Drasaren.DetailedParserTree;
 
 /// <summary>
 /// A ChordEvent with its own type ID; it is stored and compared exactly like a chord.
@@ -35,24 +35,24 @@ public class ArpeggioEvent : ChordEvent
             }
             else
             {
-                str += O.Utils.formatNumber(frets[i]);
+                str += Utils.formatNumber(frets[i]);
             }
         }
-        return str + "@" + O.Utils.formatNumber(agr);
+        return str + "@" + Utils.formatNumber(tick);
     }
 
     /// <summary>
     /// Parses the fields as a ChordEvent, then copies them into an ArpeggioEvent so the result has
     /// the arpeggio type.
     /// </summary>
-    protected override Entity parse (T.Section section)
+    protected override Entity parse (Section section)
     {
         return new ArpeggioEvent((ChordEvent)(base.parse(section)));
     }
 
     public override Entity Copy()
     {
-        return new ArpeggioEvent ((ChordEvent)this);
+        return new ArpeggioEvent (this);
     }
 
     public override bool DoesHaveSameData(Entity to)

@@ -1,8 +1,8 @@
 using System;
 using UnityEngine;
 using Drasaren.WelEvaluator;
-using O = Drasaren;
-using T = Drasaren.DetailedParserTree;
+using Drasaren;
+using Drasaren.DetailedParserTree;
 
 /// <summary>
 /// A chord with one entry per string. All per-string arrays are fixed at 6. A fret or finger of -1
@@ -71,7 +71,7 @@ public class ChordEvent : Entity
     public override string ToString()
     {
         // Example: shortName "C" with frets -1,3,2,0,1,0 gives "ChordEventCX32010@" followed by
-        // agr.
+        // tick.
         string str = "ChordEvent" + shortName;
         for(int i = 0; i < 6; i++)
         {
@@ -84,27 +84,27 @@ public class ChordEvent : Entity
                 str += frets[i];
             }
         }
-        return str + "@" + O.Utils.formatNumber(agr);
+        return str + "@" + Utils.formatNumber(tick);
     }
 
     /// <summary>
     /// Lists are written comma-separated with exactly six values in string order. Empty names are
     /// omitted, and parse then leaves them as String.Empty.
     /// </summary>
-    public override void serialize(T.Section section)
+    public override void serialize(Section section)
     {
         base.serialize(section);
-        section.setValue("duration", O.Utils.formatNumber(duration));
+        section.setValue("duration", Utils.formatNumber(duration));
         if(!String.IsNullOrEmpty(shortName))
             section.setValue("shortName", shortName);
 
         if(!String.IsNullOrEmpty(longName))
             section.setValue("longName", longName);
 
-        string fretsStr = O.Utils.formatNumber((int)frets[0]);
-        string actionsStr = O.Utils.formatNumber((int)actions[0]);
-        string fingersStr = O.Utils.formatNumber((int)fingers[0]);
-        string dynamicsStr = O.Utils.formatNumber((int)dynamics[0]);
+        string fretsStr = Utils.formatNumber(frets[0]);
+        string actionsStr = Utils.formatNumber((int)actions[0]);
+        string fingersStr = Utils.formatNumber(fingers[0]);
+        string dynamicsStr = Utils.formatNumber((int)dynamics[0]);
 	
         // If only one string is fretted, the right hand action is written as 4
         int fretted = 0;
@@ -116,15 +116,15 @@ public class ChordEvent : Entity
                 break;
         }
         if(fretted == 1)
-            actionsStr = O.Utils.formatNumber(frets[0] >= 0 ? 4 : -1);
+            actionsStr = Utils.formatNumber(frets[0] >= 0 ? (int)Drasaren.WelEvaluator.ActionType.pick : (int)Drasaren.WelEvaluator.ActionType.none);
 
         for (int i = 1; i < 6; i++)
         {
-            fretsStr += "," + O.Utils.formatNumber((int)frets[i]);
+            fretsStr += "," + Utils.formatNumber(frets[i]);
             // Index 0 is written before the loop, with the same single-string rule of 4 or -1.
-            actionsStr += "," + O.Utils.formatNumber(fretted == 1 ? (frets[i] >= 0 ? 4 : -1) : (int) actions[i]);
-            fingersStr += "," + O.Utils.formatNumber((int)fingers[i]);
-            dynamicsStr += "," + O.Utils.formatNumber((int)dynamics[i]);
+            actionsStr += "," + Utils.formatNumber(fretted == 1 ? (frets[i] >= 0 ? (int)Drasaren.WelEvaluator.ActionType.pick : (int)Drasaren.WelEvaluator.ActionType.none) : (int) actions[i]);
+            fingersStr += "," + Utils.formatNumber(fingers[i]);
+            dynamicsStr += "," + Utils.formatNumber((int)dynamics[i]);
         }
 
         section.setValue("LH", fretsStr);
@@ -138,10 +138,10 @@ public class ChordEvent : Entity
     /// with the long form taking priority. Frets and right-hand actions are required with at least
     /// six values each; otherwise indexing throws. Missing fingers or dynamics keep their defaults.
     /// </summary>
-    protected override Entity parse (T.Section section)
+    protected override Entity parse (Section section)
     {
         ChordEvent chord = new ChordEvent();
-        chord.duration = O.Utils.parseInt (section.getValue ("duration"));
+        chord.duration = Utils.parseInt (section.getValue ("duration"));
         if(section["shortName"] != null)
             chord.shortName = section.getValue("shortName");
         if(section["longName"] != null)
@@ -173,22 +173,22 @@ public class ChordEvent : Entity
         {
             string[] fstr = fingersStr.Split(new[] { ',' });
             for (int i = 0; i < 6; i++)
-                chord.fingers[i] = O.Utils.parseSByte(fstr[i]);
+                chord.fingers[i] = Utils.parseSByte(fstr[i]);
         }
 
         if(section["D"] != null)
         {
             string[] dynamicsStr = section.getValue("D").Split(new[] { ',' });
             for (int i = 0; i < 6; i++)
-                    chord.dynamics[i] = (ChordEvent.Dynamic)O.Utils.parseSByte(dynamicsStr[i]);
+                    chord.dynamics[i] = (ChordEvent.Dynamic)Utils.parseSByte(dynamicsStr[i]);
         }
 
         for (int i = 0; i < 6; i++) 
 		{
-			chord.frets[i] = O.Utils.parseSByte (fretsStr[i]);
+			chord.frets[i] = Utils.parseSByte (fretsStr[i]);
 			// Parsed as int and narrowed to sbyte before the cast to ActionType, matching how
 			// serialize writes the value.
-			chord.actions[i] = (Drasaren.WelEvaluator.ActionType)(sbyte)O.Utils.parseInt (actionsStr[i]);
+			chord.actions[i] = (Drasaren.WelEvaluator.ActionType)(sbyte)Utils.parseInt (actionsStr[i]);
 		}
         return chord;
     }

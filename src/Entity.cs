@@ -1,13 +1,13 @@
-using O = Drasaren;
-using T = Drasaren.DetailedParserTree;
+using Drasaren;
+using Drasaren.DetailedParserTree;
 
 /// <summary>
-/// A score event placed at tick agr. The base writes its type ID and tick to a section around the
+/// A score event placed at tick tick. The base writes its type ID and tick to a section around the
 /// fields that each subclass writes, and reads the tick back around the subclass's parse.
 /// </summary>
 public abstract class Entity
 {
-	public int agr = 0;
+	public int tick = 0;
 
 	public Entity()
 	{
@@ -15,33 +15,33 @@ public abstract class Entity
 
 	public Entity(Entity copy)
 	{
-		this.agr = copy.agr;
+		this.tick = copy.tick;
 	}
 
 	public abstract int typeID();
 
-	public virtual void serialize(T.Section section)
+	public virtual void serialize(Section section)
 	{
-		section.setValue("type", O.Utils.formatNumber(typeID()));
-		section.setValue("tick", O.Utils.formatNumber(agr));
+		section.setValue("type", Utils.formatNumber(typeID()));
+		section.setValue("tick", Utils.formatNumber(tick));
 	}
 
 	/// <summary>
 	/// Reads an entity of this one's kind from a section written by serialize.
 	/// </summary>
-	public Entity parseSection(T.Section section)
+	public Entity parseSection(Section section)
 	{
 		Entity entity = parse(section);
-		entity.agr = O.Utils.parseInt(section.getValue("tick"));
+		entity.tick = Utils.parseInt(section.getValue("tick"));
 		return entity;
 	}
 
-	protected abstract Entity parse(T.Section section);
+	protected abstract Entity parse(Section section);
 
 	public abstract Entity Copy();
 
 	public virtual bool DoesHaveSameData(Entity to)
 	{
-		return to.agr == agr;
+		return to.tick == tick;
 	}
 }
