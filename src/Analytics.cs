@@ -12,8 +12,8 @@ public class Analytics
 		{
 			var headers = new Dictionary<string, string>();
 			headers.Add("Content-type", "application/json");
-			var dict = "{\"identifier\":\"" + identifier + "\", " + "\"medium\":\"" + medium + "\"}";
-			var dataBytes = System.Text.Encoding.UTF8.GetBytes(dict);
+			var json = "{\"identifier\":\"" + identifier + "\", " + "\"medium\":\"" + medium + "\"}";
+			var dataBytes = System.Text.Encoding.UTF8.GetBytes(json);
 			ctx.StartCoroutine(Send("https://api.tuner-backend.example/guitartuna/install", dataBytes, headers, url));
 		}
 		else
@@ -24,9 +24,7 @@ public class Analytics
 
 	public static string GetIdentifier()
 	{
-		string identity = null;
-		identity = SystemInfo.deviceUniqueIdentifier;
-		return identity;
+		return SystemInfo.deviceUniqueIdentifier;
 	}
 
 	IEnumerator Send(string url, byte[] dataBytes, Dictionary<string, string> headers, string secondUrl)

@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 public class AndroidVersionChecker : MonoBehaviour {
-	static int result;
+	static int sdkLevel;
 	static bool once=false;
 
 	public static bool IsItHigherThen4_1()
@@ -10,13 +10,10 @@ public class AndroidVersionChecker : MonoBehaviour {
 		if(!once)
 		{
 			once=true;
-			result = GetSDKLevel();
-
-			string type =UnityEngine.SystemInfo.operatingSystem;
-
+			sdkLevel = GetSDKLevel();
 		}
 
-		if(result >= 17)
+		if(sdkLevel >= 17)
 			return true;
 		else
 			return false;

@@ -544,9 +544,9 @@ public class Diagram3rd : MonoBehaviour, Diagrams.Diagram
 	private void Click(int str, string name, Vector3 point)
 	{
 		clicked = true;
-		int num = 0;
-		int.TryParse(name, out num);
-		stringsSwiped[str] = num;
+		int fret = 0;
+		int.TryParse(name, out fret);
+		stringsSwiped[str] = fret;
 	}
 	
 	private IEnumerator PlayNote(int str, int fre, int startingFret, float delay)

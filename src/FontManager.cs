@@ -115,9 +115,9 @@ public class FontManager : SingletonBehaviour<FontManager>
 		}
 	}
 	
-	public Font Get(string A)
+	public Font Get(string fontName)
 	{
-	    // For Japanese, Korean and Chinese the name A is ignored.
+	    // For Japanese, Korean and Chinese the font name is ignored.
 	    switch(lang)
 	    {
 	        case Language.Japanese:
@@ -128,7 +128,7 @@ public class FontManager : SingletonBehaviour<FontManager>
 	            return asianFont;
 
 	        default:
-	            switch (A)
+	            switch (fontName)
 	            {
 	                case "Roboto-Light":
 	                case "Roboto-Medium":
@@ -140,19 +140,19 @@ public class FontManager : SingletonBehaviour<FontManager>
 	                default:
 	                    // Order matters: a name containing both "Light" and "Bold" returns the
 	                    // light font. Names with no known weight return null.
-	                    if (A.Contains("Light"))
+	                    if (fontName.Contains("Light"))
 	                    {
 	                        return androidLight;
 	                    }
-	                    if (A.Contains("Regular"))
+	                    if (fontName.Contains("Regular"))
 	                    {
 	                        return androidRegular;
 	                    }
-	                    if (A.Contains("Medium"))
+	                    if (fontName.Contains("Medium"))
 	                    {
 	                        return androidMedium;
 	                    }
-	                    if (A.Contains("Bold"))
+	                    if (fontName.Contains("Bold"))
 	                    {
 	                        return androidBold;
 	                    }

@@ -163,7 +163,7 @@ public class HotSpotChecker : MonoBehaviour
 	/// </summary>
 	private void ChangeNumber()
 	{
-		int oneColor = 0;
+		int unvisitedCount = 0;
 		
 		if(id == RedDots.Games)
 		{
@@ -175,7 +175,7 @@ public class HotSpotChecker : MonoBehaviour
 			}
 			
 			// If all 6 games are visited, 6 - 6 = 0 and the badge hides.
-			oneColor = max - count;
+			unvisitedCount = max - count;
 		}
 		else if(id == RedDots.Tools)
 		{
@@ -186,40 +186,40 @@ public class HotSpotChecker : MonoBehaviour
 				count += toolsRedDots[item];
 			}
 			
-			oneColor = 2 - count;
+			unvisitedCount = 2 - count;
 		}
 		else if(id == RedDots.Metronome)
 		{
-			oneColor = 1 - toolsRedDots[0];
+			unvisitedCount = 1 - toolsRedDots[0];
 		}
 		else if(id == RedDots.Library)
 		{
-			oneColor = 1 - toolsRedDots[1];
+			unvisitedCount = 1 - toolsRedDots[1];
 		}
 		else if(id == RedDots.SkillTest)
 		{
-			oneColor = 1 - skillTestRedDots;
+			unvisitedCount = 1 - skillTestRedDots;
 		}
 		else if(id == RedDots.Privaren)
 		{
-			oneColor = 1 - privarenRedDots;
+			unvisitedCount = 1 - privarenRedDots;
 		}
 		else if(Converter(id) <= -10)
 		{
-			oneColor = 0;
+			unvisitedCount = 0;
 		}
 		else if(Converter(id) < max)
 		{
-			oneColor = 1 - gameRedDots[Converter(id)];
+			unvisitedCount = 1 - gameRedDots[Converter(id)];
 		}
 		else
 		{
-			oneColor = 0;
+			unvisitedCount = 0;
 		}
 		
-		if(oneColor > 0)
+		if(unvisitedCount > 0)
 		{
-			hotSpotText.text = string.Empty + oneColor;
+			hotSpotText.text = string.Empty + unvisitedCount;
 		}
 		else
 		{

@@ -158,11 +158,11 @@ public class IntroMain : MonoBehaviour
 	{
 		SingletonBehaviour<FlurryStuff>.Instance.SendToFlurry("YS_Carousel_Pressed");
 
-		Analytics e = new Analytics();
+		Analytics analytics = new Analytics();
 
 		if(PlatformChecks.IsAndroid())
-			e.SendTrackingInfo(this, "market://details?id=com.appvendor.musicapp", AnalyticsName.INTRO.ToString());
+			analytics.SendTrackingInfo(this, "market://details?id=com.appvendor.musicapp", AnalyticsName.INTRO.ToString());
 		else
-			e.SendTrackingInfo(this, "http://www.appvendor.example", AnalyticsName.INTRO.ToString());
+			analytics.SendTrackingInfo(this, "http://www.appvendor.example", AnalyticsName.INTRO.ToString());
 	}
 }

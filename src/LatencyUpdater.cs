@@ -25,14 +25,14 @@ public class LatencyUpdater : SingletonBehaviour<LatencyUpdater> {
 		UnregisterSingleton ();
 	}
 	
-	public void Send (string key, Dictionary<string, object> os)
+	public void Send (string key, Dictionary<string, object> dspValues)
 	{
 		// Records the key of the latest send.
 		keyCurrent = key;
 		Dictionary<string, string> headers = new Dictionary<string, string>();
 		headers.Add("Content-type", "application/json");
 		string dsp = string.Empty;
-		foreach (KeyValuePair<string, object> pair in os)
+		foreach (KeyValuePair<string, object> pair in dspValues)
 			dsp += (dsp.Length > 0 ? ", " : "") + "\"" + pair.Key + "\": \"" + pair.Value + "\"";
 		string request = "{\"key\": \"YOUR_API_KEY\", \"dsp\": {"+dsp+"} }";
 		var bodyRaw = Encoding.UTF8.GetBytes(request);

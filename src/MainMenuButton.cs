@@ -27,7 +27,7 @@ public class MainMenuButton : MonoBehaviour
 	{
 		// For example, a background 1080 wide gives slots 216 wide. The slot positions go from
 		// -2*216 to +2*216.
-		int width = (int)(background.width / 5);
+		int width = background.width / 5;
 		
 		if(transform.name.Equals("Tuner"))
 		{

@@ -20,15 +20,15 @@ public class MainSongs : MonoBehaviour {
 	public Image skillTestLevelIcon;
 	public Text skillTestLevelText;
 
-	public delegate void MainSkillTest_Callback<T>(T parameter);
-	public static event MainSkillTest_Callback<int> OnSongPressed;
+	public delegate void MainSongs_Callback<T>(T parameter);
+	public static event MainSongs_Callback<int> OnSongPressed;
 
 	private SongDataManager songDataManager;
 
 	/// <summary>
 	/// Set once the tutorial video has played; the PlayerPrefs flag keeps it set across launches.
 	/// </summary>
-	private bool showVideo = false;
+	private bool videoShown = false;
 	private int pressedSong;
 
 	void Start () {
@@ -40,9 +40,9 @@ public class MainSongs : MonoBehaviour {
 			StartCoroutine(CheckInternet());
 
 		if(PlayerPrefs.GetInt("ShowTutorialVideo",0) == 1)
-			showVideo = true;
+			videoShown = true;
 		else
-			showVideo = false;
+			videoShown = false;
 
 		gameObject.AddComponent<LatencyUpdater>();		
 	}
@@ -90,7 +90,7 @@ public class MainSongs : MonoBehaviour {
 		
 		// The first press ever plays the tutorial and does not raise OnSongPressed. Later presses
 		// do.
-		if(!showVideo){
+		if(!videoShown){
 			ShowVideo();
 		}else if(OnSongPressed != null){
 			OnSongPressed(pressedSong);
@@ -193,21 +193,21 @@ public class MainSongs : MonoBehaviour {
 		}
 
 		// A value of -2 means no skill-test result is stored yet.
-		int skillTestlallevel = PlayerPrefs.GetInt("skill_" + songList[3].SongId, -2);
+		int skillTestLevel = PlayerPrefs.GetInt("skill_" + songList[3].SongId, -2);
 
-		if(skillTestlallevel == -2){
+		if(skillTestLevel == -2){
 			skillTestLevelIcon.fillAmount = 0;
 			skillTestLevelText.text = "?";
 		}else{
 			// The level is shown out of 15, for example 6 gives a fill of 0.4.
-			skillTestLevelIcon.fillAmount = skillTestlallevel/15f;
-			skillTestLevelText.text = skillTestlallevel.ToString();
+			skillTestLevelIcon.fillAmount = skillTestLevel/15f;
+			skillTestLevelText.text = skillTestLevel.ToString();
 		}
 
 	}
 
 	private void ShowVideo(){
-		showVideo = true;
+		videoShown = true;
 		PlayerPrefs.SetInt("ShowTutorialVideo",1);
 		PlayerPrefs.Save();
 

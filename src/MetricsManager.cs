@@ -124,13 +124,13 @@ public class MetricsManager : SingletonBehaviour<MetricsManager>{
 		if(internetSended == 0 && thereIsConnection && internetNo + internetYes >= 10 && internetNo + internetYes < 30){
 			internetSended = internetYes + internetNo;
 			// Percentage of online sessions, rounded. For example, 8 yes and 2 no gives "80".
-			FlurryStuff.Instance.SendToFlurry("Internet_Sended", "Internet_10", ((internetYes/(internetSended*1f)*100)/1f).ToString("F0"));
+			FlurryStuff.Instance.SendToFlurry("Internet_Sended", "Internet_10", (internetYes/(internetSended*1f)*100).ToString("F0"));
 		}else if(internetSended < 30 && thereIsConnection && internetNo + internetYes >= 30 && internetNo + internetYes < 100){
 			internetSended = internetYes + internetNo;
-			FlurryStuff.Instance.SendToFlurry("Internet_Sended", "Internet_30", ((internetYes/(internetSended*1f)*100)/1f).ToString("F0"));
+			FlurryStuff.Instance.SendToFlurry("Internet_Sended", "Internet_30", (internetYes/(internetSended*1f)*100).ToString("F0"));
 		}else if(internetSended < 100 && thereIsConnection && internetNo + internetYes >= 100){
 			internetSended = internetYes + internetNo;
-			FlurryStuff.Instance.SendToFlurry("Internet_Sended", "Internet_100", ((internetYes/(internetSended*1f)*100)/1f).ToString("F0"));
+			FlurryStuff.Instance.SendToFlurry("Internet_Sended", "Internet_100", (internetYes/(internetSended*1f)*100).ToString("F0"));
 		}
 		
 		// Saved on every call, so the band marker survives to the next launch.

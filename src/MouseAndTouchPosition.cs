@@ -15,7 +15,7 @@ public class MouseAndTouchPosition : MonoBehaviour {
 
 	void Start () {
 		// Needs a GameObject named Canvas with a GraphicRaycaster.
-		graphicRaycaster = GameObject.Find("Canvas").gameObject.GetComponent<GraphicRaycaster>();
+		graphicRaycaster = GameObject.Find("Canvas").GetComponent<GraphicRaycaster>();
 	}
 
 	void Update () {

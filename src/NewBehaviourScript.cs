@@ -181,20 +181,19 @@ public class NewBehaviourScript : MonoBehaviour
 
     private void Next()
     {
-        int num = (new System.Random()).Next(0, this.characters.Count);
-        Debug.Log(string.Concat(new object[] { string.Empty, this.characters[num], "            ", this.characters.Count - 1 }));
+        int index = (new System.Random()).Next(0, this.characters.Count);
+        Debug.Log(string.Concat(new object[] { string.Empty, this.characters[index], "            ", this.characters.Count - 1 }));
         if ((this.max - this.characters.Count) % 5 == 0)
         {
             this.endResult = this.endResult + '\n';
         }
-        NewBehaviourScript newBehaviourScript = this;
-        newBehaviourScript.endResult = string.Concat(newBehaviourScript.endResult, "\t", this.characters[num], "-", this.charactersJap[num]);
+        this.endResult = string.Concat(this.endResult, "\t", this.characters[index], "-", this.charactersJap[index]);
         if (this.characters.Count == 1)
         {
             Debug.Log(string.Concat("END!      RESULT: ", this.endResult));
         }
-        this.characters.RemoveAt(num);
-        this.charactersJap.RemoveAt(num);
+        this.characters.RemoveAt(index);
+        this.charactersJap.RemoveAt(index);
     }
 
     private void Start()

@@ -45,9 +45,9 @@ public class NewParticalSystem : MonoBehaviour
 		{
 			int x, y;
 			float life;
-			int partical = r.Next(particals.Length);;
+			int partical = r.Next(particals.Length);
 
-			go = Instantiate(particals[partical]) as GameObject;
+			go = Instantiate(particals[partical]);
 			go.transform.SetParent(transform);
 			go.transform.localScale = Vector3.one;
 

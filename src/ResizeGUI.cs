@@ -130,7 +130,7 @@ public class ResizeGUI : MonoBehaviour
                 currentScreenHeight = Screen.width;
             }
 
-            float rate = (float)currentScreenWidth / ((float)currentScreenHeight);
+            float rate = currentScreenWidth / currentScreenHeight;
             // Both branches force X or Y to Y, so on tablet the aspect ratio makes no difference;
             // No and Both are left as set.
             if (rate < 1.3f)
@@ -166,7 +166,7 @@ public class ResizeGUI : MonoBehaviour
                 currentScreenHeight = Screen.height;
             }
 
-            float rate = ((float)currentScreenWidth) / ((float)currentScreenHeight);
+            float rate = currentScreenWidth / currentScreenHeight;
             // Screens wider than about 0.68 (the reference is 640/960, about 0.667) scale by
             // height; narrower ones scale by width so elements still fit across.
             if (rate > 0.68f)
@@ -187,8 +187,8 @@ public class ResizeGUI : MonoBehaviour
 
 
         // Ratios of current to reference size, e.g. a 2048x1536 tablet gives 2.0 on both axes.
-        deltaScreenWidth = (float)currentScreenWidth / (float)defaultScreenWidth;
-        deltaScreenHeight = (float)currentScreenHeight / (float)defaultScreenHeight;
+        deltaScreenWidth = currentScreenWidth / defaultScreenWidth;
+        deltaScreenHeight = currentScreenHeight / defaultScreenHeight;
 
         
 
@@ -203,7 +203,7 @@ public class ResizeGUI : MonoBehaviour
                 case Type.FullScreen:                                              // dostosowuje obraz do jednego z szerokosci lub wyskolosci, rozciaga ekran
                     // Stretches x by the screen aspect relative to the reference aspect, then pads
                     // both axes by 2 units; y is only padded.
-                    mTransform.localScale = new Vector3(mTransform.localScale.x * ((float)Screen.width / ((float)defaultScreenWidth * ((float)Screen.height / (float)defaultScreenHeight))) + 2, mTransform.localScale.y + 2, 1);
+                    mTransform.localScale = new Vector3(mTransform.localScale.x * ((float)Screen.width / (defaultScreenWidth * ((float)Screen.height / defaultScreenHeight))) + 2, mTransform.localScale.y + 2, 1);
                     break;
 
                 case Type.Square:                                                   // twkrzy kwadrat
@@ -221,12 +221,12 @@ public class ResizeGUI : MonoBehaviour
                     {
                         if (relatively == Relatively.X)
                         {
-                            mTransform.localScale = new Vector3((float)currentScale.x * deltaScreenWidth, (float)currentScale.y * deltaScreenWidth, 1);
+                            mTransform.localScale = new Vector3(currentScale.x * deltaScreenWidth, currentScale.y * deltaScreenWidth, 1);
                         }
 
                         else
                         {
-                            mTransform.localScale = new Vector3((float)currentScale.x * deltaScreenHeight, (float)currentScale.y * deltaScreenHeight, 1);
+                            mTransform.localScale = new Vector3(currentScale.x * deltaScreenHeight, currentScale.y * deltaScreenHeight, 1);
                         }
                         // Applied after the axis choice, so a square on a 2x tablet ends at 4
                         // times its authored scale.
@@ -239,19 +239,19 @@ public class ResizeGUI : MonoBehaviour
 
                     if (relatively == Relatively.Both)
                     {
-                        mTransform.localScale = new Vector3((float)currentScale.x * deltaScreenWidth, (float)currentScale.y * deltaScreenHeight, 1);
+                        mTransform.localScale = new Vector3(currentScale.x * deltaScreenWidth, currentScale.y * deltaScreenHeight, 1);
                         mTransform.localScale = mTransform.localScale * k;
                     }
                     else if (relatively == Relatively.X)
                     {
                         // z is set from x so depth scales with the width.
-                        mTransform.localScale = new Vector3((float)currentScale.x * deltaScreenWidth, (float)currentScale.y * deltaScreenWidth, (float)currentScale.x * deltaScreenWidth);
+                        mTransform.localScale = new Vector3(currentScale.x * deltaScreenWidth, currentScale.y * deltaScreenWidth, currentScale.x * deltaScreenWidth);
 
                         mTransform.localScale = mTransform.localScale * k;
                     }
                     else if (relatively == Relatively.Y)
                     {
-                        mTransform.localScale = new Vector3((float)currentScale.x * deltaScreenHeight, (float)currentScale.y * deltaScreenHeight, (float)currentScale.x * deltaScreenHeight);
+                        mTransform.localScale = new Vector3(currentScale.x * deltaScreenHeight, currentScale.y * deltaScreenHeight, currentScale.x * deltaScreenHeight);
                         mTransform.localScale = mTransform.localScale * k;
                     }
                     break;
@@ -259,9 +259,9 @@ public class ResizeGUI : MonoBehaviour
             // Keeps the position as the same fraction of the screen: x=512 of 1024 gives percentX
             // 2, so on a 2048-wide screen x becomes 1024. A coordinate of zero divides to infinity
             // and stays zero.
-            percentX = (float)defaultScreenWidth / currentPosition.x * 1;
-            percentY = (float)defaultScreenHeight / currentPosition.y * 1;
-            mTransform.localPosition = new Vector3((float)currentScreenWidth / percentX, (float)currentScreenHeight / percentY, mTransform.localPosition.z);
+            percentX = defaultScreenWidth / currentPosition.x * 1;
+            percentY = defaultScreenHeight / currentPosition.y * 1;
+            mTransform.localPosition = new Vector3(currentScreenWidth / percentX, currentScreenHeight / percentY, mTransform.localPosition.z);
 
         }
 
@@ -304,7 +304,7 @@ public class ResizeGUI : MonoBehaviour
         {
             // Unlike FullScreen, the stretch is also divided by the parent's x scale before the
             // padding of 2.
-            mTransform.localScale = new Vector3(mTransform.localScale.x * ((float)Screen.width / ((float)defaultScreenWidth * ((float)Screen.height / (float)defaultScreenHeight))) / transform.parent.localScale.x + 2, mTransform.localScale.y + 2, 1);
+            mTransform.localScale = new Vector3(mTransform.localScale.x * ((float)Screen.width / (defaultScreenWidth * ((float)Screen.height / defaultScreenHeight))) / transform.parent.localScale.x + 2, mTransform.localScale.y + 2, 1);
         }
     }
 }

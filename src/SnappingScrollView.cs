@@ -85,7 +85,7 @@ public abstract class SnappingScrollView<TView> : MonoBehaviour, IBeginDragHandl
     void SetCurrentPageToNearest() {
         // The content moves left as pages advance, so the negated position is the scroll offset to
         // compare against each item.
-        Vector2 position = -(ScrollRect.content.transform as RectTransform).anchoredPosition;
+        Vector2 position = -ScrollRect.content.anchoredPosition;
         
         float minimalDistance = float.MaxValue;
         int closestPage = CurrentPage;

@@ -54,7 +54,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 	/// Shows at most one tutorial; it is skipped while a warning is open or another tutorial is
 	/// recorded as active.
 	/// </summary>
-	public void Show(Tutorial A)
+	public void Show(Tutorial tutorial)
 	{
 		if (WarningPopup.warningActive)
 			return; // we show only 1 tutorial at the time
@@ -62,7 +62,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 		if (tutorialState != Tutorial.None)
 						return;
 
-		switch (A)
+		switch (tutorial)
 		{
 		case Tutorial.AutoMode:
 			// Each first-use flag is saved to settings and set in memory, so the tutorial shows
@@ -75,7 +75,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 									GuitarTunaSettings.Instance.firstTimeAutoButttonPressed = true;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 
 		case Tutorial.AlternativeTuning:
@@ -91,7 +91,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 			 					GuitarTunaSettings.Instance.firstTimeAlternativeTuning = true;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 
 		case Tutorial.Ukulele:
@@ -103,7 +103,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 								GuitarTunaSettings.Instance.firstTimeUkulele = true;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 
 		case Tutorial.Cavaquinho:
@@ -115,7 +115,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 								GuitarTunaSettings.Instance.firstTimeCava = true;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 
 		case Tutorial.Bass:
@@ -127,7 +127,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 								GuitarTunaSettings.Instance.firstTimeBass = true;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 
 		case Tutorial.Guitar12:
@@ -139,7 +139,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 								GuitarTunaSettings.Instance.firstTime12Guitar = true;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 	   // The first-time and tuning tutorials are prefabs, not warnings, so the state is reset to
 	   // None and no close from the warning is needed.
@@ -147,19 +147,19 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 			if (GuitarTunaSettings.Instance.sessionCount == 1)
 							{
 								ShowTutorial(Tutorial.FirstTime, transform.Find("TopPart").transform);
-								A = Tutorial.None;
+								tutorial = Tutorial.None;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 		case Tutorial.TuningAndInstrument:
 			if (GuitarTunaSettings.Instance.sessionCount == 2)
 						{
 							ShowTutorial(Tutorial.TuningAndInstrument, transform.Find("AndroidPart/Tuning").transform);
-							A = Tutorial.None;
+							tutorial = Tutorial.None;
 						}
 				else
-					A = Tutorial.None;
+					tutorial = Tutorial.None;
 				break;
 		
 	   case Tutorial.ProMode:
@@ -171,33 +171,33 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 								GuitarTunaSettings.Instance.tutorialPro=true;
 							}
 			else
-				A = Tutorial.None;
+				tutorial = Tutorial.None;
 			break;
 		}
 
 		// Saves even when nothing changed.
 		GuitarTunaSettings.Save();
 
-		// A is None unless a warning or popup was opened; WarningPopup resets this when closed.
-		tutorialState = A;
+		// tutorial is None unless a warning or popup was opened; WarningPopup resets this when closed.
+		tutorialState = tutorial;
 	}
 	
-	void ShowTutorial(Tutorial A, Transform B)
+	void ShowTutorial(Tutorial tutorial, Transform parent)
 	{
-		GameObject obj=null;
-		if (A == Tutorial.FirstTime)
-			obj = Instantiate(Resources.Load ("PrefabsUGUI/Popup/FirstTutorial"), Vector3.zero, Quaternion.identity) as GameObject;
-		else if (A == Tutorial.TuningAndInstrument)
-			obj = Instantiate(Resources.Load ("PrefabsUGUI/Popup/InstrumentTutorial"), Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject popup=null;
+		if (tutorial == Tutorial.FirstTime)
+			popup = Instantiate(Resources.Load ("PrefabsUGUI/Popup/FirstTutorial"), Vector3.zero, Quaternion.identity) as GameObject;
+		else if (tutorial == Tutorial.TuningAndInstrument)
+			popup = Instantiate(Resources.Load ("PrefabsUGUI/Popup/InstrumentTutorial"), Vector3.zero, Quaternion.identity) as GameObject;
 			
 
 		// Returns for any tutorial kind other than the two prefab ones.
-		if (obj == null)
+		if (popup == null)
 						return;
 
-		RectTransform rt = obj.transform as RectTransform;
+		RectTransform rt = popup.transform as RectTransform;
 		// Reset scale and position after parenting so the popup lines up with its anchor target.
-		rt.SetParent(B);
+		rt.SetParent(parent);
 		rt.localScale = Vector3.one;
 		rt.anchoredPosition = Vector2.zero;
 		rt.anchoredPosition3D = Vector3.zero;

@@ -17,7 +17,7 @@ public class WarningPopup : MonoBehaviour
 		GUIStarterAndLoader.OnEscapePressed_Warning -= ClosePopup;
 	}
 	/// <summary>
-	/// show shows or hides; title and text are localization keys for title and body.
+	/// show shows or hides the window; title and text are localization keys for its title and body.
 	/// </summary>
 	public static void ShowWarningWindow(bool show, string title="", string text="")
 	{
