@@ -5,7 +5,7 @@ using Xunit;
 
 public class EvaluatorTests
 {
-	const int rate = 44100;
+	const int rate = TestWav.Rate;
 	static readonly int[] open = { 64, 59, 55, 50, 45, 40 };
 	static readonly string[] chords = { "x32010", "320003", "022000", "xx0232" };
 

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 15: the connectivity check (InternetChecker asks a web page three seconds after it starts).
+// The connectivity check (InternetChecker asks a web page three seconds after it starts).
 public class InternetCheckerTests
 {
 	static void RunChecker(NetworkReachability reachability, bool before = false)

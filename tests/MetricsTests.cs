@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Job 15: session and internet counters, tuned-string events, install tracking.
+// Session and internet counters, tuned-string events, install tracking.
 public class MetricsTests {
 
 	static bool Logged(string line) {

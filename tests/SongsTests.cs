@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// Job 8: the songs list (levels, stars, skill level, offline warning, video) and opening a song.
+// The songs list (levels, stars, skill level, offline warning, video) and opening a song.
 public class SongsTests {
 
 	// A returning user starts the app from the example's scene (no intro).

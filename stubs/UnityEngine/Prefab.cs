@@ -116,19 +116,19 @@ namespace UnityEngine
 		}
 
 		static readonly Type[] core = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(RectTransform), typeof(GameObject) };
-		static bool Engine(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
+		static bool IsEngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
 
 		internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
 		{
 			for (var t = from.GetType(); t != null && t != typeof(object) && !core.Contains(t); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (Engine(t) || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType))))
+					if (!f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && (IsEngineType(t) || ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Serializable(f.FieldType))))
 						f.SetValue(to, Value(f.GetValue(from), map));
 		}
 
 		static bool Serializable(Type t)
 		{
-			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (Engine(t) && t.IsValueType)) return true;
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || (IsEngineType(t) && t.IsValueType)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && Serializable(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return Serializable(t.GetGenericArguments()[0]);
 			return t.IsDefined(typeof(SerializableAttribute), false) && !typeof(Delegate).IsAssignableFrom(t) && !t.IsGenericType;
@@ -139,7 +139,7 @@ namespace UnityEngine
 			if (v == null) return null;
 			var t = v.GetType();
 			if (v is Object) { Object m; return map.TryGetValue((Object)v, out m) ? m : v; }
-			if (t.IsPrimitive || t.IsEnum || v is string || (Engine(t) && t.IsValueType)) return v;
+			if (t.IsPrimitive || t.IsEnum || v is string || (IsEngineType(t) && t.IsValueType)) return v;
 			if (v is Array)
 			{
 				var a = (Array)v; var n = Array.CreateInstance(t.GetElementType(), a.Length);
