@@ -2,7 +2,7 @@ using Drasaren;
 using Drasaren.DetailedParserTree;
 
 /// <summary>
-/// A score event placed at tick tick. The base writes its type ID and tick to a section around the
+/// A score event placed at its tick. The base writes its type ID and tick to a section around the
 /// fields that each subclass writes, and reads the tick back around the subclass's parse.
 /// </summary>
 public abstract class Entity

@@ -182,15 +182,15 @@ public class NewBehaviourScript : MonoBehaviour
     private void Next()
     {
         int index = (new System.Random()).Next(0, this.characters.Count);
-        Debug.Log(string.Concat(new object[] { string.Empty, this.characters[index], "            ", this.characters.Count - 1 }));
+        Debug.Log(this.characters[index] + "            " + (this.characters.Count - 1));
         if ((this.max - this.characters.Count) % 5 == 0)
         {
             this.endResult = this.endResult + '\n';
         }
-        this.endResult = string.Concat(this.endResult, "\t", this.characters[index], "-", this.charactersJap[index]);
+        this.endResult = this.endResult + "\t" + this.characters[index] + "-" + this.charactersJap[index];
         if (this.characters.Count == 1)
         {
-            Debug.Log(string.Concat("END!      RESULT: ", this.endResult));
+            Debug.Log("END!      RESULT: " + this.endResult);
         }
         this.characters.RemoveAt(index);
         this.charactersJap.RemoveAt(index);

@@ -259,8 +259,8 @@ public class ResizeGUI : MonoBehaviour
             // Keeps the position as the same fraction of the screen: x=512 of 1024 gives percentX
             // 2, so on a 2048-wide screen x becomes 1024. A coordinate of zero divides to infinity
             // and stays zero.
-            percentX = defaultScreenWidth / currentPosition.x * 1;
-            percentY = defaultScreenHeight / currentPosition.y * 1;
+            percentX = defaultScreenWidth / currentPosition.x;
+            percentY = defaultScreenHeight / currentPosition.y;
             mTransform.localPosition = new Vector3(currentScreenWidth / percentX, currentScreenHeight / percentY, mTransform.localPosition.z);
 
         }

@@ -146,7 +146,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 	   case Tutorial.FirstTime:
 			if (GuitarTunaSettings.Instance.sessionCount == 1)
 							{
-								ShowTutorial(Tutorial.FirstTime, transform.Find("TopPart").transform);
+								ShowTutorial(Tutorial.FirstTime, transform.Find("TopPart"));
 								tutorial = Tutorial.None;
 							}
 			else
@@ -155,7 +155,7 @@ public class TutorialScript : SingletonBehaviour<TutorialScript>
 		case Tutorial.TuningAndInstrument:
 			if (GuitarTunaSettings.Instance.sessionCount == 2)
 						{
-							ShowTutorial(Tutorial.TuningAndInstrument, transform.Find("AndroidPart/Tuning").transform);
+							ShowTutorial(Tutorial.TuningAndInstrument, transform.Find("AndroidPart/Tuning"));
 							tutorial = Tutorial.None;
 						}
 				else

@@ -314,9 +314,9 @@ namespace Drasaren.WelEvaluator
             // Relative frame-to-frame pitch jump. For example, 110 to 116 Hz gives 6/116.1 ≈
             // 0.052, which is under 0.06 and so counts as steady. The +0.1 keeps a 0 Hz pitch from
             // dividing by zero.
-            float centsLinearDiffForModes = Mathf.Abs( pitch - previousPitch ) / (pitch + 0.1f);
+            float relativePitchJump = Mathf.Abs( pitch - previousPitch ) / (pitch + 0.1f);
             previousPitch = pitch;
-            bool centsLinearDiffGood = centsLinearDiffForModes < 0.06f;
+            bool pitchSteady = relativePitchJump < 0.06f;
 
             // In a fixed-string mode, another string is only suggested through nextMode when the
             // pitch is steady and more than 5 semitones from the current string. For example, 196
@@ -325,7 +325,7 @@ namespace Drasaren.WelEvaluator
                 distance = Mathf.Abs( tuningNoteFrequencies[ currMode ] - pitch );
                 minDistance = distance;
                 if( closestModeIndex != currMode
-                        && centsLinearDiffGood // glide prevention
+                        && pitchSteady // glide prevention
                         && 12 * LOG_TWO_COEFF
                             * Mathf.Abs( Mathf.Log( pitch + 0.01f ) - Mathf.Log( tuningNoteFrequencies[ currMode ] ) )
                             > 5.0f ) {
@@ -344,12 +344,12 @@ namespace Drasaren.WelEvaluator
 
             // In a fixed mode any steady frame may count. In chromatic mode this depends on
             // whether a string is already locked.
-            if( currMode >= 0 ) tempLastStringIdMatchAny = centsLinearDiffGood;
+            if( currMode >= 0 ) tempLastStringIdMatchAny = pitchSteady;
 
             // Three cases follow. A match with the locked string builds activity. A steady frame
             // on a different string wears it down until the lock is released below 2. With no lock
             // held, the nearest string is locked afresh.
-            if( centsLinearDiffGood && nextMode == -1 ) {
+            if( pitchSteady && nextMode == -1 ) {
                 if( tempLastStringIdMatch ) {
                     modeAct ++;
                     _handleTuningMode( pitch, noteFrequency );
